@@ -1,0 +1,18 @@
+using EZCameraShake;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Level_Color_Controller : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}

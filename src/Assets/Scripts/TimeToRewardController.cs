@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class TimeToRewardController : MonoBehaviour
+{
+    int countToUpdate0 = 60;
+    int countToUpdate;
+    float timeToUpdate;
+    bool isInit;
+    // Use this for initialization
+    void Start()
+    {
+        DontDestroyOnLoad(gameObject);
+        timeToUpdate = 0;
+        isInit = false;
+    }
+
+    // Update is called once per frame
+    void Update() {
+        if (isInit) {
+            timeToUpdate += Time.unscaledDeltaTime;
+        }
+        if (countToUpdate > countToUpdate0) countToUpdate = 0;
+        if (countToUpdate == countToUpdate0) {
+            if (PrefManager.HasPref(PrefManager.NumRewards)) {
+                isInit = true;
+                PrefManager.SetPref(PrefManager.TimeRewards, PrefManager.GetFloatPref(PrefManager.TimeRewards) + timeToUpdate);
+                timeToUpdate = 0;
+            }
+        }
+        countToUpdate++;
+    }
+}

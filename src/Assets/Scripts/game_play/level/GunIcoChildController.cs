@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class GunIcoChildController : MonoBehaviour {
+
+	private Transform cashTransform;
+
+	void Start () 
+	{
+		cashTransform = transform;
+	}
+	
+	void Update () 
+	{
+	
+	}
+}

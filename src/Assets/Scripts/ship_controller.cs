@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ship_controller : enemies_controller {
+    public static List<List<int>> prevRoad;
+    public static List<Transform> currentShips;
+    public static List<List<Transform>> currentRoadShips;
+    private int idRoad;
+
+    public static float shipRotateSpeed = 0.3f;
+    private int subNumRoad;
+    float ang; // направление при старте корабля
+    
+    void OnEnable() {        
+        currentRoadShips[idRoad].Add(cashTransform);
+        currentShips.Add(cashTransform);
+    }
+
+    void OnDisable() {
+        currentRoadShips[idRoad].Remove(cashTransform);
+        currentShips.Remove(cashTransform);
+    }
+
+    public static void ClearCurrentShips() {
+        currentRoadShips = new List<List<Transform>>();
+        for(int i =0; i < trail_make.coordinateShipTrail.Count; i++) {
+            currentRoadShips.Add(new List<Transform>());
+        }
+        currentShips = new List<Transform>();
+    }
+
+    public override void init(int type) {
+        base.init(type);
+
+        cashTransform.parent = level_factory.ships.GetChild(type);
+        rotationSpeed = shipRotateSpeed * additionalKoefRotateSpeed;
+        angCorrection = 1;
+    }
+
+    public override void refresh(int numRoad, float lives, float speed, int price) {
+        idRoad = numRoad;
+        base.refresh(numRoad, lives, speed, price);
+        subNumRoad = Random.Range(0, level_factory.road.shipRoad[numRoad].Count);
+
+        //создаем начальный лист истории, куда будат добавляться последние маршруты
+        while (prevRoad.Count <= numRoad) {
+            prevRoad.Add(new List<int>());
+            prevRoad[prevRoad.Count - 1].Add(-1);
+            prevRoad[prevRoad.Count - 1].Add(-1);
+        }
+        //если количество маршрутов>3
+        if (level_factory.road.shipRoad[numRoad].Count > 3) {
+            //цикл генерации нового пути, пока он не будет равен последним
+            while (prevRoad[numRoad][0] == subNumRoad || prevRoad[numRoad][1] == subNumRoad) {
+                subNumRoad = Random.Range(0, level_factory.road.shipRoad[numRoad].Count);
+            }
+            prevRoad[numRoad][1] = prevRoad[numRoad][0];
+            prevRoad[numRoad][0] = subNumRoad;
+        } else {
+            //цикл генерации нового пути, пока он не будет равен 1 маршруту в истории
+            while (prevRoad[numRoad][0] == subNumRoad) {
+                subNumRoad = Random.Range(0, level_factory.road.shipRoad[numRoad].Count);
+            }
+            prevRoad[numRoad][0] = subNumRoad;
+        }
+
+        road = level_factory.road.shipRoad[numRoad][subNumRoad];
+        cashTransform.position = road[0];
+        pointToMove = road[1];
+        // расчитываем выходной угол для движения
+        ang = Mathf.Atan2(pointToMove.y - road[0].y, pointToMove.x - road[0].x) * Mathf.Rad2Deg;
+        cashTransform.rotation = Quaternion.Euler(0, 0, ang);
+        if(tower != null) {
+            tower.eulerAngles = cashTransform.eulerAngles;
+        }
+    }
+
+    // Update is called once per frame
+    void Update() {
+        if (GameParametrs.ISPLAY) {
+            move();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SubMagazineSwitcher : MonoBehaviour 
+{
+    void Start () {
+        
+    }
+    
+    void Update () {
+		
+    }
+}

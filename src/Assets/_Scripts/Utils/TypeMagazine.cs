@@ -1,0 +1,4 @@
+public enum TypeMagazine
+{
+    Plane, Tower, Rocket, SkillBonus
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SubMagazineDonate : MonoBehaviour {
+
+    public Text magazineName;
+    public Text myName;
+    public GameObject noAdButton;
+    public GameObject unrealButton;
+
+    void OnEnable() {
+        myName.GetComponent<Localization>().Init();
+        magazineName.text = myName.text;
+        magazineName.font = myName.font;
+        if (PrefManager.HasPref(PrefManager.NoAD)) {
+            noAdButton.SetActive(false);
+        }
+        unrealButton.SetActive(false);
+    }
+}

@@ -1,0 +1,241 @@
+using UnityEngine;
+
+public class tower2_controller : tower_controller
+{
+	protected override void SetWarParametrsWithAbility()
+	{
+	}
+
+	protected override void CreateInterface()
+	{
+	}
+
+	public override void CountExpirience(float damage)
+	{
+	}
+
+	public override void ActivateBonus(tower_controller.Bonuses bonus)
+	{
+		if (bonus == tower_controller.Bonuses.damage)
+		{
+			this.damage *= 2f;
+		}
+	}
+
+	public override void init(int type, int level)
+	{
+		base.init(type, level);
+		this.koefFirstSearch = 0.7f;
+	}
+
+	public override float getDamageAmount()
+	{
+		return 0f;
+	}
+
+	public override float getDamageUpdateAmount()
+	{
+		return 0f;
+	}
+
+	public override void setParameters(Quaternion rotation, Vector3 pos, float r, float damage, float vFire, float vBullet, int price, int starsCurrent, int levelXpDamage, int levelXpSpeed, float expirience, float kShip)
+	{
+		base.setParameters(rotation, pos, r, damage, vFire, vBullet, price, starsCurrent, levelXpDamage, levelXpSpeed, expirience, kShip);
+		this.snowEmitter.SetTime(r * 0.8f);
+		float num = 16f;
+		float num2 = 80f;
+		float num3 = 1.5f;
+		this.startAng = this.cashTransform.eulerAngles.z;
+		this.rAttack = r * 1.2f;
+		this.rShip = this.rAttack * 1.2f;
+		this.point_0_Base = this.RotatePointAroundPivot(new Vector3(-num2, 0f) + this.cashTransform.position, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles));
+		this.point_1_Base = this.RotatePointAroundPivot(new Vector3(this.rAttack + num2, 0f) + this.point_0_Base, this.point_0_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - num));
+		this.point_2_Base = this.RotatePointAroundPivot(new Vector3(this.rAttack + num2, 0f) + this.point_0_Base, this.point_0_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z + num));
+		if (this.shipOrder.Count > 0)
+		{
+			this.point_0_Ship_Base = this.RotatePointAroundPivot(new Vector3(-num2, 0f) + this.cashTransform.position, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles));
+			this.point_1_Ship_Base = this.RotatePointAroundPivot(new Vector3((this.rAttack + num2) * num3, 0f) + this.point_0_Ship_Base, this.point_0_Ship_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - num * num3));
+			this.point_2_Ship_Base = this.RotatePointAroundPivot(new Vector3((this.rAttack + num2) * num3, 0f) + this.point_0_Ship_Base, this.point_0_Ship_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z + num * num3));
+		}
+		this.isNeedAfterFire = false;
+	}
+
+	public Vector3 RotatePointAroundPivot(Vector3 point, Vector3 pivot, Quaternion angles)
+	{
+		this.dirRotatePointAroundPivot = point - pivot;
+		this.dirRotatePointAroundPivot = angles * this.dirRotatePointAroundPivot;
+		return this.dirRotatePointAroundPivot + pivot;
+	}
+
+	private bool IsColide(Vector3 P1, Vector3 P2, Vector3 P3, Vector3 PTest)
+	{
+		this.a = Mathf.Sign((P1.x - PTest.x) * (P2.y - P1.y) - (P2.x - P1.x) * (P1.y - PTest.y));
+		this.b = Mathf.Sign((P2.x - PTest.x) * (P3.y - P2.y) - (P3.x - P2.x) * (P2.y - PTest.y));
+		this.c = Mathf.Sign((P3.x - PTest.x) * (P1.y - P3.y) - (P1.x - P3.x) * (P3.y - PTest.y));
+		return (this.a >= 0f && this.b >= 0f && this.c >= 0f) || (this.a <= 0f && this.b <= 0f && this.c <= 0f);
+	}
+
+	protected override void fire()
+	{
+		if (this.snowEmitter.isEmit && this.targetController != null)
+		{
+			this.isNeedAfterFire = true;
+			this.timeFireAfterLostCurrent = this.timeFireAfterLost0;
+		}
+		this.isTrueFire = true;
+		if (!this.snowEmitter.gameObject.activeSelf)
+		{
+			this.snowEmitter.gameObject.SetActive(true);
+		}
+		this.snowEmitter.isEmit = true;
+		for (int i = 0; i < this.effects.Count; i++)
+		{
+			if (this.effects[i] != null)
+			{
+				this.effects[i].SetActive(true);
+			}
+		}
+		this.point_0_Rotate = this.RotatePointAroundPivot(this.point_0_Base, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - this.startAng));
+		this.point_1_Rotate = this.RotatePointAroundPivot(this.point_1_Base, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - this.startAng));
+		this.point_2_Rotate = this.RotatePointAroundPivot(this.point_2_Base, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - this.startAng));
+		if (this.shipOrder.Count > 0 && ship_controller.currentShips.Count > 0)
+		{
+			this.point_0_Ship_Rotate = this.RotatePointAroundPivot(this.point_0_Ship_Base, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - this.startAng));
+			this.point_1_Ship_Rotate = this.RotatePointAroundPivot(this.point_1_Ship_Base, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - this.startAng));
+			this.point_2_Ship_Rotate = this.RotatePointAroundPivot(this.point_2_Ship_Base, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - this.startAng));
+		}
+		for (int i = 0; i < this.roadOrder.Count; i++)
+		{
+			for (int j = tank_controller.currentRoadTanks[(int)this.roadOrder[i].x].Count - 1; j >= 0; j--)
+			{
+				if (tank_controller.currentRoadTanks[(int)this.roadOrder[i].x][j] != null)
+				{
+					this.currentEnemies = tank_controller.currentRoadTanks[(int)this.roadOrder[i].x][j];
+					if (Mathf.Abs(this.currentEnemies.position.x - this.cashTransform.position.x) < this.rAttack && Mathf.Abs(this.currentEnemies.position.y - this.cashTransform.position.y) < this.rAttack && this.IsColide(this.point_0_Rotate, this.point_1_Rotate, this.point_2_Rotate, this.currentEnemies.position))
+					{
+						this.currentEnemiesController = this.currentEnemies.GetComponent<enemies_controller>();
+						this.currentEnemiesController.slow(this.damage * (1f / this.vFire - this.timeShoot));
+					}
+				}
+			}
+		}
+		for (int i = 0; i < this.shipOrder.Count; i++)
+		{
+			for (int j = ship_controller.currentRoadShips[(int)this.shipOrder[i].x].Count - 1; j >= 0; j--)
+			{
+				if (ship_controller.currentRoadShips[(int)this.shipOrder[i].x][j] != null)
+				{
+					this.currentEnemies = ship_controller.currentRoadShips[(int)this.shipOrder[i].x][j];
+					if (Mathf.Abs(this.currentEnemies.position.x - this.cashTransform.position.x) < this.rShip && Mathf.Abs(this.currentEnemies.position.y - this.cashTransform.position.y) < this.rShip && this.IsColide(this.point_0_Ship_Rotate, this.point_1_Ship_Rotate, this.point_2_Ship_Rotate, this.currentEnemies.position))
+					{
+						this.currentEnemiesController = this.currentEnemies.GetComponent<enemies_controller>();
+						this.currentEnemiesController.slow(this.damage * (1f / this.vFire - this.timeShoot));
+					}
+				}
+			}
+		}
+		this.timeShoot = 1f / this.vFire;
+	}
+
+	protected override void searchTarget()
+	{
+		this.snowEmitter.isEmit = false;
+		base.searchTarget();
+	}
+
+	protected override void Update()
+	{
+		if (GameParametrs.ISPLAY)
+		{
+			this.isTrueFire = false;
+			base.Update();
+			this.AfterLostTarget();
+			return;
+		}
+		this.OnMouseDownNoCollider();
+	}
+
+	private void AfterLostTarget()
+	{
+		if (this.isNeedAfterFire)
+		{
+			if (!this.isTrueFire)
+			{
+				this.timeFireAfterLostCurrent -= Time.deltaTime;
+				if (this.timeFireAfterLostCurrent < 0f)
+				{
+					this.isNeedAfterFire = false;
+					this.timeFireAfterLostCurrent = this.timeFireAfterLost0;
+					return;
+				}
+				if (this.timeShoot < 0f)
+				{
+					this.fire();
+					return;
+				}
+			}
+			else
+			{
+				this.timeFireAfterLostCurrent = this.timeFireAfterLost0;
+			}
+		}
+	}
+
+	public MyEmitter snowEmitter;
+
+	private Vector3 point_1_Base;
+
+	private Vector3 point_2_Base;
+
+	private Vector3 point_0_Base;
+
+	private Vector3 point_1_Rotate;
+
+	private Vector3 point_2_Rotate;
+
+	private Vector3 point_0_Rotate;
+
+	private Vector3 point_1_Ship_Base;
+
+	private Vector3 point_2_Ship_Base;
+
+	private Vector3 point_0_Ship_Base;
+
+	private Vector3 point_1_Ship_Rotate;
+
+	private Vector3 point_2_Ship_Rotate;
+
+	private Vector3 point_0_Ship_Rotate;
+
+	private GameObject trail1;
+
+	private GameObject trail2;
+
+	private GameObject trail3;
+
+	private float startAng;
+
+	private float rAttack;
+
+	private float rShip;
+
+	private Vector3 dirRotatePointAroundPivot;
+
+	private Transform currentEnemies;
+
+	private enemies_controller currentEnemiesController;
+
+	private float a;
+
+	private float b;
+
+	private float c;
+
+	private float timeFireAfterLost0 = 0.5f;
+
+	private float timeFireAfterLostCurrent;
+
+	private bool isNeedAfterFire;
+
+	private bool isTrueFire;
+}
