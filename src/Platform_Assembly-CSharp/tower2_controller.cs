@@ -16,7 +16,7 @@ public class tower2_controller : tower_controller
 
 	public override void ActivateBonus(tower_controller.Bonuses bonus)
 	{
-		if (bonus == tower_controller.Bonuses.damage)
+		if (bonus == tower_controller.Bonuses.Damage)
 		{
 			this.damage *= 2f;
 		}

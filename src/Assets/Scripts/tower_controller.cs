@@ -954,7 +954,7 @@ public class tower_controller : MonoBehaviour {
 					towerInterface.gameObject.SetActive(false);
 				}
 				gameObject.SetActive(false);
-				GameObject carTower = level_factory.createTower(
+				Transform carTower = level_factory.createTower(
 					type, 
 					level + 1, 
 					cashTransform.rotation, 

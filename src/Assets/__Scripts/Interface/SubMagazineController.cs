@@ -115,14 +115,14 @@ public class SubMagazineController : MonoBehaviour {
                 for (int i = 0; i < magazineElement.Count; i++) {
                     if (magazineElement[i].equal.Count != 0) {
                         if (magazineElement[i].isChoose || (magazineElement[i] == element && element.isChoose == false)) {
-                            if (magazineElement[i].ability == tower_controller.Bonuses.Range)
+                            if (magazineElement[i].ability == tower_controller.Bonuses.Damage)
                                 addDamage += magazineElement[i].GetBonus();
                             if (magazineElement[i].ability == tower_controller.Bonuses.Speed)
                                 addSpeed += magazineElement[i].GetBonus();
                         }
 
                         if (element.equal.Count > 0 && element.equal[0] == magazineElement[i] && magazineElement[i].isChoose) {
-                            if (magazineElement[i].ability == tower_controller.Bonuses.Range)
+                            if (magazineElement[i].ability == tower_controller.Bonuses.Damage)
                                 addDamage -= magazineElement[i].GetBonus();
                             if (magazineElement[i].ability == tower_controller.Bonuses.Speed)
                                 addSpeed -= magazineElement[i].GetBonus();
@@ -142,7 +142,7 @@ public class SubMagazineController : MonoBehaviour {
                     if (magazineElement[i] != element) {
                         if (magazineElement[i].equal.Count != 0) {
                             if (magazineElement[i].isChoose) {
-                                if (magazineElement[i].ability == tower_controller.Bonuses.Range)
+                                if (magazineElement[i].ability == tower_controller.Bonuses.Damage)
                                     addDamage += magazineElement[i].GetBonus();
                                 if (magazineElement[i].ability == tower_controller.Bonuses.Speed)
                                     addSpeed += magazineElement[i].GetBonus();
@@ -155,17 +155,17 @@ public class SubMagazineController : MonoBehaviour {
                     } else {
                         if(element.equal.Count != 0) {
                             if (element.equal[0].isChoose) {
-                                if (element.equal[0].ability == tower_controller.Bonuses.Range)
+                                if (element.equal[0].ability == tower_controller.Bonuses.Damage)
                                     addDamage -= element.equal[0].GetBonus();
                                 if (element.equal[0].ability == tower_controller.Bonuses.Speed)
                                     addSpeed -= element.equal[0].GetBonus();
 
-                                if (element.ability == tower_controller.Bonuses.Range)
+                                if (element.ability == tower_controller.Bonuses.Damage)
                                     addDamage += element.GetBonus();
                                 if (element.ability == tower_controller.Bonuses.Speed)
                                     addSpeed += element.GetBonus();
                             } else {
-                                if (element.ability == tower_controller.Bonuses.Range)
+                                if (element.ability == tower_controller.Bonuses.Damage)
                                     addDamage += element.GetBonus();
                                 if (element.ability == tower_controller.Bonuses.Speed)
                                     addSpeed += element.GetBonus();
@@ -194,7 +194,7 @@ public class SubMagazineController : MonoBehaviour {
             case TypeMagazine.Tower:
                 for (int i = 0; i < magazineElement.Count; i++) {
                     if (magazineElement[i].equal.Count != 0 && magazineElement[i].isChoose) {
-                        if (magazineElement[i].ability == tower_controller.Bonuses.Range)
+                        if (magazineElement[i].ability == tower_controller.Bonuses.Damage)
                             add_damage += magazineElement[i].GetBonus();
                         if (magazineElement[i].ability == tower_controller.Bonuses.Speed)
                             add_speed += magazineElement[i].GetBonus();
@@ -205,14 +205,14 @@ public class SubMagazineController : MonoBehaviour {
                 break;
             case TypeMagazine.Plane:
                 for (int i = 0; i < magazineElement.Count; i++) {
-                    if (magazineElement[i].GetInfoBuy() && magazineElement[i].ability == tower_controller.Bonuses.Range)
+                    if (magazineElement[i].GetInfoBuy() && magazineElement[i].ability == tower_controller.Bonuses.Damage)
                         add_damage += magazineElement[i].GetBonus();
                 }
                 PrefManager.SetPref(PrefManager.PlaneDamageBonus, idMagazine, add_damage);
                 break;
             case TypeMagazine.Rocket:
                 for (int i = 0; i < magazineElement.Count; i++) {
-                    if (magazineElement[i].GetInfoBuy() && magazineElement[i].ability == tower_controller.Bonuses.Range)
+                    if (magazineElement[i].GetInfoBuy() && magazineElement[i].ability == tower_controller.Bonuses.Damage)
                         add_damage += magazineElement[i].GetBonus();
                 }
                 PrefManager.SetPref(PrefManager.RocketDamageBonus, idMagazine, add_damage);
@@ -221,7 +221,7 @@ public class SubMagazineController : MonoBehaviour {
                 for (int i = 0; i < magazineElement.Count; i++) {
                     if (magazineElement[i].equal.Count != 0) {
                         if (magazineElement[i].isChoose) {
-                            if (magazineElement[i].ability == tower_controller.Bonuses.Range)
+                            if (magazineElement[i].ability == tower_controller.Bonuses.Damage)
                                 add_damage += magazineElement[i].GetBonus();
                             if (magazineElement[i].ability == tower_controller.Bonuses.Speed)
                                 add_speed += magazineElement[i].GetBonus();

@@ -1,0 +1,11 @@
+// Stand-in for the Unity Ads SDK (UnityEngine.Advertisements): how a shown ad ended.
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Failed,
+        Skipped,
+        Finished
+    }
+}

@@ -1,0 +1,59 @@
+// Stand-in for Unity's coroutine types: Coroutine and the yield instructions the engine waits on.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour m_Owner;
+        internal readonly IEnumerator m_Routine;
+        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal string m_MethodName;
+        internal string m_Invoke;
+        internal object m_Wait;
+        internal double m_ResumeAt;
+        internal int m_StepFrame;
+        internal bool m_SteppedAtEnd;
+        internal bool m_Done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            m_Owner = owner;
+            m_Routine = routine;
+            if (routine != null) m_Stack.Push(routine);
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public sealed class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+        public WaitForSecondsRealtime(float time) { m_Seconds = time; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public void Reset() { }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        internal int m_LastFrame = -1;
+        public bool isDone { get; internal set; }
+        public float progress { get; internal set; }
+        public bool allowSceneActivation { get; set; } = true;
+    }
+}

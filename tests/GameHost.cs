@@ -1,0 +1,55 @@
+// The host's part for the tests: what a Unity scene or prefab would hold, built with the names the game's code looks up.
+// Each test starts from a clean engine, empty prefs in a file of its own, and the game's static state as at a first start.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    protected GameTest()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "td-tests-" + Environment.ProcessId, "prefs.txt"));
+        Host.Reset();
+        PlayerPrefs.DeleteAll();
+        FadeController.isClose = true;
+        GameParametrs.ISSOUND = true;
+        GameParametrs.ISEFFECT = true;
+        GameParametrs.ISPLAY = true;
+        GameParametrs.DIFFICULT = 0;
+    }
+
+    public virtual void Dispose()
+    {
+        Host.Reset();
+    }
+
+    // drives frames until the game has switched to another scene; the name of that scene
+    protected static string RunUntilSceneChanges(int maxFrames = 600)
+    {
+        string scene = Host.ActiveScene;
+        Host.FramesUntil(() => Host.ActiveScene != scene, maxFrames);
+        return Host.ActiveScene;
+    }
+}
+
+public static class Scenes
+{
+    // first_scene: LoadGame with its FadeController and title
+    public static LoadGame FirstScene()
+    {
+        LoadGame loadGame = new GameObject("LoadGame").AddComponent<LoadGame>();
+        loadGame.fade = Fade();
+        loadGame.title = new GameObject("Title");
+        loadGame.title.SetActive(false);
+        return loadGame;
+    }
+
+    public static FadeController Fade()
+    {
+        return new GameObject("Fade", typeof(Image)).AddComponent<FadeController>();
+    }
+}
