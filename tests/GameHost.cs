@@ -36,7 +36,7 @@ public abstract class GameTest : IDisposable
     }
 }
 
-public static class Scenes
+public static partial class Scenes
 {
     // first_scene: LoadGame with its FadeController and title
     public static LoadGame FirstScene()
