@@ -34,7 +34,7 @@ public class ScrollSnap : MonoBehaviour
         {
             if (!Input.GetMouseButtonDown(0))
             {
-                position.y += Input.mousePosition.y - lastMouseY;
+                position.y = Mathf.Clamp(position.y + Input.mousePosition.y - lastMouseY, 0, (levels.Count - 1) * size);
             }
             lastMouseY = Input.mousePosition.y;
         }
