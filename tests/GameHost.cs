@@ -20,6 +20,9 @@ public abstract class GameTest : IDisposable
         GameParametrs.ISEFFECT = true;
         GameParametrs.ISPLAY = true;
         GameParametrs.DIFFICULT = 0;
+        Localization.lanMan = null;
+        text_scr.lanMan = null;
+        GPSManager.ISAUTHENTICATE = false;
     }
 
     public virtual void Dispose()

@@ -1,6 +1,7 @@
 // Stand-in for SmartLocalization's LanguageManager: a small replacement of our own, not the vendor's code.
 // One file per language, Resources/Localization/<code>.txt (codes of LanguageListGameSupport with '_' turned to '-'),
 // UTF-8, one "key=value" per line, split at the first '='. English is loaded when the instance is created.
+// As the vendor's, the instance is an object kept over scene loads: Host.Reset forgets it with the other objects.
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -40,7 +41,7 @@ namespace SmartLocalization
             { "fa", "Persian" }
         };
 
-        private static LanguageManager instance;
+        internal static LanguageManager instance;
 
         private Dictionary<string, string> texts = new Dictionary<string, string>();
 

@@ -85,6 +85,7 @@ namespace UnityEngine
             SceneLoaded = null;
             Input.Reset();
             Time.Reset();
+            SmartLocalization.LanguageManager.instance = null;
         }
 
         internal static void RaiseSceneLoaded(string scene)
