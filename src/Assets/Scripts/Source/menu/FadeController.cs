@@ -12,8 +12,8 @@ public class FadeController : MonoBehaviour
 
     IEnumerator Start()
     {
-        yield return StartCoroutine(Fade(1f, 0f));
         isClose = true;
+        yield return StartCoroutine(Fade(1f, 0f));
     }
 
     public IEnumerator StartSwitch(string sceneName)
