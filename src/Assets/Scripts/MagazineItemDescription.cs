@@ -2,12 +2,13 @@ using System.Collections.Generic;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
+using TMPro;
 
 public class MagazineItemDescription : MonoBehaviour
 {
 	public Transform panelInfoTransform;
-	public Text descriptionLocalText;
-	public Text descriptionText;
+	public TextMeshProUGUI descriptionLocalText;
+	public TextMeshProUGUI descriptionText;
 	public Text needXpText;
 	public int typeDescription;
 	public Text type_0_damageText;
@@ -116,8 +117,8 @@ public class MagazineItemDescription : MonoBehaviour
 		switch (typeDescription)
 		{
 	case 0: // Улучшение параметров башни
-		float _damageBonus = PrefManager.GetFloatPref (PrefManager.TowerDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.BonusSkillDamage);
-		float _asBonus = PrefManager.GetFloatPref (PrefManager.TowerAttackSpeedBonus, towerId) + PrefManager.GetFloatPref (PrefManager.BonusSkillSpeed);
+		float _damageBonus = PrefManager.GetIntPref (PrefManager.TowerDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.BonusSkillDamage);
+		float _asBonus = PrefManager.GetIntPref (PrefManager.TowerAttackSpeedBonus, towerId) + PrefManager.GetIntPref (PrefManager.BonusSkillSpeed);
 		float _damage = towerParametrs.towerParametrs [towerId].damage * (1.0f + _damageBonus / 100.0f);
 		float _as = towerParametrs.towerParametrs [towerId].vFire * (1.0f + _asBonus / 100.0f);
 		type_0_damageText.transform.GetChild (0).GetComponent<Text> ().text = _damage.ToString ();
@@ -134,11 +135,11 @@ public class MagazineItemDescription : MonoBehaviour
 	case 2: // Улучшение скоростной
 		List<int> _i1 = updater.magazine.GetAdditionalBonus (updater);
 		float _as2 = towerParametrs.towerParametrs [towerId].vFire * (1.0f +
-			(PrefManager.GetFloatPref (PrefManager.TowerAttackSpeedBonus, towerId) + PrefManager.GetFloatPref (PrefManager.BonusSkillSpeed)) / 100.0f);
+			(PrefManager.GetIntPref (PrefManager.TowerAttackSpeedBonus, towerId) + PrefManager.GetIntPref (PrefManager.BonusSkillSpeed)) / 100.0f);
 		float _damage2 = towerParametrs.towerParametrs [towerId].damage * (1.0f +
-			(PrefManager.GetFloatPref (PrefManager.TowerDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.BonusSkillDamage)) / 100.0f);
-		float _as3 = towerParametrs.towerParametrs [towerId].vFire * (1.0f + (_i1 [0] + PrefManager.GetFloatPref (PrefManager.BonusSkillSpeed)) / 100.0f);
-		float _damage3 = towerParametrs.towerParametrs [towerId].damage * (1.0f + (_i1 [1] + PrefManager.GetFloatPref (PrefManager.BonusSkillDamage)) / 100.0f);
+			(PrefManager.GetIntPref (PrefManager.TowerDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.BonusSkillDamage)) / 100.0f);
+		float _as3 = towerParametrs.towerParametrs [towerId].vFire * (1.0f + (_i1 [2] + PrefManager.GetIntPref (PrefManager.BonusSkillSpeed)) / 100.0f);
+		float _damage3 = towerParametrs.towerParametrs [towerId].damage * (1.0f + (_i1 [1] + PrefManager.GetIntPref (PrefManager.BonusSkillDamage)) / 100.0f);
 		string _damageBonus2 = string.Empty;
 		if ((_damage3 - _damage2) >= 0)
 			_damageBonus2 = "+" + ((int)(100.0f * (_damage3 - _damage2)) / 100.0f).ToString ();
@@ -155,7 +156,7 @@ public class MagazineItemDescription : MonoBehaviour
 			_as2 + "\n" + _asBonus2;
 		break;
 	case 3: // Новый самолет
-		float planeDamageBonus = PrefManager.GetFloatPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1);
+		float planeDamageBonus = PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1);
 		int numPlane = 0;
 		while (PrefManager.HasPref (PrefManager.PlaneBonus, 0, numPlane + 1))
 		{
@@ -190,9 +191,9 @@ public class MagazineItemDescription : MonoBehaviour
 		else
 			num2 = skillParametrs.planeParametrs[numPlane2].num;
 		float damage4 = num2 * skillParametrs.planeParametrs [numPlane2].damage * (1.0f +
-			(PrefManager.GetFloatPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			(PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		float damage42 = num2 * skillParametrs.planeParametrs [numPlane2].damage * (1.0f +
-			(_i2 [1] + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			(_i2 [1] + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string damageBonus4 = string.Empty;
 		if ((damage42 - damage4) >= 0)
 			damageBonus4 = "+" + ((int)(100.0f * (damage42 - damage4)) / 100.0f).ToString ();
@@ -220,10 +221,10 @@ public class MagazineItemDescription : MonoBehaviour
 			num52 = skillParametrs.planeParametrs[_id].num;
 		float damage5 = num5 *
 			skillParametrs.planeParametrs [numPlane5].damage * (1.0f +
-				(PrefManager.GetFloatPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+				(PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		float damage52 = num52 *
 			skillParametrs.planeParametrs [_id].damage * (1.0f +
-				(PrefManager.GetFloatPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+				(PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string damageBonus5 = string.Empty;
 		if ((damage52 - damage5) >= 0)
 			damageBonus5 = "+" + ((int)(100.0f * (damage52 - damage5)) / 100.0f).ToString ();
@@ -264,12 +265,12 @@ public class MagazineItemDescription : MonoBehaviour
 			value = skillParametrs.planeParametrs[id].num;
 		type_6_numText.transform.GetChild (0).GetComponent<Text> ().text =
 			value + "\n" + infoBuyBonus;
-		float d1 = value * skillParametrs.planeParametrs[id].damage * (1.0f + (PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1)) / 100.0f);
+		float d1 = value * skillParametrs.planeParametrs[id].damage * (1.0f + (PrefManager.GetIntPref(PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref(PrefManager.PlayerBonus, 1)) / 100.0f);
 		float d12 = 0;
 		if (!updater.GetInfoBuy ())
-			d12 = (value + 1) * skillParametrs.planeParametrs [id].damage * (1.0f + (PrefManager.GetFloatPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			d12 = (value + 1) * skillParametrs.planeParametrs [id].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		else
-			d12 = value * skillParametrs.planeParametrs [id].damage * (1.0f + (PrefManager.GetFloatPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			d12 = value * skillParametrs.planeParametrs [id].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string infoBonusD1 = string.Empty;
 		if ((d12 - d1) >= 0)
 			infoBonusD1 = "+" + ((int)(100.0f * (d12 - d1)) / 100.0f).ToString ();
@@ -279,7 +280,7 @@ public class MagazineItemDescription : MonoBehaviour
 			d1 + "\n" + infoBonusD1;
 		break;
 	case 7: // Новая ракета
-		float rocketDamageBonus = PrefManager.GetFloatPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1);
+		float rocketDamageBonus = PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1);
 		int numRocket1 = 0;
 		while (PrefManager.HasPref (PrefManager.RocketBonus, 0, numRocket1 + 1))
 		{
@@ -311,9 +312,9 @@ public class MagazineItemDescription : MonoBehaviour
 		else
 			num8 = skillParametrs.rocketParametrs[numRocket].num;
 		float damage8 = num8 * skillParametrs.rocketParametrs [numRocket].damage * (1.0f +
-			(PrefManager.GetFloatPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			(PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		float damage82 = num8 * skillParametrs.rocketParametrs [numRocket].damage * (1.0f +
-			(_i3 [1] + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			(_i3 [1] + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string damageBonus8 = string.Empty;
 		if ((damage82 - damage8) >= 0)
 			damageBonus8 = "+" + ((int)(100.0f * (damage82 - damage8)) / 100.0f).ToString ();
@@ -341,10 +342,10 @@ public class MagazineItemDescription : MonoBehaviour
 			num92 = skillParametrs.rocketParametrs[_id2].num;
 		float damage9 = num9 *
 			skillParametrs.rocketParametrs [numRocket9].damage * (1.0f +
-				(PrefManager.GetFloatPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+				(PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		float damage92 = num92 *
 			skillParametrs.rocketParametrs [_id2].damage * (1.0f +
-				(PrefManager.GetFloatPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+				(PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string damageBonus9 = string.Empty;
 		if ((damage92 - damage9) >= 0)
 			damageBonus9 = "+" + ((int)(100.0f * (damage92 - damage9)) / 100.0f).ToString ();
@@ -385,12 +386,12 @@ public class MagazineItemDescription : MonoBehaviour
 			value10 = skillParametrs.rocketParametrs[id10].num;
 		type_10_numText.transform.GetChild (0).GetComponent<Text> ().text =
 			value10 + "\n" + infoBuyBonus10;
-		float d110 = value10 * skillParametrs.rocketParametrs[id10].damage * (1.0f + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1)) / 100.0f);
+		float d110 = value10 * skillParametrs.rocketParametrs[id10].damage * (1.0f + (PrefManager.GetIntPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref(PrefManager.PlayerBonus, 1)) / 100.0f);
 		float d121 = 0;
 		if (!updater.GetInfoBuy ())
-			d121 = (value10 + 1) * skillParametrs.rocketParametrs [id10].damage * (1.0f + (PrefManager.GetFloatPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			d121 = (value10 + 1) * skillParametrs.rocketParametrs [id10].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		else
-			d121 = value10 * skillParametrs.rocketParametrs [id10].damage * (1.0f + (PrefManager.GetFloatPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			d121 = value10 * skillParametrs.rocketParametrs [id10].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string infoBonusD10 = string.Empty;
 		if ((d121 - d110) >= 0)
 			infoBonusD10 = "+" + ((int)(100.0f * (d121 - d110)) / 100.0f).ToString ();
@@ -417,9 +418,9 @@ public class MagazineItemDescription : MonoBehaviour
 		break;
 	case 15: // Улучшение параметров бонусных умений
 		List<int> i1 = updater.magazine.GetAdditionalBonus (updater);
-		float as1 = PrefManager.GetFloatPref (PrefManager.BonusSkillSpeed);
-		float damage1_ = PrefManager.GetFloatPref (PrefManager.BonusSkillDamage);
-		float as2_ = i1 [0];
+		float as1 = PrefManager.GetIntPref (PrefManager.BonusSkillSpeed);
+		float damage1_ = PrefManager.GetIntPref (PrefManager.BonusSkillDamage);
+		float as2_ = i1 [2];
 		float damage2_ = i1 [1];
 		string bonusDamage = string.Empty;
 		if ((damage2_ - damage1_) >= 0)
@@ -437,8 +438,8 @@ public class MagazineItemDescription : MonoBehaviour
 			as1 + "%" + "\n" + bonusRol;
 		break;
 	case 16: // Улучшение параметров бонусных умений ченера
-		float damage_ = PrefManager.GetFloatPref (PrefManager.BonusSkillDamage);
-		float as_ = PrefManager.GetFloatPref (PrefManager.BonusSkillSpeed);
+		float damage_ = PrefManager.GetIntPref (PrefManager.BonusSkillDamage);
+		float as_ = PrefManager.GetIntPref (PrefManager.BonusSkillSpeed);
 		type_bs_ch_damageText.transform.GetChild (0).GetComponent<Text> ().text =
 			damage_.ToString ();
 		type_bs_ch_asText.transform.GetChild (0).GetComponent<Text> ().text =

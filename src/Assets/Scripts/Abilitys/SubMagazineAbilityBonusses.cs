@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
+using TMPro;
 
 public class SubMagazineAbilityBonuses : MonoBehaviour
 {
     public List<SubMagazineBonusButton> bonusButton;
 
-    public Text magazineName, myName;
+    public TextMeshProUGUI magazineName, myName;
 
     void OnEnable()
     {

@@ -38,11 +38,11 @@ public class AimAttackPlanes : MonoBehaviour
         float planeDamageKoef = 0;
         if (PrefManager.HasPref(PrefManager.PlayerBonus, 1))
         {
-            planeDamageKoef += PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1);
+            planeDamageKoef += PrefManager.GetIntPref(PrefManager.PlayerBonus, 1);
         }
         if (PrefManager.HasPref(PrefManager.PlaneDamageBonus, 0))
         {
-            planeDamageKoef += PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, 0);
+            planeDamageKoef += PrefManager.GetIntPref(PrefManager.PlaneDamageBonus, 0);
         }
         damage = level_loader.planeParametrs[idPlane].damage * (1+planeDamageKoef);
         numPlanes = level_loader.planeParametrs[idPlane].num;

@@ -38,11 +38,11 @@ public class AimBombHelp : MonoBehaviour
         float bombHealthDamageKoef = 0;
         if (PrefManager.HasPref(PrefManager.PlayerBonus, 1))
         {
-            bombHealthDamageKoef += PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1);
+            bombHealthDamageKoef += PrefManager.GetIntPref(PrefManager.PlayerBonus, 1);
         }
         if (PrefManager.HasPref(PrefManager.RocketDamageBonus, 0))
         {
-            bombHealthDamageKoef += PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, 0);
+            bombHealthDamageKoef += PrefManager.GetIntPref(PrefManager.RocketDamageBonus, 0);
         }
         damage = level_loader.bombHelpParametrs[idBomb].damage * (1 + bombHealthDamageKoef);
         numBombs = level_loader.bombHelpParametrs[idBomb].num;

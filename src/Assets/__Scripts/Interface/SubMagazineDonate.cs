@@ -1,10 +1,10 @@
 using UnityEngine;
-using UnityEngine.UI;
+using TMPro;
 
 public class SubMagazineDonate : MonoBehaviour {
 
-    public Text magazineName;
-    public Text myName;
+    public TextMeshProUGUI magazineName;
+    public TextMeshProUGUI myName;
     public GameObject noAdButton;
     public GameObject unrealButton;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using TMPro;
 
 public class SubMagazinePlayerAbilityController : MonoBehaviour {
 
@@ -9,8 +10,8 @@ public class SubMagazinePlayerAbilityController : MonoBehaviour {
     public List<Text> bonusText;
     public List<Text> pricesText;
 
-    public Text magazineName;
-    public Text thisMagazineName;
+    public TextMeshProUGUI magazineName;
+    public TextMeshProUGUI thisMagazineName;
 
     private List<int> bonuses;
     private List<int> bonusePrices;
