@@ -42,6 +42,14 @@ public class MagazineTests : GameTest
         Assert.Equal(1, PrefManager.GetIntPref(PrefManager.RocketBonus));
         Assert.True(s.firstLoad.activeSelf);
         Assert.False(s.offer.gameObject.activeSelf);
+
+        s.tabs[1].OpenMagazine();
+        Assert.True(s.towers[1].gameObject.activeSelf);
+        Assert.False(s.towers[0].gameObject.activeSelf);
+        Assert.True(s.tabs[1].onGameObject.activeSelf);
+        Assert.False(s.tabs[0].onGameObject.activeSelf);
+        s.tabs[3].OpenMagazine();
+        Assert.True(s.towers[1].gameObject.activeSelf);
         Assert.Empty(Host.Errors);
     }
 
@@ -80,6 +88,9 @@ public class MagazineTests : GameTest
     public void BuyingTowerNodesWritesTheKeysTheLevelReads()
     {
         MagazineScene s = Scenes.OpenMagazine(3000, 5);
+        s.choose.OpenSubMagazine(s.towers[2].gameObject);
+        s.choose.OpenSubMagazine(s.towers[0].gameObject);
+        Assert.False(s.towers[2].gameObject.activeSelf);
         TreeElement tower = s.Node(0, 0, 0), speed = s.Node(0, 0, 1);
 
         tower.Call();
@@ -253,6 +264,9 @@ public class MagazineTests : GameTest
     public void PlayerSkillStepRaisesTheBonusAndDoublesThePrice()
     {
         MagazineScene s = Scenes.OpenMagazine(1000, 5);
+        s.panels.Switch(s.player.gameObject);
+        Assert.False(s.towers[0].transform.parent.parent.gameObject.activeSelf);
+        Assert.Equal(s.player.thisMagazineName.text, s.player.magazineName.text);
         Assert.Equal("200", s.player.pricesText[0].text);
         Assert.Equal("+ 5%", s.player.bonusText[0].text);
 
@@ -264,6 +278,7 @@ public class MagazineTests : GameTest
         Assert.Equal("400", s.player.pricesText[0].text);
         Assert.Equal("+ 10%", s.player.bonusText[0].text);
         Assert.Equal("250", s.player.pricesText[1].text);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -342,6 +357,11 @@ public class MagazineTests : GameTest
         s.recomend.Buy();
         Assert.False(s.recomend.GetComponent<Animator>().GetBool("show"));
         Assert.False(s.recomend.raycastBlocker.activeSelf);
+        s.enoughMoney.Call(1500);
+        Assert.True(s.enoughMoney.button[1].activeSelf);
+        Assert.False(s.enoughMoney.button[0].activeSelf);
+        s.enoughMoney.Close();
+        Assert.False(s.enoughMoney.gameObject.activeSelf);
 
         // the store never sends its price strings: donate.xml's stay
         Host.Frames(700);

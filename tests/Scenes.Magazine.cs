@@ -23,6 +23,9 @@ public class MagazineScene
     public Purchaser purchaser;
     public MagazineRecomendButtonController recomend;
     public RankController rank;
+    public MagazinePanelController panels;
+    public ChooseSubMagazine choose;
+    public BuyEnoughMoneyController enoughMoney;
     public MagazineSpecialOffer offer;
     public GameObject firstLoad;
     public Transform infoPanel;
@@ -220,6 +223,15 @@ public static partial class Scenes
         s.loader.chooseButtonSkill = s.tabs[8];
         s.loader.magazineDonate = s.donate;
         s.purchaser.magazine = s.loader;
+
+        s.panels = Go("Panels", root).AddComponent<MagazinePanelController>();
+        s.panels.magazines = new List<GameObject> { trees.parent.gameObject, s.player.gameObject, s.abilities.gameObject, donateGo };
+        s.choose = Go("ChooseSubMagazine", root).AddComponent<ChooseSubMagazine>();
+        s.choose.subMagazines = trees;
+        s.enoughMoney = Go("EnoughMoney", root).AddComponent<BuyEnoughMoneyController>();
+        s.enoughMoney.button = new List<GameObject>();
+        for (int i = 0; i < 4; i++) s.enoughMoney.button.Add(Go("Pack_" + i, s.enoughMoney.transform));
+        s.enoughMoney.gameObject.SetActive(false);
 
         s.infoPanel = Go("InfoPanel", root).transform;
         s.infoPanel.gameObject.AddComponent<MagazineInfoPanelController>();
