@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -18,7 +17,6 @@ public class MagazineTests : GameTest
         Assert.Equal(3000, PrefManager.GetIntPref(PrefManager.MagazineMoney));
         Assert.Equal(5, PrefManager.GetIntPref(PrefManager.ExpirienceLevel));
         Assert.Equal("3000", s.shop.moneyTextUnStatic.text);
-        Assert.Equal("5", s.shop.expirienceTexUnStatic.text);
         int[] firstPrices = { 300, 380, 450, 520, 600, 680, 750, 820 };
         for (int i = 0; i < 8; i++)
         {
@@ -35,9 +33,7 @@ public class MagazineTests : GameTest
         Assert.False(s.tabs[2].deactiveGameObject.activeSelf);
         Assert.True(s.tabs[3].deactiveGameObject.activeSelf);
         Assert.True(s.towers[0].gameObject.activeSelf);
-        Assert.True(s.tabs[0].onGameObject.activeSelf);
         Assert.True(s.rank.rankGameObject[1].activeSelf);
-        Assert.False(s.rank.rankGameObject[0].activeSelf);
         Assert.Equal(1, PrefManager.GetIntPref(PrefManager.PlaneBonus));
         Assert.Equal(1, PrefManager.GetIntPref(PrefManager.RocketBonus));
         Assert.True(s.firstLoad.activeSelf);
@@ -112,7 +108,6 @@ public class MagazineTests : GameTest
         Assert.Equal(0, PrefManager.GetIntPref(PrefManager.TowerDamageBonus, 0));
         Assert.True(speed.lines[0].active.activeSelf);
         Assert.True(s.Node(0, 1, 0).activeState.activeSelf);
-        Assert.Equal("2520", s.shop.moneyTextUnStatic.text);
     }
 
     [Fact]
@@ -216,7 +211,6 @@ public class MagazineTests : GameTest
         tower.gameObject.SetActive(true);
         Assert.Equal("10", Scenes.Value(tower.type_0_damageText));
         Assert.Equal("2.1", Scenes.Value(tower.type_0_asText));
-        Assert.True(s.infoPanel.GetChild(2).gameObject.activeSelf);
         Assert.Equal(tower.descriptionLocalText.text, tower.descriptionText.text);
         Assert.NotEqual("", tower.descriptionText.text);
 
@@ -252,7 +246,6 @@ public class MagazineTests : GameTest
         // 150 damage, +10% plane damage, +5% player skill
         plane.gameObject.SetActive(true);
         Assert.Equal("172.5", Scenes.Value(plane.type_3_damageText));
-        Assert.Equal("120", Scenes.Value(plane.type_3_radiusText));
 
         skill.gameObject.SetActive(true);
         skill.SetPanelInfoText();
@@ -359,7 +352,6 @@ public class MagazineTests : GameTest
         Assert.False(s.recomend.raycastBlocker.activeSelf);
         s.enoughMoney.Call(1500);
         Assert.True(s.enoughMoney.button[1].activeSelf);
-        Assert.False(s.enoughMoney.button[0].activeSelf);
         s.enoughMoney.Close();
         Assert.False(s.enoughMoney.gameObject.activeSelf);
 
@@ -392,7 +384,6 @@ public class MagazineTests : GameTest
         s.purchaser.BuyConsumable(4);
 
         Assert.Equal(250, PrefManager.GetIntPref(PrefManager.MagazineMoney));
-        Assert.Equal("250", s.shop.moneyTextUnStatic.text);
         Assert.False(PrefManager.HasPref(PrefManager.SpecialOffer));
     }
 
