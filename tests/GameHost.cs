@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
         GameParametrs.ISEFFECT = true;
         GameParametrs.ISPLAY = true;
         GameParametrs.DIFFICULT = 0;
+        interface_controller.moneyText = interface_controller.lifeText = interface_controller.waveText = null;
     }
 
     public virtual void Dispose()

@@ -487,7 +487,6 @@ namespace UnityEngine
                     Transform t = slash < 0 ? go.transform : go.transform.Find(path.Substring(slash + 1));
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                 }
-                if (slash < 0) break;
             }
             return null;
         }
