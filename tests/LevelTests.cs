@@ -33,3 +33,40 @@ public class LevelTests : GameTest
         Assert.Equal(3, level_factory.towers.GetChild(2).GetChild(7).childCount);
     }
 }
+
+public class LevelWaveTests : GameTest
+{
+    const float Dt = 1f / 30f;
+
+    static Scenes.Level Started(int id)
+    {
+        PrefManager.SetPref(PrefManager.UnlockLevel, id);
+        PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
+        PrefManager.SetPref(PrefManager.AdviceGameStartGame, 1);
+        Scenes.Level level = Scenes.LoadLevel(id);
+        level.Game.startLines();
+        return level;
+    }
+
+    [Fact]
+    public void LinesSpawnFollowTheRoadPayOnAKillAndCostALifeAtTheEnd()
+    {
+        Started(0);
+        Assert.True(Host.FramesUntil(() => tank_controller.currentTanks.Count > 0, 100, Dt));
+        Transform first = tank_controller.currentTanks[0];
+        Assert.Equal(-400f, first.position.x, 0);
+        Host.Frames(30, Dt);
+        Assert.True(first.position.x > -400f + 40f);
+
+        first.GetComponent<enemies_controller>().SetDamage(1000f);
+        Assert.False(first.gameObject.activeSelf);
+        Assert.Equal(255, interface_controller.money);
+        Assert.Equal(1, level_loader.enemiesDeathCount);
+
+        Assert.True(Host.FramesUntil(() => interface_controller.wave == 2, 1500, Dt));
+        Assert.Equal(17, interface_controller.life);
+        Assert.Equal("2/3", GameObject.Find("Interface Camera/Canvas/Panel_up/Stats_bg/Wave/Num").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal(119f, level_loader.CURRENTPERCENT, 3);
+        Assert.Empty(Host.Errors);
+    }
+}
