@@ -70,3 +70,62 @@ public class LevelWaveTests : GameTest
         Assert.Empty(Host.Errors);
     }
 }
+
+public class LevelEndTests : GameTest
+{
+    const float Dt = 1f / 30f;
+
+    static Scenes.Level Started(int id)
+    {
+        PrefManager.SetPref(PrefManager.UnlockLevel, id);
+        PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
+        PrefManager.SetPref(PrefManager.AdviceGameStartGame, 1);
+        Scenes.Level level = Scenes.LoadLevel(id);
+        level.Game.startLines();
+        return level;
+    }
+
+    // every enemy on the field is killed as soon as it appears, until cond holds
+    static bool KillUntil(System.Func<bool> cond, int frames = 3000)
+    {
+        return Host.FramesUntil(() =>
+        {
+            foreach (Transform t in tank_controller.currentTanks.Concat(plane_controller.currentPlanes).Concat(ship_controller.currentShips).ToArray())
+                t.GetComponent<enemies_controller>().SetDamage(1e6f);
+            return cond();
+        }, frames, Dt);
+    }
+
+    [Fact]
+    public void WinOpensWhenTheLastLineIsKilledAndRecordsTheLevel()
+    {
+        UnityEngine.Advertisements.Advertisement.Initialize("test");
+        GPSManager.ISAUTHENTICATE = true;
+        UnityEngine.Social.ReportedScores.Clear();
+        Scenes.Level level = Started(2);
+        PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 2);
+        interface_controller.setMoney(interface_controller.money - 100);
+
+        Assert.True(KillUntil(() => WinGameMenu.IsShow));
+        Assert.Equal(3, interface_controller.wave);
+        Assert.Equal(15, level_loader.enemiesDeathCount);
+        Assert.Equal(20, interface_controller.life);
+        Assert.Equal(2, PrefManager.GetIntPref(PrefManager.UnlockLevel));
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.ExpirienceLevel));
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.IsGoldLevel, 2));
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.UnlockLevelUnreal, 2));
+        Assert.Equal(20, PrefManager.GetIntPref(PrefManager.EndLiveLevel, 2));
+        // 290 + the lines' prices 81, spent 100: 1^2 * 3.71 * 4 * 10000
+        Assert.Equal(148400, PrefManager.GetIntPref(PrefManager.LevelScore, 2));
+        // 0.75 * 140 / sqrt(0.8) + 35.5 = 152, less the 30% that an ad would add
+        Assert.Equal(117, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.Contains(("CgkIx6KFouoHEAIQEQ", 148400L), UnityEngine.Social.ReportedScores);
+        Assert.Contains("CgkIx6KFouoHEAIQAQ", GooglePlayGames.PlayGamesPlatform.UnlockedAchievements);
+        Assert.False(PrefManager.HasPref(PrefManager.IsShowRate));
+        Assert.False(PrefManager.HasPref(PrefManager.AutoSaveIdLevel));
+        Assert.Empty(Host.Errors);
+
+        level.Win.CallChooseMenu();
+        Assert.Equal(SceneSwitcher.chooseSceneName, RunUntilSceneChanges());
+    }
+}

@@ -109,7 +109,7 @@ public class level_loader : MonoBehaviour {
             Advertisement.Initialize("YOUR_GAME_ID");
     }
     
-    private void DeleteAutoSave()
+    public static void DeleteAutoSave()
     {
         PlayerPrefs.DeleteKey(PrefManager.AutoSaveIdLevel);
         PlayerPrefs.DeleteKey(PrefManager.AutoSaveStageDifficult);

@@ -32,6 +32,7 @@ public class WinGameMenu : MonoBehaviour {
         gameObject.SetActive(true);
         IsShow = true;
         CountProgress();
+        level_loader.DeleteAutoSave();
         GPSManager.ReportScores();
         GPSManager.UnlockAchivements();
         GPSManager.ReportAllScores();
