@@ -75,7 +75,7 @@ public class LevelEndTests : GameTest
 {
     const float Dt = 1f / 30f;
 
-    static Scenes.Level Started(int id)
+    public static Scenes.Level Started(int id)
     {
         PrefManager.SetPref(PrefManager.UnlockLevel, id);
         PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
@@ -127,5 +127,103 @@ public class LevelEndTests : GameTest
 
         level.Win.CallChooseMenu();
         Assert.Equal(SceneSwitcher.chooseSceneName, RunUntilSceneChanges());
+    }
+}
+
+public class LevelLoseTests : GameTest
+{
+    [Fact]
+    public void LoseOpensAtNoLivesAndRestartDeletesTheAutosave()
+    {
+        Scenes.Level level = LevelEndTests.Started(0);
+        interface_controller.life = 2;
+        PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 0);
+        PrefManager.SetPref(PrefManager.AutoSaveTowerNum, 1);
+
+        Assert.True(Host.FramesUntil(() => LoseGameMenu.IsShow, 1500, 1f / 30f));
+        Assert.Equal(0, interface_controller.life);
+        Assert.False(GameParametrs.ISPLAY);
+        Assert.False(level.Win.gameObject.activeSelf);
+
+        level.Lose.Restart();
+        Assert.False(PrefManager.HasPref(PrefManager.AutoSaveIdLevel));
+        Assert.False(PrefManager.HasPref(PrefManager.AutoSaveTowerNum));
+        Assert.Equal(SceneSwitcher.preloadSceneName, RunUntilSceneChanges());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void LoseExitGoesToTheLevelChoice()
+    {
+        Scenes.Level level = LevelEndTests.Started(0);
+        level.Lose.gameObject.SetActive(true);
+        level.Lose.ExitGame();
+        Assert.Equal(SceneSwitcher.chooseSceneName, RunUntilSceneChanges());
+    }
+}
+
+public class PreLoadTests : GameTest
+{
+    // loads the pre-load scene for level 3 and runs it until the level is active; the loading texts shown on the way
+    PreLoadSceneController preload;
+
+    public PreLoadTests()
+    {
+        Host.SceneLoaded += scene => { if (scene == SceneSwitcher.preloadSceneName) preload = Scenes.PreLoadScene(); };
+    }
+
+    System.Collections.Generic.List<string> Preload()
+    {
+        PreLoadSceneController.idLevel = 3;
+        Host.LoadScene(SceneSwitcher.preloadSceneName);
+        var texts = new System.Collections.Generic.List<string>();
+        Host.FramesUntil(() => { if (preload) texts.Add(preload.text.text); return Host.ActiveScene == "3_level"; }, 300);
+        return texts;
+    }
+
+    [Fact]
+    public void EveryOtherLoadShowsAnAdThenLoadsTheLevelWithItsProgress()
+    {
+        UnityEngine.Advertisements.Advertisement.Initialize("test");
+        UnityEngine.Advertisements.Advertisement.Shown.Clear();
+        PreLoadSceneController.isNeedShowPromo = false;
+        PrefManager.SetPref(PrefManager.UnlockLevel, 3);
+
+        var texts = Preload();
+        Assert.Equal(new[] { "0%", "100%" }, texts.Where(t => t != "").Distinct());
+        Assert.Empty(UnityEngine.Advertisements.Advertisement.Shown);
+        Preload();
+        Assert.Equal(new[] { "video" }, UnityEngine.Advertisements.Advertisement.Shown);
+        Preload();
+        Assert.Single(UnityEngine.Advertisements.Advertisement.Shown);
+        PrefManager.SetPref(PrefManager.SpecialOffer, 1);
+        Preload();
+        Preload();
+        Assert.Single(UnityEngine.Advertisements.Advertisement.Shown);
+        Assert.Equal("3_level", Host.ActiveScene);
+    }
+
+    [Fact]
+    public void NoAdBeforeTheSecondLevelIsUnlocked()
+    {
+        UnityEngine.Advertisements.Advertisement.Initialize("test");
+        UnityEngine.Advertisements.Advertisement.Shown.Clear();
+        PreLoadSceneController.isNeedShowPromo = true;
+        PrefManager.SetPref(PrefManager.UnlockLevel, 1);
+        Preload();
+        Assert.Empty(UnityEngine.Advertisements.Advertisement.Shown);
+    }
+
+    [Fact]
+    public void EachLoadShowsTheNextLoadingTip()
+    {
+        PrefManager.SetPref(PrefManager.CurAdvice, 1);
+        Scenes.PreLoadScene();
+        Transform tips = GameObject.Find("Advice").transform;
+        GameObject[] images = { tips.Find("image_0").gameObject, tips.Find("image_1").gameObject, tips.Find("image_2").gameObject };
+        Host.Frame();
+        Assert.Equal(2, PrefManager.GetIntPref(PrefManager.CurAdvice));
+        Assert.True(images[2].activeSelf && tips.Find("text_2").gameObject.activeSelf);
+        Assert.False(images[0] || images[1]);
     }
 }

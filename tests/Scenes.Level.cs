@@ -25,10 +25,14 @@ public static partial class Scenes
     }
 
     // loads "<id>_level" as the pre-load scene does and builds it when it becomes active; the level starts on the next frame
+    static Action<string> s_LevelLoaded;
+
     public static Level LoadLevel(int id)
     {
         Level level = null;
-        Host.SceneLoaded += scene => { if (scene == id + SceneSwitcher.levelSceneName) level = LevelScene(id); };
+        Host.SceneLoaded -= s_LevelLoaded;
+        s_LevelLoaded = scene => { if (scene == id + SceneSwitcher.levelSceneName) level = LevelScene(id); };
+        Host.SceneLoaded += s_LevelLoaded;
         PreLoadSceneController.idLevel = id;
         Host.LoadScene(id + SceneSwitcher.levelSceneName);
         Host.Frame();
@@ -163,6 +167,26 @@ public static partial class Scenes
         l.Camera.ortoCurrent = 400f;
         l.Camera.ortoSizeMin = 200f;
         return l;
+    }
+
+    // pre_load_game: the loading bar and text, and three loading tips
+    public static PreLoadSceneController PreLoadScene()
+    {
+        PreLoadSceneController preload = Obj("PreLoad", null).AddComponent<PreLoadSceneController>();
+        preload.text = Obj("text", preload.transform).AddComponent<TextMeshProUGUI>();
+        preload.fillImage = Obj("fill", preload.transform).AddComponent<Image>();
+        preload.fade = Fade();
+        AdviceManager advice = Obj("Advice", null).AddComponent<AdviceManager>();
+        advice.adviceImage = new List<GameObject>();
+        advice.adviceText = new List<GameObject>();
+        for (int i = 0; i < 3; i++)
+        {
+            advice.adviceImage.Add(Obj("image_" + i, advice.transform));
+            advice.adviceText.Add(Obj("text_" + i, advice.transform));
+            advice.adviceImage[i].SetActive(false);
+            advice.adviceText[i].SetActive(false);
+        }
+        return preload;
     }
 
     static GameObject Obj(string name, Transform parent, params Type[] components)

@@ -7,6 +7,8 @@ namespace UnityEngine.Advertisements
     {
         // Not Unity API, for tests: the result that Show reports for an initialised SDK.
         public static ShowResult TestShowResult = ShowResult.Finished;
+        // Not Unity API, for tests: the placements of the ads shown, in order.
+        public static readonly System.Collections.Generic.List<string> Shown = new System.Collections.Generic.List<string>();
 
         public static bool isInitialized { get; private set; }
 
@@ -29,6 +31,7 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, ShowOptions showOptions)
         {
             ShowResult result = isInitialized ? TestShowResult : ShowResult.Failed;
+            if (isInitialized) Shown.Add(placementId);
             if (showOptions != null && showOptions.resultCallback != null)
             {
                 showOptions.resultCallback(result);
