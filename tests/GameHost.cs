@@ -23,6 +23,7 @@ public abstract class GameTest : IDisposable
         Localization.lanMan = null;
         text_scr.lanMan = null;
         GPSManager.ISAUTHENTICATE = false;
+        interface_controller.moneyText = interface_controller.lifeText = interface_controller.waveText = null;
     }
 
     public virtual void Dispose()

@@ -1,0 +1,229 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class LevelTests : GameTest
+{
+    static string Stat(string name)
+    {
+        return GameObject.Find("Interface Camera/Canvas/Panel_up/Stats_bg/" + name + "/Num").GetComponent<TextMeshProUGUI>().text;
+    }
+
+    [Fact]
+    public void LoadingALevelSetsLivesMoneyTowerButtonsLinesPoolsAndBoughtBonuses()
+    {
+        PrefManager.SetPref(PrefManager.BonusSkillDamage, 10);
+        PrefManager.SetPref(PrefManager.TowerDamageBonus, 1, 20);
+        PrefManager.SetPref(PrefManager.timeToBonusDamageActive, 1);
+        Scenes.Level level = Scenes.LoadLevel(2);
+
+        Assert.Empty(Host.Errors);
+        Assert.Equal("20", Stat("Life"));
+        Assert.Equal("290", Stat("Money"));
+        Assert.Equal("1/3", Stat("Wave"));
+        Assert.Equal(new[] { "100", "150", "120", "" }, level.Loader.towers.Take(4).Select(b => b.priceText.GetComponent<TextMeshProUGUI>().text));
+        Assert.Equal(11f, level_loader.towerParametrs[0][0].damage, 3);
+        Assert.Equal(39f, level_loader.towerParametrs[1][0].damage, 3);
+        Assert.Equal(4, level_loader.enemyLines.Count);
+        Assert.Equal(45f, level_loader.enemyLines[0].lives, 3);
+        Assert.Equal(120f, level_loader.CURRENTPERCENT);
+        Assert.Equal(new[] { 4, 4, 5, 0 }, Enumerable.Range(0, 4).Select(i => level_factory.tanks.GetChild(i).childCount));
+        Assert.Equal(2, level_factory.planes.GetChild(0).childCount);
+        Assert.Equal(3, level_factory.towers.GetChild(2).GetChild(7).childCount);
+    }
+}
+
+public class LevelWaveTests : GameTest
+{
+    const float Dt = 1f / 30f;
+
+    static Scenes.Level Started(int id)
+    {
+        PrefManager.SetPref(PrefManager.UnlockLevel, id);
+        PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
+        PrefManager.SetPref(PrefManager.AdviceGameStartGame, 1);
+        Scenes.Level level = Scenes.LoadLevel(id);
+        level.Game.startLines();
+        return level;
+    }
+
+    [Fact]
+    public void LinesSpawnFollowTheRoadPayOnAKillAndCostALifeAtTheEnd()
+    {
+        Started(0);
+        Assert.True(Host.FramesUntil(() => tank_controller.currentTanks.Count > 0, 100, Dt));
+        Transform first = tank_controller.currentTanks[0];
+        Assert.Equal(-400f, first.position.x, 0);
+        Host.Frames(30, Dt);
+        Assert.True(first.position.x > -400f + 40f);
+
+        first.GetComponent<enemies_controller>().SetDamage(1000f);
+        Assert.False(first.gameObject.activeSelf);
+        Assert.Equal(255, interface_controller.money);
+        Assert.Equal(1, level_loader.enemiesDeathCount);
+
+        Assert.True(Host.FramesUntil(() => interface_controller.wave == 2, 1500, Dt));
+        Assert.Equal(17, interface_controller.life);
+        Assert.Equal("2/3", GameObject.Find("Interface Camera/Canvas/Panel_up/Stats_bg/Wave/Num").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal(119f, level_loader.CURRENTPERCENT, 3);
+        Assert.Empty(Host.Errors);
+    }
+}
+
+public class LevelEndTests : GameTest
+{
+    const float Dt = 1f / 30f;
+
+    public static Scenes.Level Started(int id)
+    {
+        PrefManager.SetPref(PrefManager.UnlockLevel, id);
+        PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
+        PrefManager.SetPref(PrefManager.AdviceGameStartGame, 1);
+        Scenes.Level level = Scenes.LoadLevel(id);
+        level.Game.startLines();
+        return level;
+    }
+
+    // every enemy on the field is killed as soon as it appears, until cond holds
+    static bool KillUntil(System.Func<bool> cond, int frames = 3000)
+    {
+        return Host.FramesUntil(() =>
+        {
+            foreach (Transform t in tank_controller.currentTanks.Concat(plane_controller.currentPlanes).Concat(ship_controller.currentShips).ToArray())
+                t.GetComponent<enemies_controller>().SetDamage(1e6f);
+            return cond();
+        }, frames, Dt);
+    }
+
+    [Fact]
+    public void WinOpensWhenTheLastLineIsKilledAndRecordsTheLevel()
+    {
+        UnityEngine.Advertisements.Advertisement.Initialize("test");
+        GPSManager.ISAUTHENTICATE = true;
+        UnityEngine.Social.ReportedScores.Clear();
+        Scenes.Level level = Started(2);
+        PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 2);
+        interface_controller.setMoney(interface_controller.money - 100);
+
+        Assert.True(KillUntil(() => WinGameMenu.IsShow));
+        Assert.Equal(3, interface_controller.wave);
+        Assert.Equal(15, level_loader.enemiesDeathCount);
+        Assert.Equal(20, interface_controller.life);
+        Assert.Equal(2, PrefManager.GetIntPref(PrefManager.UnlockLevel));
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.ExpirienceLevel));
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.IsGoldLevel, 2));
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.UnlockLevelUnreal, 2));
+        Assert.Equal(20, PrefManager.GetIntPref(PrefManager.EndLiveLevel, 2));
+        // 290 + the lines' prices 81, spent 100: 1^2 * 3.71 * 4 * 10000
+        Assert.Equal(148400, PrefManager.GetIntPref(PrefManager.LevelScore, 2));
+        // 0.75 * 140 / sqrt(0.8) + 35.5 = 152, less the 30% that an ad would add
+        Assert.Equal(117, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.Contains(("CgkIx6KFouoHEAIQEQ", 148400L), UnityEngine.Social.ReportedScores);
+        Assert.Contains("CgkIx6KFouoHEAIQAQ", GooglePlayGames.PlayGamesPlatform.UnlockedAchievements);
+        Assert.False(PrefManager.HasPref(PrefManager.IsShowRate));
+        Assert.False(PrefManager.HasPref(PrefManager.AutoSaveIdLevel));
+        Assert.Empty(Host.Errors);
+
+        level.Win.CallChooseMenu();
+        Assert.Equal(SceneSwitcher.chooseSceneName, RunUntilSceneChanges());
+    }
+}
+
+public class LevelLoseTests : GameTest
+{
+    [Fact]
+    public void LoseOpensAtNoLivesAndRestartDeletesTheAutosave()
+    {
+        Scenes.Level level = LevelEndTests.Started(0);
+        interface_controller.life = 2;
+        PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 0);
+        PrefManager.SetPref(PrefManager.AutoSaveTowerNum, 1);
+
+        Assert.True(Host.FramesUntil(() => LoseGameMenu.IsShow, 1500, 1f / 30f));
+        Assert.Equal(0, interface_controller.life);
+        Assert.False(GameParametrs.ISPLAY);
+        Assert.False(level.Win.gameObject.activeSelf);
+
+        level.Lose.Restart();
+        Assert.False(PrefManager.HasPref(PrefManager.AutoSaveIdLevel));
+        Assert.False(PrefManager.HasPref(PrefManager.AutoSaveTowerNum));
+        Assert.Equal(SceneSwitcher.preloadSceneName, RunUntilSceneChanges());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void LoseExitGoesToTheLevelChoice()
+    {
+        Scenes.Level level = LevelEndTests.Started(0);
+        level.Lose.gameObject.SetActive(true);
+        level.Lose.ExitGame();
+        Assert.Equal(SceneSwitcher.chooseSceneName, RunUntilSceneChanges());
+    }
+}
+
+public class PreLoadTests : GameTest
+{
+    // loads the pre-load scene for level 3 and runs it until the level is active; the loading texts shown on the way
+    PreLoadSceneController preload;
+
+    public PreLoadTests()
+    {
+        Host.SceneLoaded += scene => { if (scene == SceneSwitcher.preloadSceneName) preload = Scenes.PreLoadScene(); };
+    }
+
+    System.Collections.Generic.List<string> Preload()
+    {
+        PreLoadSceneController.idLevel = 3;
+        Host.LoadScene(SceneSwitcher.preloadSceneName);
+        var texts = new System.Collections.Generic.List<string>();
+        Host.FramesUntil(() => { if (preload) texts.Add(preload.text.text); return Host.ActiveScene == "3_level"; }, 300);
+        return texts;
+    }
+
+    [Fact]
+    public void EveryOtherLoadShowsAnAdThenLoadsTheLevelWithItsProgress()
+    {
+        UnityEngine.Advertisements.Advertisement.Initialize("test");
+        UnityEngine.Advertisements.Advertisement.Shown.Clear();
+        PreLoadSceneController.isNeedShowPromo = false;
+        PrefManager.SetPref(PrefManager.UnlockLevel, 3);
+
+        var texts = Preload();
+        Assert.Equal(new[] { "0%", "100%" }, texts.Where(t => t != "").Distinct());
+        Assert.Empty(UnityEngine.Advertisements.Advertisement.Shown);
+        Preload();
+        Assert.Equal(new[] { "video" }, UnityEngine.Advertisements.Advertisement.Shown);
+        Preload();
+        Assert.Single(UnityEngine.Advertisements.Advertisement.Shown);
+        PrefManager.SetPref(PrefManager.SpecialOffer, 1);
+        Preload();
+        Preload();
+        Assert.Single(UnityEngine.Advertisements.Advertisement.Shown);
+        Assert.Equal("3_level", Host.ActiveScene);
+    }
+
+    [Fact]
+    public void NoAdBeforeTheSecondLevelIsUnlocked()
+    {
+        UnityEngine.Advertisements.Advertisement.Initialize("test");
+        UnityEngine.Advertisements.Advertisement.Shown.Clear();
+        PreLoadSceneController.isNeedShowPromo = true;
+        PrefManager.SetPref(PrefManager.UnlockLevel, 1);
+        Preload();
+        Assert.Empty(UnityEngine.Advertisements.Advertisement.Shown);
+    }
+
+    [Fact]
+    public void EachLoadShowsTheNextLoadingTip()
+    {
+        PrefManager.SetPref(PrefManager.CurAdvice, 1);
+        Scenes.PreLoadScene();
+        Transform tips = GameObject.Find("Advice").transform;
+        GameObject[] images = { tips.Find("image_0").gameObject, tips.Find("image_1").gameObject, tips.Find("image_2").gameObject };
+        Host.Frame();
+        Assert.Equal(2, PrefManager.GetIntPref(PrefManager.CurAdvice));
+        Assert.True(images[2].activeSelf && tips.Find("text_2").gameObject.activeSelf);
+        Assert.False(images[0] || images[1]);
+    }
+}
