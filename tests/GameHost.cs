@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
         GameParametrs.ISPLAY = true;
         GameParametrs.DIFFICULT = 0;
         interface_controller.moneyText = interface_controller.lifeText = interface_controller.waveText = null;
+        typeof(fps_Controller).GetField("activeUntil", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
     }
 
     public virtual void Dispose()

@@ -227,3 +227,97 @@ public class PreLoadTests : GameTest
         Assert.False(images[0] || images[1]);
     }
 }
+
+public class LevelControlTests : GameTest
+{
+    [Fact]
+    public void PauseStopsTheEnemiesAndSpeedDoublesTime()
+    {
+        Scenes.Level level = LevelEndTests.Started(0);
+        Assert.True(Host.FramesUntil(() => tank_controller.currentTanks.Count > 0, 100, 1f / 30f));
+        Transform tank = tank_controller.currentTanks[0];
+
+        level.Game.pauseGame();
+        Vector3 at = tank.position;
+        Host.Frames(10, 1f / 30f);
+        Assert.Equal(at, tank.position);
+        Assert.True(level.Game.play.activeSelf);
+        level.Game.playGame();
+        Host.Frames(10, 1f / 30f);
+        Assert.NotEqual(at, tank.position);
+        Assert.False(level.Game.play.activeSelf);
+
+        level.Game.acselGame();
+        Assert.Equal(2f, Time.timeScale);
+        Assert.True(level.Game.acceleration_on.activeSelf);
+        level.Game.acselGame();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void MenuOpensOnEscapePausesAndResumesAndMutesSound()
+    {
+        Scenes.Level level = LevelEndTests.Started(0);
+        GameObject music = new GameObject("Sound Track", typeof(AudioSource));
+        Host.KeyDown(KeyCode.Escape);
+        Host.Frame();
+        Host.KeyUp(KeyCode.Escape);
+        Assert.True(level.GameMenu.gameObject.activeSelf);
+        Assert.False(GameParametrs.ISPLAY);
+
+        level.GameMenu.muteMusic();
+        level.GameMenu.muteEffect();
+        Assert.False(GameParametrs.ISSOUND || GameParametrs.ISEFFECT);
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.SoundMusic));
+        Assert.False(music.GetComponent<AudioSource>().enabled);
+        Assert.True(level.GameMenu.soundOff.activeSelf && level.GameMenu.effectOff.activeSelf);
+        level.GameMenu.muteMusic();
+        Assert.True(GameParametrs.ISSOUND && music.GetComponent<AudioSource>().enabled);
+
+        level.GameMenu.resumeGame();
+        Assert.True(GameParametrs.ISPLAY);
+        level.Game.callMenu();
+        Assert.True(game_menu_interface.isShow);
+        level.GameMenu.restartGame();
+        Assert.Equal(SceneSwitcher.magazineSceneName, RunUntilSceneChanges());
+    }
+
+    [Fact]
+    public void MenuExitGoesToTheLevelChoice()
+    {
+        Scenes.Level level = LevelEndTests.Started(0);
+        level.Game.callMenu();
+        level.GameMenu.exitGame();
+        Assert.Equal(SceneSwitcher.chooseSceneName, RunUntilSceneChanges());
+    }
+
+    [Fact]
+    public void CameraPansAndZoomsWithinTheLevelAndLowersTheFrameRateWhenFramesAreSlow()
+    {
+        Scenes.Level level = LevelEndTests.Started(0);
+        Camera cam = level.Camera.GetComponent<Camera>();
+        Assert.Equal(400f, cam.orthographicSize);
+        Host.Touches(new Touch { position = new Vector2(640, 360), phase = TouchPhase.Began });
+        Host.Frame();
+        Host.Touches(new Touch { position = new Vector2(540, 360), phase = TouchPhase.Moved });
+        Host.Frames(3);
+        Assert.Equal(111f, cam.transform.position.x, 0);
+        Host.Touches(new Touch { position = new Vector2(-2000, 360), phase = TouchPhase.Moved });
+        Host.Frames(60);
+        Assert.Equal(1024f - 400f * 1280f / 720f, cam.transform.position.x, 1);
+
+        Host.Touches(new Touch { position = new Vector2(600, 360), deltaPosition = new Vector2(-50, 0), phase = TouchPhase.Moved },
+                     new Touch { position = new Vector2(700, 360), deltaPosition = new Vector2(50, 0), phase = TouchPhase.Moved });
+        Host.Frames(30);
+        Assert.Equal(200f, cam.orthographicSize);
+        Host.Touches();
+
+        Assert.Equal(55, fps_Controller.GetTargetFPS());
+        Host.Frames(250, 1f / 20f);
+        Assert.Equal(50, fps_Controller.GetTargetFPS());
+        Host.Frames(700, 1f / 120f);
+        Assert.Equal(55, fps_Controller.GetTargetFPS());
+        Assert.Empty(Host.Errors);
+    }
+}
