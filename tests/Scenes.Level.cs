@@ -242,12 +242,31 @@ public static partial class Scenes
         foreach (string mark in new[] { "trail_road", "trail_air", "trail_ship", "trail_0", "trail_1", "trail_2", "multi_trail_road", "multi_trail_air", "multi_trail_ship" })
             Host.RegisterPrefab("prefabs/interface/" + mark, Sprite(mark, null).gameObject);
 
-        GunIcoController2_0 ico = Obj("gun_ico", null, typeof(CircleCollider2D)).AddComponent<GunIcoController2_0>();
-        ico.radiusSr = Sprite("radius", ico.transform);
-        ico.boundSr = Sprite("bound", ico.transform);
-        ico.unRadiusSr = Sprite("unRadius", ico.transform);
-        ico.gun = Sprite("gun", ico.transform).transform;
-        Prefab("prefabs/interface/game/gun_ico_2_0", ico.gameObject);
+        foreach (string name in new[] { "gun_ico_2_0", "aim_air_ico_2_0", "aim_bomb_help_ico_2_0" })
+        {
+            GunIcoController2_0 ico = Obj(name, null, typeof(CircleCollider2D)).AddComponent<GunIcoController2_0>();
+            ico.radiusSr = Sprite("radius", ico.transform);
+            ico.boundSr = Sprite("bound", ico.transform);
+            ico.unRadiusSr = Sprite("unRadius", ico.transform);
+            ico.gun = Sprite("gun", ico.transform).transform;
+            Prefab("prefabs/interface/game/" + name, ico.gameObject);
+        }
+        AimAttackPlanes aimAir = Obj("aim_air", null, typeof(time_life)).AddComponent<AimAttackPlanes>();
+        aimAir.timer = aimAir.GetComponent<time_life>();
+        aimAir.radiusSr = Sprite("radius", aimAir.transform);
+        Prefab("prefabs/attack planes/aim_air", aimAir.gameObject);
+        AimBombHelp aimBomb = Obj("aim_bomb_help", null, typeof(time_life)).AddComponent<AimBombHelp>();
+        aimBomb.timer = aimBomb.GetComponent<time_life>();
+        aimBomb.radiusSr = Sprite("radius", aimBomb.transform);
+        Prefab("prefabs/bomb help/aim_bomb_help", aimBomb.gameObject);
+        for (int i = 0; i < 6; i++)
+        {
+            AttackPlaneController plane = Sprite("attack_plane", null).gameObject.AddComponent<AttackPlaneController>();
+            plane.trail = new List<Transform>();
+            plane.timer = plane.gameObject.AddComponent<time_life>();
+            Prefab("prefabs/attack planes/attack_plane_" + i, plane.gameObject);
+            Prefab("prefabs/bomb help/bomb_help_" + i, Sprite("bomb_help", null).gameObject).AddComponent<BombHelpController>().trail = new List<Transform>();
+        }
         GameObject radius = Obj("radius", null, typeof(Animator));
         Sprite("radius", radius.transform);
         Sprite("unRadius", radius.transform);
