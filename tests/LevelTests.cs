@@ -86,7 +86,7 @@ public class LevelEndTests : GameTest
     }
 
     // every enemy on the field is killed as soon as it appears, until cond holds
-    static bool KillUntil(System.Func<bool> cond, int frames = 3000)
+    public static bool KillUntil(System.Func<bool> cond, int frames = 3000)
     {
         return Host.FramesUntil(() =>
         {
@@ -318,6 +318,41 @@ public class LevelControlTests : GameTest
         Assert.Equal(50, fps_Controller.GetTargetFPS());
         Host.Frames(700, 1f / 120f);
         Assert.Equal(55, fps_Controller.GetTargetFPS());
+        Assert.Empty(Host.Errors);
+    }
+}
+
+public class LevelAutoSaveTests : GameTest
+{
+    [Fact]
+    public void TheFifthWaveSavesTheLevelAndATowerAndLoadingResumesThem()
+    {
+        GameParametrs.DIFFICULT = 1;
+        Scenes.Level level = LevelEndTests.Started(25);
+        gun_parametrs g = level_loader.towerParametrs[0][1];
+        level_factory.createTower(0, 1, Quaternion.Euler(0, 0, 30), new Vector3(100, 200, 0), g.radius, g.damage, g.vFire, g.vBullet, g.price, 2, 1, 0, 50f, g.kShip);
+        interface_controller.life = 15;
+
+        Assert.True(LevelEndTests.KillUntil(() => level.AutoSave.gameObject.activeSelf, 4000));
+        Assert.Equal(5, interface_controller.wave);
+        Assert.Equal(25, PrefManager.GetIntPref(PrefManager.AutoSaveIdLevel));
+        Assert.Equal(7, PrefManager.GetIntPref(PrefManager.AutoSaveNumWaveTotal));
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.AutoSaveTowerNum));
+        int money = interface_controller.money;
+        Assert.Empty(Host.Errors);
+
+        GameParametrs.DIFFICULT = 0;
+        level = Scenes.LoadLevel(25);
+        Assert.Equal(1, GameParametrs.DIFFICULT);
+        Assert.Equal(15, interface_controller.life);
+        Assert.Equal(money, interface_controller.money);
+        Assert.Equal("5/8", GameObject.Find("Interface Camera/Canvas/Panel_up/Stats_bg/Wave/Num").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal(7, level_loader.enemyLines.Count);
+        Assert.Equal(0f, level_loader.enemyLines[0].timeStart);
+        Transform tower = level_factory.towers.GetChild(0).GetChild(1).Cast<Transform>().Single(t => t.gameObject.activeSelf);
+        Assert.Equal(new Vector3(100, 200, 0), tower.position);
+        Assert.Equal(30f, tower.eulerAngles.z, 3);
+        Assert.Equal(2, tower.GetComponent<tower_controller>().GetLevelXpCurrentStar());
         Assert.Empty(Host.Errors);
     }
 }

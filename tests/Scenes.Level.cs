@@ -284,7 +284,7 @@ public static partial class Scenes
                 tower_controller tower = Sprite("tower", null).gameObject.AddComponent<tower_controller>();
                 Sprite("sprite", tower.transform);
                 Sprite("bound", tower.transform);
-                tower.towerBase = tower.transform;
+                tower.towerBase = Obj("base", tower.transform).transform;
                 tower.effects = new List<GameObject>();
                 Prefab("prefabs/towers/tower_" + type + "/tower_" + lvl, tower.gameObject);
             }
