@@ -34,20 +34,8 @@ public class LevelTests : GameTest
     }
 }
 
-public class LevelWaveTests : GameTest
+public class LevelWaveTests : LevelTest
 {
-    const float Dt = 1f / 30f;
-
-    static Scenes.Level Started(int id)
-    {
-        PrefManager.SetPref(PrefManager.UnlockLevel, id);
-        PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
-        PrefManager.SetPref(PrefManager.AdviceGameStartGame, 1);
-        Scenes.Level level = Scenes.LoadLevel(id);
-        level.Game.startLines();
-        return level;
-    }
-
     [Fact]
     public void LinesSpawnFollowTheRoadPayOnAKillAndCostALifeAtTheEnd()
     {
@@ -71,22 +59,24 @@ public class LevelWaveTests : GameTest
     }
 }
 
-public class LevelEndTests : GameTest
+// a level started as after the first-play lessons; the enemies killed as they come
+public abstract class LevelTest : GameTest
 {
-    const float Dt = 1f / 30f;
+    protected const float Dt = 1f / 30f;
 
-    public static Scenes.Level Started(int id)
+    protected static Scenes.Level Started(int id)
     {
         PrefManager.SetPref(PrefManager.UnlockLevel, id);
         PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
         PrefManager.SetPref(PrefManager.AdviceGameStartGame, 1);
+        PrefManager.SetPref(PrefManager.AdviceGameTowerSetup, 1);
         Scenes.Level level = Scenes.LoadLevel(id);
         level.Game.startLines();
         return level;
     }
 
     // every enemy on the field is killed as soon as it appears, until cond holds
-    public static bool KillUntil(System.Func<bool> cond, int frames = 3000)
+    protected static bool KillUntil(System.Func<bool> cond, int frames = 3000)
     {
         return Host.FramesUntil(() =>
         {
@@ -96,6 +86,10 @@ public class LevelEndTests : GameTest
         }, frames, Dt);
     }
 
+}
+
+public class LevelEndTests : LevelTest
+{
     [Fact]
     public void WinOpensWhenTheLastLineIsKilledAndRecordsTheLevel()
     {
@@ -130,12 +124,12 @@ public class LevelEndTests : GameTest
     }
 }
 
-public class LevelLoseTests : GameTest
+public class LevelLoseTests : LevelTest
 {
     [Fact]
     public void LoseOpensAtNoLivesAndRestartDeletesTheAutosave()
     {
-        Scenes.Level level = LevelEndTests.Started(0);
+        Scenes.Level level = Started(0);
         interface_controller.life = 2;
         PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 0);
         PrefManager.SetPref(PrefManager.AutoSaveTowerNum, 1);
@@ -155,7 +149,7 @@ public class LevelLoseTests : GameTest
     [Fact]
     public void LoseExitGoesToTheLevelChoice()
     {
-        Scenes.Level level = LevelEndTests.Started(0);
+        Scenes.Level level = Started(0);
         level.Lose.gameObject.SetActive(true);
         level.Lose.ExitGame();
         Assert.Equal(SceneSwitcher.chooseSceneName, RunUntilSceneChanges());
@@ -228,12 +222,12 @@ public class PreLoadTests : GameTest
     }
 }
 
-public class LevelControlTests : GameTest
+public class LevelControlTests : LevelTest
 {
     [Fact]
     public void PauseStopsTheEnemiesAndSpeedDoublesTime()
     {
-        Scenes.Level level = LevelEndTests.Started(0);
+        Scenes.Level level = Started(0);
         Assert.True(Host.FramesUntil(() => tank_controller.currentTanks.Count > 0, 100, 1f / 30f));
         Transform tank = tank_controller.currentTanks[0];
 
@@ -258,7 +252,7 @@ public class LevelControlTests : GameTest
     [Fact]
     public void MenuOpensOnEscapePausesAndResumesAndMutesSound()
     {
-        Scenes.Level level = LevelEndTests.Started(0);
+        Scenes.Level level = Started(0);
         GameObject music = new GameObject("Sound Track", typeof(AudioSource));
         Host.KeyDown(KeyCode.Escape);
         Host.Frame();
@@ -286,7 +280,7 @@ public class LevelControlTests : GameTest
     [Fact]
     public void MenuExitGoesToTheLevelChoice()
     {
-        Scenes.Level level = LevelEndTests.Started(0);
+        Scenes.Level level = Started(0);
         level.Game.callMenu();
         level.GameMenu.exitGame();
         Assert.Equal(SceneSwitcher.chooseSceneName, RunUntilSceneChanges());
@@ -295,7 +289,7 @@ public class LevelControlTests : GameTest
     [Fact]
     public void CameraPansAndZoomsWithinTheLevelAndLowersTheFrameRateWhenFramesAreSlow()
     {
-        Scenes.Level level = LevelEndTests.Started(0);
+        Scenes.Level level = Started(0);
         Camera cam = level.Camera.GetComponent<Camera>();
         Assert.Equal(400f, cam.orthographicSize);
         Host.Touches(new Touch { position = new Vector2(640, 360), phase = TouchPhase.Began });
@@ -322,18 +316,18 @@ public class LevelControlTests : GameTest
     }
 }
 
-public class LevelAutoSaveTests : GameTest
+public class LevelAutoSaveTests : LevelTest
 {
     [Fact]
     public void TheFifthWaveSavesTheLevelAndATowerAndLoadingResumesThem()
     {
         GameParametrs.DIFFICULT = 1;
-        Scenes.Level level = LevelEndTests.Started(25);
+        Scenes.Level level = Started(25);
         gun_parametrs g = level_loader.towerParametrs[0][1];
         level_factory.createTower(0, 1, Quaternion.Euler(0, 0, 30), new Vector3(100, 200, 0), g.radius, g.damage, g.vFire, g.vBullet, g.price, 2, 1, 0, 50f, g.kShip);
         interface_controller.life = 15;
 
-        Assert.True(LevelEndTests.KillUntil(() => level.AutoSave.gameObject.activeSelf, 4000));
+        Assert.True(KillUntil(() => level.AutoSave.gameObject.activeSelf, 4000));
         Assert.Equal(5, interface_controller.wave);
         Assert.Equal(25, PrefManager.GetIntPref(PrefManager.AutoSaveIdLevel));
         Assert.Equal(7, PrefManager.GetIntPref(PrefManager.AutoSaveNumWaveTotal));
@@ -353,6 +347,41 @@ public class LevelAutoSaveTests : GameTest
         Assert.Equal(new Vector3(100, 200, 0), tower.position);
         Assert.Equal(30f, tower.eulerAngles.z, 3);
         Assert.Equal(2, tower.GetComponent<tower_controller>().GetLevelXpCurrentStar());
+        Assert.Empty(Host.Errors);
+    }
+}
+
+public class LevelLessonTests : GameTest
+{
+    [Fact]
+    public void OnTheFirstPlayTheLinesWaitForATowerSetUpAndUpgraded()
+    {
+        Scenes.Level level = Scenes.LoadLevel(0);
+        GameObject hand = GameObject.Find("Tower_Button_0/Hand");
+        level.Game.startLines();
+        Host.Frames(10);
+        Assert.False(level.Road.isCreate || level.Lesson.activeSelf);
+        Assert.True(hand.activeSelf);
+
+        PrefManager.SetPref(PrefManager.AdviceGameTowerSetup, 1);
+        Host.Frames(10);
+        Assert.False(hand.activeSelf);
+        Assert.True(GameObject.Find("Hand_update").activeSelf);
+
+        PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
+        level.Game.startLines();
+        Assert.True(level.Lesson.activeSelf);
+        Assert.False(level.Road.isCreate);
+        level.Lesson.GetComponent<TempLesson>().Move();
+        Host.Frames(10);
+        Assert.True(level.Lesson.transform.position.x > 0f);
+
+        gun_parametrs g = level_loader.towerParametrs[0][0];
+        level_factory.createTower(0, 0, Quaternion.identity, Vector3.zero, g.radius, g.damage, g.vFire, g.vBullet, g.price, 0, 0, 0, 0f, g.kShip);
+        level.Game.startLines();
+        Assert.False(level.Lesson.activeSelf);
+        Assert.True(level.Road.isCreate);
+        Assert.True(PrefManager.HasPref(PrefManager.AdviceGameStartGame));
         Assert.Empty(Host.Errors);
     }
 }

@@ -141,8 +141,19 @@ public static partial class Scenes
         autosave.SetActive(false);
         l.AutoSave = autosave.AddComponent<SaveSemiStageProgress>();
         l.AutoSave.bonusMenu = l.BonusMenu;
-        l.Lesson = Obj("Lesson", canvas.transform);
+        l.Lesson = Obj("Lesson", canvas.transform, typeof(RectTransform));
         l.Lesson.SetActive(false);
+        TempLesson lesson = l.Lesson.AddComponent<TempLesson>();
+        lesson.goal = Obj("goal", canvas.transform).transform;
+        lesson.goal.position = new Vector3(100f, 0f, 0f);
+        lesson.speed = 100f;
+        HandAdviceController hand = Obj("Hand", loader.towers[0].transform).AddComponent<HandAdviceController>();
+        hand.adviceName = AdviceName.AdviceGameTowerSetup;
+        HandAdviceController handUpdate = Obj("Hand_update", canvas.transform).AddComponent<HandAdviceController>();
+        handUpdate.adviceName = AdviceName.AdviceGameTowerUpdate;
+        handUpdate.gameObject.SetActive(false);
+        hand.nextAdvice = new List<GameObject> { handUpdate.gameObject };
+        hand.disableObject = hand.disableObjectUndoShow = handUpdate.nextAdvice = handUpdate.disableObject = handUpdate.disableObjectUndoShow = new List<GameObject>();
 
         l.Road = road.AddComponent<road_controller>();
         trail_make make = road.AddComponent<trail_make>();
