@@ -37,6 +37,23 @@ public class LevelTests : GameTest
 public class LevelWaveTests : LevelTest
 {
     [Fact]
+    public void TheDifficultySetsTheEnemiesPercentAndDamageCountsAgainstIt()
+    {
+        foreach (var (difficult, percent) in new[] { (0, 120f), (1, 110f), (2, 100f), (-1, 150f) })
+        {
+            GameParametrs.DIFFICULT = difficult;
+            Started(0);
+            Assert.Equal(percent, level_loader.CURRENTPERCENT);
+        }
+        // the fourth start of the last unlocked level in a row: its enemies have 3% fewer lives
+        Assert.Equal(29.1f, level_loader.enemyLines[0].lives, 3);
+        Assert.True(Host.FramesUntil(() => tank_controller.currentTanks.Count > 0, 100, Dt));
+        enemies_controller tank = tank_controller.currentTanks[0].GetComponent<enemies_controller>();
+        Assert.True(tank.SetDamage(43.5f));
+        Assert.False(tank.SetDamage(0.3f));
+    }
+
+    [Fact]
     public void LinesSpawnFollowTheRoadPayOnAKillAndCostALifeAtTheEnd()
     {
         Started(0);
