@@ -67,6 +67,10 @@ public class LevelWaveTests : LevelTest
         Assert.False(first.gameObject.activeSelf);
         Assert.Equal(255, interface_controller.money);
         Assert.Equal(1, level_loader.enemiesDeathCount);
+        GameObject bang = level_factory.bangs.Cast<Transform>().SelectMany(t => t.Cast<Transform>()).Single(b => b.gameObject.activeSelf).gameObject;
+        Assert.Equal(first.position.x, bang.transform.position.x);
+        Host.Frames(31, Dt);
+        Assert.False(bang.activeSelf);
 
         Assert.True(Host.FramesUntil(() => interface_controller.wave == 2, 1500, Dt));
         Assert.Equal(17, interface_controller.life);

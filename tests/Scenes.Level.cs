@@ -249,7 +249,7 @@ public static partial class Scenes
         foreach (string kind in new[] { "tanks/tank_", "planes/plane_", "ships/ship_" })
             for (int i = 0; i < 20; i++) Prefab("prefabs/" + kind + i, Enemy(kind));
         for (int i = 0; i < 10; i++) Prefab("prefabs/trails/trail_" + i, Sprite("trail", null).gameObject).AddComponent<trail_life>().timeLife = 1f;
-        for (int i = 0; i < 12; i++) Prefab("prefabs/bangs/bang_" + i, Sprite("bang", null).gameObject).AddComponent<BangController>().gameObject.AddComponent<Animator>();
+        for (int i = 0; i < 12; i++) Prefab("prefabs/bangs/bang_" + i, Sprite("bang", null).gameObject).AddComponent<BangController>().gameObject.AddComponent<Animator>().gameObject.AddComponent<time_life>().timeLife = 1f;
         foreach (string mark in new[] { "trail_road", "trail_air", "trail_ship", "trail_0", "trail_1", "trail_2", "multi_trail_road", "multi_trail_air", "multi_trail_ship" })
             Host.RegisterPrefab("prefabs/interface/" + mark, Sprite(mark, null).gameObject);
 
