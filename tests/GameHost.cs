@@ -24,6 +24,7 @@ public abstract class GameTest : IDisposable
         text_scr.lanMan = null;
         GPSManager.ISAUTHENTICATE = false;
         interface_controller.moneyText = interface_controller.lifeText = interface_controller.waveText = null;
+        typeof(fps_Controller).GetField("activeUntil", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
     }
 
     public virtual void Dispose()

@@ -34,18 +34,23 @@ public class LevelTests : GameTest
     }
 }
 
-public class LevelWaveTests : GameTest
+public class LevelWaveTests : LevelTest
 {
-    const float Dt = 1f / 30f;
-
-    static Scenes.Level Started(int id)
+    [Fact]
+    public void TheDifficultySetsTheEnemiesPercentAndDamageCountsAgainstIt()
     {
-        PrefManager.SetPref(PrefManager.UnlockLevel, id);
-        PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
-        PrefManager.SetPref(PrefManager.AdviceGameStartGame, 1);
-        Scenes.Level level = Scenes.LoadLevel(id);
-        level.Game.startLines();
-        return level;
+        foreach (var (difficult, percent) in new[] { (0, 120f), (1, 110f), (2, 100f), (-1, 150f) })
+        {
+            GameParametrs.DIFFICULT = difficult;
+            Started(0);
+            Assert.Equal(percent, level_loader.CURRENTPERCENT);
+        }
+        // the fourth start of the last unlocked level in a row: its enemies have 3% fewer lives
+        Assert.Equal(29.1f, level_loader.enemyLines[0].lives, 3);
+        Assert.True(Host.FramesUntil(() => tank_controller.currentTanks.Count > 0, 100, Dt));
+        enemies_controller tank = tank_controller.currentTanks[0].GetComponent<enemies_controller>();
+        Assert.True(tank.SetDamage(43.5f));
+        Assert.False(tank.SetDamage(0.3f));
     }
 
     [Fact]
@@ -62,6 +67,10 @@ public class LevelWaveTests : GameTest
         Assert.False(first.gameObject.activeSelf);
         Assert.Equal(255, interface_controller.money);
         Assert.Equal(1, level_loader.enemiesDeathCount);
+        GameObject bang = level_factory.bangs.Cast<Transform>().SelectMany(t => t.Cast<Transform>()).Single(b => b.gameObject.activeSelf).gameObject;
+        Assert.Equal(first.position.x, bang.transform.position.x);
+        Host.Frames(31, Dt);
+        Assert.False(bang.activeSelf);
 
         Assert.True(Host.FramesUntil(() => interface_controller.wave == 2, 1500, Dt));
         Assert.Equal(17, interface_controller.life);
@@ -71,22 +80,24 @@ public class LevelWaveTests : GameTest
     }
 }
 
-public class LevelEndTests : GameTest
+// a level started as after the first-play lessons; the enemies killed as they come
+public abstract class LevelTest : GameTest
 {
-    const float Dt = 1f / 30f;
+    protected const float Dt = 1f / 30f;
 
-    public static Scenes.Level Started(int id)
+    protected static Scenes.Level Started(int id)
     {
         PrefManager.SetPref(PrefManager.UnlockLevel, id);
         PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
         PrefManager.SetPref(PrefManager.AdviceGameStartGame, 1);
+        PrefManager.SetPref(PrefManager.AdviceGameTowerSetup, 1);
         Scenes.Level level = Scenes.LoadLevel(id);
         level.Game.startLines();
         return level;
     }
 
     // every enemy on the field is killed as soon as it appears, until cond holds
-    static bool KillUntil(System.Func<bool> cond, int frames = 3000)
+    protected static bool KillUntil(System.Func<bool> cond, int frames = 3000)
     {
         return Host.FramesUntil(() =>
         {
@@ -96,6 +107,10 @@ public class LevelEndTests : GameTest
         }, frames, Dt);
     }
 
+}
+
+public class LevelEndTests : LevelTest
+{
     [Fact]
     public void WinOpensWhenTheLastLineIsKilledAndRecordsTheLevel()
     {
@@ -130,12 +145,12 @@ public class LevelEndTests : GameTest
     }
 }
 
-public class LevelLoseTests : GameTest
+public class LevelLoseTests : LevelTest
 {
     [Fact]
     public void LoseOpensAtNoLivesAndRestartDeletesTheAutosave()
     {
-        Scenes.Level level = LevelEndTests.Started(0);
+        Scenes.Level level = Started(0);
         interface_controller.life = 2;
         PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 0);
         PrefManager.SetPref(PrefManager.AutoSaveTowerNum, 1);
@@ -155,7 +170,7 @@ public class LevelLoseTests : GameTest
     [Fact]
     public void LoseExitGoesToTheLevelChoice()
     {
-        Scenes.Level level = LevelEndTests.Started(0);
+        Scenes.Level level = Started(0);
         level.Lose.gameObject.SetActive(true);
         level.Lose.ExitGame();
         Assert.Equal(SceneSwitcher.chooseSceneName, RunUntilSceneChanges());
@@ -225,5 +240,169 @@ public class PreLoadTests : GameTest
         Assert.Equal(2, PrefManager.GetIntPref(PrefManager.CurAdvice));
         Assert.True(images[2].activeSelf && tips.Find("text_2").gameObject.activeSelf);
         Assert.False(images[0] || images[1]);
+    }
+}
+
+public class LevelControlTests : LevelTest
+{
+    [Fact]
+    public void PauseStopsTheEnemiesAndSpeedDoublesTime()
+    {
+        Scenes.Level level = Started(0);
+        Assert.True(Host.FramesUntil(() => tank_controller.currentTanks.Count > 0, 100, 1f / 30f));
+        Transform tank = tank_controller.currentTanks[0];
+
+        level.Game.pauseGame();
+        Vector3 at = tank.position;
+        Host.Frames(10, 1f / 30f);
+        Assert.Equal(at, tank.position);
+        Assert.True(level.Game.play.activeSelf);
+        level.Game.playGame();
+        Host.Frames(10, 1f / 30f);
+        Assert.NotEqual(at, tank.position);
+        Assert.False(level.Game.play.activeSelf);
+
+        level.Game.acselGame();
+        Assert.Equal(2f, Time.timeScale);
+        Assert.True(level.Game.acceleration_on.activeSelf);
+        level.Game.acselGame();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void MenuOpensOnEscapePausesAndResumesAndMutesSound()
+    {
+        Scenes.Level level = Started(0);
+        GameObject music = new GameObject("Sound Track", typeof(AudioSource));
+        Host.KeyDown(KeyCode.Escape);
+        Host.Frame();
+        Host.KeyUp(KeyCode.Escape);
+        Assert.True(level.GameMenu.gameObject.activeSelf);
+        Assert.False(GameParametrs.ISPLAY);
+
+        level.GameMenu.muteMusic();
+        level.GameMenu.muteEffect();
+        Assert.False(GameParametrs.ISSOUND || GameParametrs.ISEFFECT);
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.SoundMusic));
+        Assert.False(music.GetComponent<AudioSource>().enabled);
+        Assert.True(level.GameMenu.soundOff.activeSelf && level.GameMenu.effectOff.activeSelf);
+        level.GameMenu.muteMusic();
+        Assert.True(GameParametrs.ISSOUND && music.GetComponent<AudioSource>().enabled);
+
+        level.GameMenu.resumeGame();
+        Assert.True(GameParametrs.ISPLAY);
+        level.Game.callMenu();
+        Assert.True(game_menu_interface.isShow);
+        level.GameMenu.restartGame();
+        Assert.Equal(SceneSwitcher.magazineSceneName, RunUntilSceneChanges());
+    }
+
+    [Fact]
+    public void MenuExitGoesToTheLevelChoice()
+    {
+        Scenes.Level level = Started(0);
+        level.Game.callMenu();
+        level.GameMenu.exitGame();
+        Assert.Equal(SceneSwitcher.chooseSceneName, RunUntilSceneChanges());
+    }
+
+    [Fact]
+    public void CameraPansAndZoomsWithinTheLevelAndLowersTheFrameRateWhenFramesAreSlow()
+    {
+        Scenes.Level level = Started(0);
+        Camera cam = level.Camera.GetComponent<Camera>();
+        Assert.Equal(400f, cam.orthographicSize);
+        Host.Touches(new Touch { position = new Vector2(640, 360), phase = TouchPhase.Began });
+        Host.Frame();
+        Host.Touches(new Touch { position = new Vector2(540, 360), phase = TouchPhase.Moved });
+        Host.Frames(3);
+        Assert.Equal(111f, cam.transform.position.x, 0);
+        Host.Touches(new Touch { position = new Vector2(-2000, 360), phase = TouchPhase.Moved });
+        Host.Frames(60);
+        Assert.Equal(1024f - 400f * 1280f / 720f, cam.transform.position.x, 1);
+
+        Host.Touches(new Touch { position = new Vector2(600, 360), deltaPosition = new Vector2(-50, 0), phase = TouchPhase.Moved },
+                     new Touch { position = new Vector2(700, 360), deltaPosition = new Vector2(50, 0), phase = TouchPhase.Moved });
+        Host.Frames(30);
+        Assert.Equal(200f, cam.orthographicSize);
+        Host.Touches();
+
+        Assert.Equal(55, fps_Controller.GetTargetFPS());
+        Host.Frames(250, 1f / 20f);
+        Assert.Equal(50, fps_Controller.GetTargetFPS());
+        Host.Frames(700, 1f / 120f);
+        Assert.Equal(55, fps_Controller.GetTargetFPS());
+        Assert.Empty(Host.Errors);
+    }
+}
+
+public class LevelAutoSaveTests : LevelTest
+{
+    [Fact]
+    public void TheFifthWaveSavesTheLevelAndATowerAndLoadingResumesThem()
+    {
+        GameParametrs.DIFFICULT = 1;
+        Scenes.Level level = Started(25);
+        gun_parametrs g = level_loader.towerParametrs[0][1];
+        level_factory.createTower(0, 1, Quaternion.Euler(0, 0, 30), new Vector3(100, 200, 0), g.radius, g.damage, g.vFire, g.vBullet, g.price, 2, 1, 0, 50f, g.kShip);
+        interface_controller.life = 15;
+
+        Assert.True(KillUntil(() => level.AutoSave.gameObject.activeSelf, 4000));
+        Assert.Equal(5, interface_controller.wave);
+        Assert.Equal(25, PrefManager.GetIntPref(PrefManager.AutoSaveIdLevel));
+        Assert.Equal(7, PrefManager.GetIntPref(PrefManager.AutoSaveNumWaveTotal));
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.AutoSaveTowerNum));
+        int money = interface_controller.money;
+        Assert.Empty(Host.Errors);
+
+        GameParametrs.DIFFICULT = 0;
+        level = Scenes.LoadLevel(25);
+        Assert.Equal(1, GameParametrs.DIFFICULT);
+        Assert.Equal(15, interface_controller.life);
+        Assert.Equal(money, interface_controller.money);
+        Assert.Equal("5/8", GameObject.Find("Interface Camera/Canvas/Panel_up/Stats_bg/Wave/Num").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal(7, level_loader.enemyLines.Count);
+        Assert.Equal(0f, level_loader.enemyLines[0].timeStart);
+        Transform tower = level_factory.towers.GetChild(0).GetChild(1).Cast<Transform>().Single(t => t.gameObject.activeSelf);
+        Assert.Equal(new Vector3(100, 200, 0), tower.position);
+        Assert.Equal(30f, tower.eulerAngles.z, 3);
+        Assert.Equal(2, tower.GetComponent<tower_controller>().GetLevelXpCurrentStar());
+        Assert.Empty(Host.Errors);
+    }
+}
+
+public class LevelLessonTests : GameTest
+{
+    [Fact]
+    public void OnTheFirstPlayTheLinesWaitForATowerSetUpAndUpgraded()
+    {
+        Scenes.Level level = Scenes.LoadLevel(0);
+        GameObject hand = GameObject.Find("Tower_Button_0/Hand");
+        level.Game.startLines();
+        Host.Frames(10);
+        Assert.False(level.Road.isCreate || level.Lesson.activeSelf);
+        Assert.True(hand.activeSelf);
+
+        PrefManager.SetPref(PrefManager.AdviceGameTowerSetup, 1);
+        Host.Frames(10);
+        Assert.False(hand.activeSelf);
+        Assert.True(GameObject.Find("Hand_update").activeSelf);
+
+        PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
+        level.Game.startLines();
+        Assert.True(level.Lesson.activeSelf);
+        Assert.False(level.Road.isCreate);
+        level.Lesson.GetComponent<TempLesson>().Move();
+        Host.Frames(10);
+        Assert.True(level.Lesson.transform.position.x > 0f);
+
+        gun_parametrs g = level_loader.towerParametrs[0][0];
+        level_factory.createTower(0, 0, Quaternion.identity, Vector3.zero, g.radius, g.damage, g.vFire, g.vBullet, g.price, 0, 0, 0, 0f, g.kShip);
+        level.Game.startLines();
+        Assert.False(level.Lesson.activeSelf);
+        Assert.True(level.Road.isCreate);
+        Assert.True(PrefManager.HasPref(PrefManager.AdviceGameStartGame));
+        Assert.Empty(Host.Errors);
     }
 }

@@ -141,8 +141,19 @@ public static partial class Scenes
         autosave.SetActive(false);
         l.AutoSave = autosave.AddComponent<SaveSemiStageProgress>();
         l.AutoSave.bonusMenu = l.BonusMenu;
-        l.Lesson = Obj("Lesson", canvas.transform);
+        l.Lesson = Obj("Lesson", canvas.transform, typeof(RectTransform));
         l.Lesson.SetActive(false);
+        TempLesson lesson = l.Lesson.AddComponent<TempLesson>();
+        lesson.goal = Obj("goal", canvas.transform).transform;
+        lesson.goal.position = new Vector3(100f, 0f, 0f);
+        lesson.speed = 100f;
+        HandAdviceController hand = Obj("Hand", loader.towers[0].transform).AddComponent<HandAdviceController>();
+        hand.adviceName = AdviceName.AdviceGameTowerSetup;
+        HandAdviceController handUpdate = Obj("Hand_update", canvas.transform).AddComponent<HandAdviceController>();
+        handUpdate.adviceName = AdviceName.AdviceGameTowerUpdate;
+        handUpdate.gameObject.SetActive(false);
+        hand.nextAdvice = new List<GameObject> { handUpdate.gameObject };
+        hand.disableObject = hand.disableObjectUndoShow = handUpdate.nextAdvice = handUpdate.disableObject = handUpdate.disableObjectUndoShow = new List<GameObject>();
 
         l.Road = road.AddComponent<road_controller>();
         trail_make make = road.AddComponent<trail_make>();
@@ -238,16 +249,35 @@ public static partial class Scenes
         foreach (string kind in new[] { "tanks/tank_", "planes/plane_", "ships/ship_" })
             for (int i = 0; i < 20; i++) Prefab("prefabs/" + kind + i, Enemy(kind));
         for (int i = 0; i < 10; i++) Prefab("prefabs/trails/trail_" + i, Sprite("trail", null).gameObject).AddComponent<trail_life>().timeLife = 1f;
-        for (int i = 0; i < 12; i++) Prefab("prefabs/bangs/bang_" + i, Sprite("bang", null).gameObject).AddComponent<BangController>().gameObject.AddComponent<Animator>();
+        for (int i = 0; i < 12; i++) Prefab("prefabs/bangs/bang_" + i, Sprite("bang", null).gameObject).AddComponent<BangController>().gameObject.AddComponent<Animator>().gameObject.AddComponent<time_life>().timeLife = 1f;
         foreach (string mark in new[] { "trail_road", "trail_air", "trail_ship", "trail_0", "trail_1", "trail_2", "multi_trail_road", "multi_trail_air", "multi_trail_ship" })
             Host.RegisterPrefab("prefabs/interface/" + mark, Sprite(mark, null).gameObject);
 
-        GunIcoController2_0 ico = Obj("gun_ico", null, typeof(CircleCollider2D)).AddComponent<GunIcoController2_0>();
-        ico.radiusSr = Sprite("radius", ico.transform);
-        ico.boundSr = Sprite("bound", ico.transform);
-        ico.unRadiusSr = Sprite("unRadius", ico.transform);
-        ico.gun = Sprite("gun", ico.transform).transform;
-        Prefab("prefabs/interface/game/gun_ico_2_0", ico.gameObject);
+        foreach (string name in new[] { "gun_ico_2_0", "aim_air_ico_2_0", "aim_bomb_help_ico_2_0" })
+        {
+            GunIcoController2_0 ico = Obj(name, null, typeof(CircleCollider2D)).AddComponent<GunIcoController2_0>();
+            ico.radiusSr = Sprite("radius", ico.transform);
+            ico.boundSr = Sprite("bound", ico.transform);
+            ico.unRadiusSr = Sprite("unRadius", ico.transform);
+            ico.gun = Sprite("gun", ico.transform).transform;
+            Prefab("prefabs/interface/game/" + name, ico.gameObject);
+        }
+        AimAttackPlanes aimAir = Obj("aim_air", null, typeof(time_life)).AddComponent<AimAttackPlanes>();
+        aimAir.timer = aimAir.GetComponent<time_life>();
+        aimAir.radiusSr = Sprite("radius", aimAir.transform);
+        Prefab("prefabs/attack planes/aim_air", aimAir.gameObject);
+        AimBombHelp aimBomb = Obj("aim_bomb_help", null, typeof(time_life)).AddComponent<AimBombHelp>();
+        aimBomb.timer = aimBomb.GetComponent<time_life>();
+        aimBomb.radiusSr = Sprite("radius", aimBomb.transform);
+        Prefab("prefabs/bomb help/aim_bomb_help", aimBomb.gameObject);
+        for (int i = 0; i < 6; i++)
+        {
+            AttackPlaneController plane = Sprite("attack_plane", null).gameObject.AddComponent<AttackPlaneController>();
+            plane.trail = new List<Transform>();
+            plane.timer = plane.gameObject.AddComponent<time_life>();
+            Prefab("prefabs/attack planes/attack_plane_" + i, plane.gameObject);
+            Prefab("prefabs/bomb help/bomb_help_" + i, Sprite("bomb_help", null).gameObject).AddComponent<BombHelpController>().trail = new List<Transform>();
+        }
         GameObject radius = Obj("radius", null, typeof(Animator));
         Sprite("radius", radius.transform);
         Sprite("unRadius", radius.transform);
@@ -265,7 +295,7 @@ public static partial class Scenes
                 tower_controller tower = Sprite("tower", null).gameObject.AddComponent<tower_controller>();
                 Sprite("sprite", tower.transform);
                 Sprite("bound", tower.transform);
-                tower.towerBase = tower.transform;
+                tower.towerBase = Obj("base", tower.transform).transform;
                 tower.effects = new List<GameObject>();
                 Prefab("prefabs/towers/tower_" + type + "/tower_" + lvl, tower.gameObject);
             }
