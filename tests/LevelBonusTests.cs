@@ -1,0 +1,109 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using Xunit;
+
+public class LevelHelpTests : GameTest
+{
+    const float Dt = 1f / 30f;
+
+    public static Scenes.LevelBonus Load(int id)
+    {
+        PrefManager.SetPref(PrefManager.UnlockLevel, id);
+        PrefManager.SetPref(PrefManager.AdviceGameTowerUpdate, 1);
+        PrefManager.SetPref(PrefManager.AdviceGameStartGame, 1);
+        PrefManager.SetPref(PrefManager.AdviceGameTowerSetup, 1);
+        return Scenes.LoadBonusLevel(id);
+    }
+
+    // presses a help button, holds its aim over the screen's centre (the world's origin) and lets it go there
+    static void PlaceAim(button_gun_script button)
+    {
+        Vector3 centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        Host.MouseDown(0, centre);
+        button.OnMouseDown();
+        Host.Frames(6, Dt);
+        Host.MouseUp(0, centre);
+        Host.Frame(Dt);
+    }
+
+    static bool Active(Transform pool)
+    {
+        return pool.Cast<Transform>().Any(t => t.gameObject.activeSelf);
+    }
+
+    // a ground, a water and an air enemy held at the given points until the aim's time ends
+    static Transform[] HoldUntilTheAimEnds(Transform aim, params Vector3[] at)
+    {
+        Transform[] enemies = { level_factory.createEnemy(0, 3, 1000f, 0.6f, 7, 0), level_factory.createEnemy(0, 3, 1000f, 0.6f, 7, 0),
+            level_factory.createEnemy(2, 0, 1000f, 0.4f, 15, 0), level_factory.createEnemy(1, 2, 1000f, 1f, 10, 0) };
+        Assert.True(Host.FramesUntil(() =>
+        {
+            for (int i = 0; i < enemies.Length; i++) if (enemies[i].gameObject.activeSelf) enemies[i].position = at[i];
+            return !aim.gameObject.activeSelf;
+        }, 300, Dt));
+        return enemies;
+    }
+
+    [Fact]
+    public void AirStrikeCostsItsPriceReloadsTheButtonAndThePlanesFlyToTheAim()
+    {
+        Scenes.LevelBonus b = Load(8);
+        button_gun_script button = b.Level.Loader.planes;
+        Assert.Equal("100", button.priceText.GetComponent<TextMeshProUGUI>().text);
+        PlaceAim(button);
+
+        Assert.Equal(310, interface_controller.money);
+        Transform aim = level_factory.aimAttackPlanes.GetChild(0).GetChild(0);
+        Assert.True(aim.gameObject.activeSelf);
+        Assert.Equal(Vector2.zero, (Vector2)aim.position);
+        Assert.True(button.reloadImage.fillAmount < 1f);
+        button.OnMouseDown();
+        Assert.False(Active(GameObject.Find("aim_air_ico").transform));
+
+        Transform plane = level_factory.attackPlanes.GetChild(0).GetChild(0);
+        float far = Vector2.Distance(plane.position, aim.position);
+        Assert.True(far > 500f);
+        Host.Frames(45, Dt);
+        Assert.True(Vector2.Distance(plane.position, aim.position) < far / 2f);
+        Assert.True(Host.FramesUntil(() => !aim.gameObject.activeSelf, 100, Dt));
+        Assert.True(Active(level_factory.bombs.GetChild(0)));
+        Assert.True(Host.FramesUntil(() => button.reloadImage.fillAmount >= 1f, 300, Dt));
+        button.OnMouseDown();
+        Assert.True(Active(GameObject.Find("aim_air_ico").transform));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void AnAimKillsGroundAndWaterEnemiesInsideItsRadiusAndLeavesAirOnesAndThoseOutside()
+    {
+        Load(8);
+        Transform aim = level_factory.createAirAim(new Vector2(100f, 0f));
+        int money = interface_controller.money;
+        // radius 120
+        Transform[] e = HoldUntilTheAimEnds(aim, new Vector3(180f, 50f, 0f), new Vector3(230f, 0f, 0f), new Vector3(100f, -100f, 0f), new Vector3(100f, 0f, 0f));
+        Assert.Equal(new[] { false, true, false, true }, e.Select(t => t.gameObject.activeSelf));
+        Assert.Equal(money + 7 + 15, interface_controller.money);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void BombHelpCostsItsPriceAndItsBombsFallOnTheAimKillingTheEnemiesThere()
+    {
+        Scenes.LevelBonus b = Load(8);
+        button_gun_script button = b.Level.Loader.rockets;
+        PlaceAim(button);
+
+        Assert.Equal(290, interface_controller.money);
+        Assert.True(button.reloadImage.fillAmount < 1f);
+        Transform aim = level_factory.aimBombHelp.GetChild(0).GetChild(0);
+        Assert.Equal(2, level_factory.bombHelp.GetChild(0).Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        Transform[] e = HoldUntilTheAimEnds(aim, Vector3.zero, new Vector3(300f, 0f, 0f), Vector3.zero, Vector3.zero);
+        Assert.Equal(new[] { false, true, false, true }, e.Select(t => t.gameObject.activeSelf));
+        Host.Frames(5, Dt);
+        Assert.False(Active(level_factory.bombHelp.GetChild(0)));
+        Assert.True(Active(level_factory.bangs));
+        Assert.Empty(Host.Errors);
+    }
+}
