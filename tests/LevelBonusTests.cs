@@ -107,3 +107,42 @@ public class LevelHelpTests : GameTest
         Assert.Empty(Host.Errors);
     }
 }
+
+public class LevelX2BonusTests : GameTest
+{
+    static float Field(Transform tower, string name)
+    {
+        return (float)typeof(tower_controller).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .GetValue(tower.GetComponent<tower_controller>());
+    }
+
+    [Fact]
+    public void AChargeDoublesDamageOrFireRateOfTheActiveTowersForItsTimeThenReloadsUntilTheChargesAreUsedUp()
+    {
+        PrefManager.SetPref(PrefManager.BonusDamage, 1);
+        Scenes.LevelBonus b = LevelHelpTests.Load(8);
+        Assert.Equal(new[] { "X1", "X3" }, new[] { b.Damage.numBonusText.text, b.Speed.numBonusText.text });
+        Transform tower = level_factory.createTower(0, 0, Quaternion.identity, new Vector3(0f, 200f, 0f), 100f, 11f, 2f, 5f, 100, 0, 0, 0, 0f, 1f);
+        Transform idle = level_factory.createTower(0, 0, Quaternion.identity, new Vector3(0f, -200f, 0f), 100f, 11f, 2f, 5f, 100, 0, 0, 0, 0f, 1f);
+        idle.gameObject.SetActive(false);
+
+        Scenes.Click(b.Damage);
+        Scenes.Click(b.Speed);
+        Assert.Equal(new[] { 22f, 4f, 11f }, new[] { Field(tower, "damage"), Field(tower, "vFire"), Field(idle, "damage") });
+        Assert.Equal(new[] { "X0", "X2" }, new[] { b.Damage.numBonusText.text, b.Speed.numBonusText.text });
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.BonusDamage));
+        Assert.Equal(2, PrefManager.GetIntPref(PrefManager.BonusAS));
+        Assert.True(b.Speed.textBonusObject.activeInHierarchy && !b.Damage.textBonusObject.activeSelf);
+
+        Host.Frames(40, 1f / 30f);
+        Assert.Equal(new[] { 11f, 2f }, new[] { Field(tower, "damage"), Field(tower, "vFire") });
+        Scenes.Click(b.Speed);
+        Assert.Equal(2f, Field(tower, "vFire"));
+        Host.Frames(30, 1f / 30f);
+        Scenes.Click(b.Damage);
+        Scenes.Click(b.Speed);
+        Assert.Equal(new[] { 11f, 4f }, new[] { Field(tower, "damage"), Field(tower, "vFire") });
+        Assert.Equal(new[] { "X0", "X1" }, new[] { b.Damage.numBonusText.text, b.Speed.numBonusText.text });
+        Assert.Empty(Host.Errors);
+    }
+}

@@ -81,8 +81,8 @@ public static partial class Scenes
         button.bonus = bonus;
         button.reloadImage = Obj("reload", button.transform).AddComponent<Image>();
         button.numBonusText = Obj("num", button.transform).AddComponent<TextMeshProUGUI>();
-        button.timeActive = 10f;
-        button.timeReloading = 20f;
+        button.timeActive = 1f;
+        button.timeReloading = 2f;
         button.textBonusObject = text;
         return button;
     }
