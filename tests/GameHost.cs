@@ -24,6 +24,8 @@ public abstract class GameTest : IDisposable
         text_scr.lanMan = null;
         GPSManager.ISAUTHENTICATE = false;
         interface_controller.moneyText = interface_controller.lifeText = interface_controller.waveText = null;
+        GunIcoController2_0.isSomeIcoActive = SpecialBonusButton.isSomeBonusActive = false;
+        BonusButtonAnimateController.IsON = true;
     }
 
     public virtual void Dispose()

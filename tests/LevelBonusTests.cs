@@ -76,6 +76,17 @@ public class LevelHelpTests : GameTest
     }
 
     [Fact]
+    public void WithTooLittleMoneyTheAimIsNotPlaced()
+    {
+        Scenes.LevelBonus b = Load(8);
+        interface_controller.setMoney(99);
+        PlaceAim(b.Level.Loader.planes);
+        Assert.Equal(99, interface_controller.money);
+        Assert.False(Active(level_factory.aimAttackPlanes.GetChild(0)) || Active(GameObject.Find("aim_air_ico").transform));
+        Assert.Equal(1f, b.Level.Loader.planes.reloadImage.fillAmount);
+    }
+
+    [Fact]
     public void AnAimKillsGroundAndWaterEnemiesInsideItsRadiusAndLeavesAirOnesAndThoseOutside()
     {
         Load(8);
@@ -144,5 +155,161 @@ public class LevelX2BonusTests : GameTest
         Assert.Equal(new[] { 11f, 4f }, new[] { Field(tower, "damage"), Field(tower, "vFire") });
         Assert.Equal(new[] { "X0", "X1" }, new[] { b.Damage.numBonusText.text, b.Speed.numBonusText.text });
         Assert.Empty(Host.Errors);
+    }
+}
+
+public class LevelBonusShopTests : GameTest
+{
+    public override void Dispose()
+    {
+        Advertisement.TestShowResult = ShowResult.Finished;
+        base.Dispose();
+    }
+
+    static Scenes.LevelBonus Shop(int magazineMoney)
+    {
+        PrefManager.SetPref(PrefManager.MagazineMoney, magazineMoney);
+        for (int i = 0; i < 5; i++) PrefManager.SetPref(PrefManager.stringItemDonate, i, "ERROR");
+        Scenes.LevelBonus b = LevelHelpTests.Load(8);
+        b.Magazines.EnableBonusGameMagazine(b.Level.BonusMenu.gameObject);
+        return b;
+    }
+
+    static string[] State(Scenes.LevelBonus b)
+    {
+        return new[] { interface_controller.life.ToString(), interface_controller.money.ToString(), b.Damage.numBonusText.text, b.Speed.numBonusText.text,
+            b.Level.BonusMenu.magazineMoneyText.text }.Concat(b.Level.BonusMenu.item.Select(i => i.moneyText.text)).ToArray();
+    }
+
+    [Fact]
+    public void LivesMoneyAndChargesCostMagazineMoneyAtDoublingPricesAndWhenShortADonationIsRecommended()
+    {
+        Scenes.LevelBonus b = Shop(300);
+        GameBonusMenuController menu = b.Level.BonusMenu;
+        Assert.True(GameBonusMenuController.IsShow);
+        Assert.False(GameParametrs.ISPLAY || BonusButtonAnimateController.IsON);
+        Assert.Equal(new[] { "+4", "+200", "+1", "+1" }, menu.item.Select(i => i.valueText.text));
+        Assert.Equal(new[] { "20", "410", "X3", "X3", "300", "50", "50", "100", "100" }, State(b));
+
+        menu.GetLiveForMoney();
+        menu.GetLiveForMoney();
+        menu.GetMoneyForMoney();
+        menu.GetDamageForMoney();
+        Assert.Equal(new[] { "28", "610", "X4", "X3", "0", "200", "100", "200", "100" }, State(b));
+        Assert.Equal("28", GameObject.Find("Interface Camera/Canvas/Panel_up/Stats_bg/Life/Num").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal(8, interface_controller.earnLifeByBonus);
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.Equal(4, PrefManager.GetIntPref(PrefManager.BonusDamage));
+
+        menu.GetSpeedForMoney();
+        Assert.Equal("X3", b.Speed.numBonusText.text);
+        Assert.True(b.Recomend.GetComponent<Animator>().GetBool("show"));
+        Assert.Equal(new[] { "+2000", "0.99$" }, new[] { b.Recomend.valueText.text, b.Recomend.priceText.text });
+
+        menu.CloseMenu();
+        Assert.True(GameParametrs.ISPLAY);
+        Assert.False(GameBonusMenuController.IsShow);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void AnAdGivesTheBonusAndDoublesItsPriceOnlyWhenWatchedToTheEnd()
+    {
+        Advertisement.Initialize("test");
+        Scenes.LevelBonus b = Shop(0);
+        GameBonusMenuController menu = b.Level.BonusMenu;
+        foreach (ShowResult result in new[] { ShowResult.Skipped, ShowResult.Failed, ShowResult.Finished })
+        {
+            Advertisement.TestShowResult = result;
+            menu.ShowPromoForLife();
+            menu.ShowPromoForMoney();
+            menu.ShowPromoForDamage();
+            menu.ShowPromoForSpeed();
+            if (result != ShowResult.Finished) Assert.Equal(new[] { "20", "410", "X3", "X3", "0", "50", "50", "100", "100" }, State(b));
+        }
+        Assert.Equal(new[] { "24", "610", "X4", "X4", "0", "100", "100", "200", "200" }, State(b));
+        Assert.Equal(4, PrefManager.GetIntPref(PrefManager.NumWatchAD));
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+    }
+
+    [Fact]
+    public void TheDonationsShowAndTheRecommendedOneCoversTheMissingPartOfAPriceRestoredFromTheAutosave()
+    {
+        PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 8);
+        PrefManager.SetPref(PrefManager.AutoSaveLife, 20);
+        PrefManager.SetPref(PrefManager.AutoSaveMoney, 410);
+        PrefManager.SetPref(PrefManager.AutoSaveNumBuyBonusLife, 6);
+        Scenes.LevelBonus b = Shop(1500);
+        GameBonusMenuController menu = b.Level.BonusMenu;
+        Assert.Equal("3200", menu.item[0].moneyText.text);
+
+        menu.SwitchMagazine();
+        Assert.True(menu.bonusMenuAnimator.GetBool("showDonate"));
+        Assert.Equal(new[] { "+2000", "+6000", "+14000", "+37000", "+170000" }, menu.itemDonate.Select(i => i.valueText.text));
+        Assert.Equal("0.99$", menu.itemDonate[0].moneyText.text);
+
+        menu.GetLiveForMoney();
+        Assert.Equal("+2000", b.Recomend.valueText.text);
+        b.Recomend.Buy();
+        Assert.False(b.Recomend.GetComponent<Animator>().GetBool("show"));
+        Assert.Equal("1500", menu.magazineMoneyText.text);
+        Assert.Equal(1500, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        menu.SwitchMagazine();
+        Assert.False(menu.bonusMenuAnimator.GetBool("showDonate"));
+        Assert.Empty(Host.Errors);
+    }
+}
+
+public class LevelAdRewardTests : GameTest
+{
+    public override void Dispose()
+    {
+        Advertisement.TestShowResult = ShowResult.Finished;
+        base.Dispose();
+    }
+
+    [Fact]
+    public void AfterLosingAWatchedAdGivesFiveLivesAndTheGameGoesOnOnlyOnce()
+    {
+        Advertisement.Initialize("test");
+        PreLoadSceneController.isNeedShowPromo = true;
+        Scenes.LevelBonus b = LevelHelpTests.Load(8);
+        b.Level.Game.startLines();
+        interface_controller.life = 1;
+        Assert.True(Host.FramesUntil(() => LoseGameMenu.IsShow, 1500, 1f / 30f));
+        Assert.True(b.Continue.activeState.activeSelf && !b.Continue.disableState.activeSelf);
+        b.Magazines.EnableBonusGameMagazine(b.Level.BonusMenu.gameObject);
+        Assert.False(GameBonusMenuController.IsShow);
+
+        Advertisement.TestShowResult = ShowResult.Skipped;
+        b.Continue.ShowPromoForLife();
+        Assert.True(LoseGameMenu.IsShow);
+        Advertisement.TestShowResult = ShowResult.Finished;
+        b.Continue.ShowPromoForLife();
+        Assert.False(LoseGameMenu.IsShow || b.Level.Lose.gameObject.activeSelf || PreLoadSceneController.isNeedShowPromo);
+        Assert.True(GameParametrs.ISPLAY);
+        Assert.Equal(5, interface_controller.life);
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.NumWatchAD));
+
+        Assert.True(Host.FramesUntil(() => LoseGameMenu.IsShow, 3000, 1f / 30f));
+        Assert.True(!b.Continue.activeState.activeSelf && b.Continue.disableState.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void AfterWinningAWatchedAdAddsThirtyPercentOfTheReward()
+    {
+        Advertisement.Initialize("test");
+        Scenes.LevelBonus b = LevelHelpTests.Load(2);
+        interface_controller.setMoney(interface_controller.money - 100);
+        b.Level.Win.gameObject.SetActive(true);
+        Assert.Equal(117, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.True(b.Level.Win.adBonusGameObject.activeSelf);
+
+        b.Level.Win.ShowPromoForBonusMoney();
+        Assert.Equal(152, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.Equal("152", b.Level.Win.moneyText.text);
+        Assert.False(b.Level.Win.adBonusGameObject.activeSelf);
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.NumWatchAD));
     }
 }
