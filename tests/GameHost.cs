@@ -25,6 +25,8 @@ public abstract class GameTest : IDisposable
         GPSManager.ISAUTHENTICATE = false;
         interface_controller.moneyText = interface_controller.lifeText = interface_controller.waveText = null;
         typeof(fps_Controller).GetField("activeUntil", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
+        GunIcoController2_0.isSomeIcoActive = SpecialBonusButton.isSomeBonusActive = false;
+        BonusButtonAnimateController.IsON = true;
     }
 
     public virtual void Dispose()
