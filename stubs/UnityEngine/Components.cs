@@ -1,5 +1,6 @@
 // Stand-in for Unity's built-in components that only hold state here (no rendering, no sound, no physics simulation):
-// Animator parameters, renderers, AudioSource, an orthographic Camera, 2D colliders and Physics2D.Raycast as a point query.
+// Animator parameters, renderers, AudioSource, an orthographic Camera, 2D colliders and Physics2D.Raycast as a point query;
+// trigger contacts (OnTriggerEnter2D/OnTriggerExit2D) are found by overlap each frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -156,6 +157,73 @@ namespace UnityEngine
             foreach (Collider2D c in Engine.LiveComponents<Collider2D>())
                 if (c.enabled && c.OverlapPoint(origin)) return new RaycastHit2D { collider = c, point = origin };
             return new RaycastHit2D();
+        }
+
+        // Unity's rule for triggers: a trigger collider overlapping another collider gets OnTriggerEnter2D once when the
+        // contact starts and OnTriggerExit2D when it ends, on the scripts of both objects; checked before each frame's Update
+        static readonly HashSet<(Collider2D, Collider2D)> s_Contacts = new HashSet<(Collider2D, Collider2D)>();
+
+        internal static void Reset() { s_Contacts.Clear(); }
+
+        internal static void SendTriggers()
+        {
+            List<Collider2D> live = new List<Collider2D>();
+            foreach (Collider2D c in Engine.LiveComponents<Collider2D>()) if (c.enabled) live.Add(c);
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < live.Count; i++)
+                for (int j = i + 1; j < live.Count; j++)
+                    if ((live[i].isTrigger || live[j].isTrigger) && live[i].gameObject != live[j].gameObject && Overlap(live[i], live[j]))
+                        now.Add((live[i], live[j]));
+            foreach ((Collider2D a, Collider2D b) in now)
+                if (s_Contacts.Add((a, b))) Send("OnTriggerEnter2D", a, b);
+            s_Contacts.RemoveWhere(p => { if (now.Contains(p)) return false; Send("OnTriggerExit2D", p.Item1, p.Item2); return true; });
+        }
+
+        static void Send(string message, Collider2D a, Collider2D b)
+        {
+            foreach (MonoBehaviour mb in a.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Engine.Call(mb, message, b);
+            foreach (MonoBehaviour mb in b.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Engine.Call(mb, message, a);
+        }
+
+        // circles by centre and radius, boxes and polygons by their corners in the world
+        static bool Overlap(Collider2D a, Collider2D b)
+        {
+            if (a is CircleCollider2D ca && b is CircleCollider2D cb)
+                return (Centre(ca) - Centre(cb)).magnitude <= Radius(ca) + Radius(cb);
+            if (b is CircleCollider2D) { Collider2D t = a; a = b; b = t; }
+            Vector2[] pb = Corners(b);
+            if (a is CircleCollider2D c)
+            {
+                Vector2 o = Centre(c);
+                if (b.OverlapPoint(o)) return true;
+                for (int i = 0, j = pb.Length - 1; i < pb.Length; j = i++)
+                    if (SegmentDistance(o, pb[j], pb[i]) <= Radius(c)) return true;
+                return false;
+            }
+            Vector2[] pa = Corners(a);
+            foreach (Vector2 p in pa) if (b.OverlapPoint(p)) return true;
+            foreach (Vector2 p in pb) if (a.OverlapPoint(p)) return true;
+            return false;
+        }
+
+        static Vector2 Centre(CircleCollider2D c) { return c.transform.TransformPoint(c.offset); }
+        static float Radius(CircleCollider2D c) { Vector3 s = c.transform.lossyScale; return c.radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)); }
+
+        static Vector2[] Corners(Collider2D c)
+        {
+            Vector2[] local = c is BoxCollider2D box
+                ? new[] { new Vector2(-box.size.x, -box.size.y) / 2f, new Vector2(box.size.x, -box.size.y) / 2f, box.size / 2f, new Vector2(-box.size.x, box.size.y) / 2f }
+                : ((PolygonCollider2D)c).points;
+            Vector2[] world = new Vector2[local.Length];
+            for (int i = 0; i < local.Length; i++) world[i] = c.transform.TransformPoint(local[i] + c.offset);
+            return world;
+        }
+
+        static float SegmentDistance(Vector2 p, Vector2 a, Vector2 b)
+        {
+            Vector2 ab = b - a;
+            float t = ab.sqrMagnitude > 0f ? Mathf.Clamp01(Vector2.Dot(p - a, ab) / ab.sqrMagnitude) : 0f;
+            return (p - (a + ab * t)).magnitude;
         }
     }
 }

@@ -78,6 +78,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Engine.Reset();
+            Physics2D.Reset();
             Resources.s_Prefabs.Clear();
             Resources.s_Assets.Clear();
             Scenes.Clear();
@@ -111,6 +112,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // the objects are gone: references that the game keeps in statics now equal null, as after a scene unload
+            foreach (GameObject go in s_Objects) { go.m_Destroyed = true; foreach (Component c in go.m_Components) c.m_Destroyed = true; }
             s_Objects.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
@@ -285,6 +288,7 @@ namespace UnityEngine
                     if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
                 }
             }
+            Physics2D.SendTriggers();
             Tick("Update");
             ResumeCoroutines(false);
             Tick("LateUpdate");

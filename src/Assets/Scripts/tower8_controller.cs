@@ -30,7 +30,7 @@ public class tower8_controller : tower_controller
 
             for (int j = 0; j < planesGunNum[i]; j++) {
                 deltaTimeGun0[k] = i * deltaTimePlanesGun + j * deltaTimeCurrentPlanesGun + 1.0f / vFire ;
-                deltaTimeGun[k] = deltaTimeGun0[i] + 1;
+                deltaTimeGun[k] = deltaTimeGun0[k] + 1;
                 k++;
             }
         }
