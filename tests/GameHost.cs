@@ -24,6 +24,7 @@ public abstract class GameTest : IDisposable
         text_scr.lanMan = null;
         GPSManager.ISAUTHENTICATE = false;
         interface_controller.moneyText = interface_controller.lifeText = interface_controller.waveText = null;
+        WinGameMenu.IsShow = LoseGameMenu.IsShow = game_menu_interface.isShow = GameBonusMenuController.IsShow = GunIcoController2_0.isSomeIcoActive = SpecialBonusButton.isSomeBonusActive = false;
     }
 
     public virtual void Dispose()
