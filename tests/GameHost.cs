@@ -25,7 +25,7 @@ public abstract class GameTest : IDisposable
         GPSManager.ISAUTHENTICATE = false;
         interface_controller.moneyText = interface_controller.lifeText = interface_controller.waveText = null;
         typeof(fps_Controller).GetField("activeUntil", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
-        GunIcoController2_0.isSomeIcoActive = SpecialBonusButton.isSomeBonusActive = false;
+        WinGameMenu.IsShow = LoseGameMenu.IsShow = game_menu_interface.isShow = GameBonusMenuController.IsShow = GunIcoController2_0.isSomeIcoActive = SpecialBonusButton.isSomeBonusActive = false;
         BonusButtonAnimateController.IsON = true;
     }
 
