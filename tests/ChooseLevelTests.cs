@@ -5,16 +5,6 @@ using Xunit;
 
 public class ChooseLevelTests : GameTest
 {
-    static string Printed(Action action)
-    {
-        TextWriter old = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        return output.ToString();
-    }
-
     [Fact]
     public void ScrollingSelectsLevelsAndCardsShowScoreLivesMedalsOrLock()
     {

@@ -34,6 +34,17 @@ public abstract class GameTest : IDisposable
         Host.Reset();
     }
 
+    // what the game printed while doing action (the stand-ins print what they were asked)
+    protected static string Printed(Action action)
+    {
+        TextWriter old = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try { action(); }
+        finally { Console.SetOut(old); }
+        return output.ToString();
+    }
+
     // drives frames until the game has switched to another scene; the name of that scene
     protected static string RunUntilSceneChanges(int maxFrames = 600)
     {

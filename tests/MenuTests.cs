@@ -32,15 +32,6 @@ public class MenuTests : GameTest
         Host.Frame();
     }
 
-    static string Printed(Action act)
-    {
-        TextWriter old = Console.Out;
-        StringWriter printed = new StringWriter();
-        Console.SetOut(printed);
-        try { act(); } finally { Console.SetOut(old); }
-        return printed.ToString();
-    }
-
     static string Escape()
     {
         return Printed(() => { Host.KeyUp(KeyCode.Escape); Host.Frame(); });

@@ -29,9 +29,15 @@ public static partial class Scenes
 
     public static Level LoadLevel(int id)
     {
-        Level level = null;
+        return LoadLevel(id, l => l);
+    }
+
+    // the same, with more of the scene built by pieces(level scene) when it becomes active
+    public static T LoadLevel<T>(int id, Func<Level, T> pieces)
+    {
+        T level = default(T);
         Host.SceneLoaded -= s_LevelLoaded;
-        s_LevelLoaded = scene => { if (scene == id + SceneSwitcher.levelSceneName) level = LevelScene(id); };
+        s_LevelLoaded = scene => { if (scene == id + SceneSwitcher.levelSceneName) level = pieces(LevelScene(id)); };
         Host.SceneLoaded += s_LevelLoaded;
         PreLoadSceneController.idLevel = id;
         Host.LoadScene(id + SceneSwitcher.levelSceneName);

@@ -22,12 +22,7 @@ public static partial class Scenes
     public static LevelBonus LoadBonusLevel(int id)
     {
         LevelBonus b = new LevelBonus();
-        Host.SceneLoaded -= s_LevelLoaded;
-        s_LevelLoaded = scene => { if (scene == id + SceneSwitcher.levelSceneName) BonusParts(b, LevelScene(id)); };
-        Host.SceneLoaded += s_LevelLoaded;
-        PreLoadSceneController.idLevel = id;
-        Host.LoadScene(id + SceneSwitcher.levelSceneName);
-        Host.Frame();
+        LoadLevel(id, l => { BonusParts(b, l); return b; });
         return b;
     }
 

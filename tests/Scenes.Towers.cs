@@ -10,19 +10,10 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static Action<string> s_TowerLevelLoaded;
-
     // "<id>_level" loaded as LoadLevel does, with the tower prefabs and pieces in place before the level starts
     public static Level TowerLevel(int id)
     {
-        Level level = null;
-        Host.SceneLoaded -= s_TowerLevelLoaded;
-        s_TowerLevelLoaded = scene => { if (scene == id + SceneSwitcher.levelSceneName) level = TowerPieces(LevelScene(id)); };
-        Host.SceneLoaded += s_TowerLevelLoaded;
-        PreLoadSceneController.idLevel = id;
-        Host.LoadScene(id + SceneSwitcher.levelSceneName);
-        Host.Frame();
-        return level;
+        return LoadLevel(id, TowerPieces);
     }
 
     static Sprite TowerSprite()
