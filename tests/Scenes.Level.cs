@@ -206,7 +206,7 @@ public static partial class Scenes
         return preload;
     }
 
-    static GameObject Obj(string name, Transform parent, params Type[] components)
+    static GameObject Obj(string name, Transform parent = null, params Type[] components)
     {
         GameObject go = new GameObject(name, components);
         if (parent != null) go.transform.SetParent(parent, false);

@@ -72,25 +72,25 @@ public static partial class Scenes
     public static MagazineScene Magazine(int startMoney, int startXP)
     {
         MagazineScene s = new MagazineScene();
-        Transform root = Go("Canvas").transform;
+        Transform root = Obj("Canvas").transform;
         FadeController fade = Fade();
 
-        s.panelInfo = Go("PanelInfo", root, typeof(Animator)).AddComponent<MagazineInfoPanelController_2>();
+        s.panelInfo = Obj("PanelInfo", root, typeof(Animator)).AddComponent<MagazineInfoPanelController_2>();
         s.panelInfo.levelText = Tmp("Level", s.panelInfo.transform);
         s.panelInfo.damageText = Tmp("Damage", s.panelInfo.transform);
         s.panelInfo.speedText = Tmp("Speed", s.panelInfo.transform);
         s.panelInfo.goodColor = Color.green;
         s.panelInfo.wrongColor = Color.red;
 
-        s.offer = Go("SpecialOffer", root, typeof(Animator)).AddComponent<MagazineSpecialOffer>();
-        s.offer.typeOffer = new List<GameObject> { Go("Special", s.offer.transform), Go("Grand", s.offer.transform), Go("Fenomen", s.offer.transform) };
+        s.offer = Obj("SpecialOffer", root, typeof(Animator)).AddComponent<MagazineSpecialOffer>();
+        s.offer.typeOffer = new List<GameObject> { Obj("Special", s.offer.transform), Obj("Grand", s.offer.transform), Obj("Fenomen", s.offer.transform) };
         s.offer.typeOffer.ForEach(o => o.SetActive(false));
         s.offer.newPriceText = Tmp("New", s.offer.transform);
         s.offer.oldPriceText = Tmp("Old", s.offer.transform);
         s.offer.gameObject.SetActive(false);
 
-        s.purchaser = Go("Purchaser", root).AddComponent<Purchaser>();
-        s.shop = Go("Magazine").AddComponent<MagazineController>();
+        s.purchaser = Obj("Purchaser", root).AddComponent<Purchaser>();
+        s.shop = Obj("Magazine").AddComponent<MagazineController>();
         s.shop.startMoney = startMoney;
         s.shop.startXP = startXP;
         s.shop.moneyTextUnStatic = Tmp("Money", root);
@@ -99,24 +99,24 @@ public static partial class Scenes
         s.shop.purchaser = s.purchaser;
         s.shop.panelInfo = s.panelInfo;
         s.shop.specialOffer = s.offer;
-        s.ui = Go("Interface").AddComponent<MagazineInterfaceController>();
+        s.ui = Obj("Interface").AddComponent<MagazineInterfaceController>();
         s.ui.fade = fade;
-        s.firstLoad = Go("FirstLoad", root);
+        s.firstLoad = Obj("FirstLoad", root);
         s.firstLoad.AddComponent<MagazineFirstLoadController>();
 
-        s.rank = Go("Rank", root).AddComponent<RankController>();
+        s.rank = Obj("Rank", root).AddComponent<RankController>();
         s.rank.rankGameObject = new List<GameObject>();
-        for (int i = 0; i < 6; i++) s.rank.rankGameObject.Add(Go("Rank_" + i, s.rank.transform));
+        for (int i = 0; i < 6; i++) s.rank.rankGameObject.Add(Obj("Rank_" + i, s.rank.transform));
         s.rank.maxLevel = new List<int> { 0, 5, 10, 15, 20, 25 };
 
         // donations and the popup that recommends one
-        GameObject donateGo = Go("Donate", root);
+        GameObject donateGo = Obj("Donate", root);
         donateGo.SetActive(false);
-        s.donate = Go("DonateItems", root).AddComponent<MagazineDonateController>();
+        s.donate = Obj("DonateItems", root).AddComponent<MagazineDonateController>();
         s.donate.itemDonate = new List<GameBonusMagazineItem>();
         for (int i = 0; i < 5; i++)
         {
-            GameBonusMagazineItem item = Go("Item_" + i, s.donate.transform).AddComponent<GameBonusMagazineItem>();
+            GameBonusMagazineItem item = Obj("Item_" + i, s.donate.transform).AddComponent<GameBonusMagazineItem>();
             item.moneyText = Tmp("Money", item.transform);
             item.valueText = Tmp("Value", item.transform);
             s.donate.itemDonate.Add(item);
@@ -126,66 +126,66 @@ public static partial class Scenes
         s.donate.fenomenText = Tmp("Fenomen", s.donate.transform);
         s.donateTab = donateGo.AddComponent<SubMagazineDonate>();
         s.donateTab.myName = Localized("Name", donateGo.transform);
-        s.donateTab.noAdButton = Go("NoAd", donateGo.transform);
-        s.donateTab.unrealButton = Go("Unreal", donateGo.transform);
+        s.donateTab.noAdButton = Obj("NoAd", donateGo.transform);
+        s.donateTab.unrealButton = Obj("Unreal", donateGo.transform);
         TextMeshProUGUI title = Tmp("Title", root);
         s.donateTab.magazineName = title;
 
-        s.buy = Go("BuyButton", root).AddComponent<BuyButtonController>();
-        s.buy.activeState = Go("Active", s.buy.transform);
-        s.buy.deActiveState = Go("DeActive", s.buy.transform);
+        s.buy = Obj("BuyButton", root).AddComponent<BuyButtonController>();
+        s.buy.activeState = Obj("Active", s.buy.transform);
+        s.buy.deActiveState = Obj("DeActive", s.buy.transform);
         s.buy.priceText = Tmp("Price", s.buy.transform);
         s.buy.animatorBuyButton = s.buy.gameObject.AddComponent<Animator>();
-        s.recomend = Go("Recomend", root, typeof(Animator)).AddComponent<MagazineRecomendButtonController>();
+        s.recomend = Obj("Recomend", root, typeof(Animator)).AddComponent<MagazineRecomendButtonController>();
         s.recomend.magazineDonate = s.donate;
         s.recomend.priceText = Tmp("Price", s.recomend.transform);
         s.recomend.valueText = Tmp("Value", s.recomend.transform);
         s.recomend.purchaser = s.purchaser;
-        s.recomend.raycastBlocker = Go("Blocker", root);
+        s.recomend.raycastBlocker = Obj("Blocker", root);
         s.recomend.raycastBlocker.SetActive(false);
         s.buy.buyEnoughMoney = s.recomend;
         s.purchaser.magazineDonate = s.donate;
         s.purchaser.buyButton = s.buy;
 
         // player skills and ability charges (tabs, closed at the start)
-        s.player = Go("Player", root).AddComponent<SubMagazinePlayerAbilityController>();
+        s.player = Obj("Player", root).AddComponent<SubMagazinePlayerAbilityController>();
         s.player.magazine = s.shop;
         s.player.bonusText = new List<Text>();
         s.player.pricesText = new List<Text>();
         for (int i = 0; i < 3; i++)
         {
-            s.player.bonusText.Add(Go("Bonus_" + i, s.player.transform).AddComponent<Text>());
-            s.player.pricesText.Add(Go("Price_" + i, s.player.transform).AddComponent<Text>());
+            s.player.bonusText.Add(Obj("Bonus_" + i, s.player.transform).AddComponent<Text>());
+            s.player.pricesText.Add(Obj("Price_" + i, s.player.transform).AddComponent<Text>());
         }
         s.player.thisMagazineName = Localized("Name", s.player.transform);
         s.player.magazineName = title;
         s.player.gameObject.SetActive(false);
-        s.abilities = Go("Abilities", root).AddComponent<SubMagazineAbilityBonuses>();
+        s.abilities = Obj("Abilities", root).AddComponent<SubMagazineAbilityBonuses>();
         s.abilities.myName = Localized("Name", s.abilities.transform);
         s.abilities.magazineName = title;
         s.abilities.bonusButton = new List<SubMagazineBonusButton>();
         for (int i = 0; i < 2; i++)
         {
-            SubMagazineBonusButton b = Go("Charge_" + i, s.abilities.transform).AddComponent<SubMagazineBonusButton>();
+            SubMagazineBonusButton b = Obj("Charge_" + i, s.abilities.transform).AddComponent<SubMagazineBonusButton>();
             b.bonus = i == 0 ? B.Damage : B.Speed;
             b.idAbility = i;
             b.startNumBonus = 2;
-            b.numText = Go("Num", b.transform).AddComponent<Text>();
-            b.priceText = Go("Price", b.transform).AddComponent<Text>();
-            b.priceBuyButtonText = Go("BuyPrice", b.transform).AddComponent<Text>();
+            b.numText = Obj("Num", b.transform).AddComponent<Text>();
+            b.priceText = Obj("Price", b.transform).AddComponent<Text>();
+            b.priceBuyButtonText = Obj("BuyPrice", b.transform).AddComponent<Text>();
             b.magazine = s.shop;
             b.buyButton = s.buy;
             s.abilities.bonusButton.Add(b);
         }
-        s.promo = Go("Promo", s.abilities.transform).AddComponent<SwitchGroupAfterPromo>();
-        s.promo.promoGroup = Go("PromoGroup", s.promo.transform);
-        s.promo.noPromoGroup = Go("NoPromoGroup", s.promo.transform);
+        s.promo = Obj("Promo", s.abilities.transform).AddComponent<SwitchGroupAfterPromo>();
+        s.promo.promoGroup = Obj("PromoGroup", s.promo.transform);
+        s.promo.noPromoGroup = Obj("NoPromoGroup", s.promo.transform);
         s.promo.noPromoGroup.SetActive(false);
         s.abilities.gameObject.SetActive(false);
 
         // the trees: 8 towers (types 0,1,3..8), plane, rocket, skills; a tab for each tower tree and the skills
-        Transform trees = Go("Trees", Go("Magazines", root).transform).transform;
-        Transform tabsRoot = Go("Tabs", root).transform;
+        Transform trees = Obj("Trees", Obj("Magazines", root).transform).transform;
+        Transform tabsRoot = Obj("Tabs", root).transform;
         int[] types = { 0, 1, 3, 4, 5, 6, 7, 8 };
         foreach (int type in types) s.towers.Add(Tree(s, trees, TypeMagazine.Tower, type, 5, B.Level, B.Speed, B.Damage));
         s.plane = Tree(s, trees, TypeMagazine.Plane, 0, 6, B.Level, B.Addition, B.Damage);
@@ -194,12 +194,12 @@ public static partial class Scenes
         List<SubMagazineController> all = new List<SubMagazineController>(s.towers) { s.plane, s.rocket, s.skill };
         for (int i = 0; i <= 8; i++)
         {
-            MagazineChooseButtonController tab = Go("Tab_" + i, tabsRoot).AddComponent<MagazineChooseButtonController>();
-            tab.onGameObject = Go("On", tab.transform);
-            tab.offGameObject = Go("Off", tab.transform);
-            tab.deactiveGameObject = Go("Deactive", tab.transform);
-            tab.imageGameObject = Go("Image", tab.transform);
-            tab.newSign = Go("New", tab.transform);
+            MagazineChooseButtonController tab = Obj("Tab_" + i, tabsRoot).AddComponent<MagazineChooseButtonController>();
+            tab.onGameObject = Obj("On", tab.transform);
+            tab.offGameObject = Obj("Off", tab.transform);
+            tab.deactiveGameObject = Obj("Deactive", tab.transform);
+            tab.imageGameObject = Obj("Image", tab.transform);
+            tab.newSign = Obj("New", tab.transform);
             tab.deactiveGameObject.SetActive(false);
             tab.towerMagazines = all;
             tab.abilityMagazine = s.abilities;
@@ -210,7 +210,7 @@ public static partial class Scenes
             s.tabs.Add(tab);
         }
 
-        s.loader = Go("Loader").AddComponent<SubMagazineXMLLoader>();
+        s.loader = Obj("Loader").AddComponent<SubMagazineXMLLoader>();
         s.loader.magazine = s.shop;
         s.loader.maxIdBonus = 6;
         s.loader.subMagazineAbilityBonus = s.abilities;
@@ -224,37 +224,37 @@ public static partial class Scenes
         s.loader.magazineDonate = s.donate;
         s.purchaser.magazine = s.loader;
 
-        s.panels = Go("Panels", root).AddComponent<MagazinePanelController>();
+        s.panels = Obj("Panels", root).AddComponent<MagazinePanelController>();
         s.panels.magazines = new List<GameObject> { trees.parent.gameObject, s.player.gameObject, s.abilities.gameObject, donateGo };
-        s.choose = Go("ChooseSubMagazine", root).AddComponent<ChooseSubMagazine>();
+        s.choose = Obj("ChooseSubMagazine", root).AddComponent<ChooseSubMagazine>();
         s.choose.subMagazines = trees;
-        s.enoughMoney = Go("EnoughMoney", root).AddComponent<BuyEnoughMoneyController>();
+        s.enoughMoney = Obj("EnoughMoney", root).AddComponent<BuyEnoughMoneyController>();
         s.enoughMoney.button = new List<GameObject>();
-        for (int i = 0; i < 4; i++) s.enoughMoney.button.Add(Go("Pack_" + i, s.enoughMoney.transform));
+        for (int i = 0; i < 4; i++) s.enoughMoney.button.Add(Obj("Pack_" + i, s.enoughMoney.transform));
         s.enoughMoney.gameObject.SetActive(false);
 
-        s.infoPanel = Go("InfoPanel", root).transform;
+        s.infoPanel = Obj("InfoPanel", root).transform;
         s.infoPanel.gameObject.AddComponent<MagazineInfoPanelController>();
         s.infoPanel.gameObject.AddComponent<LoadTowerParametrs>();
         s.infoPanel.gameObject.AddComponent<LoadSkillsParametrs>();
-        for (int i = 0; i < 19; i++) Go("Part_" + i, s.infoPanel);
+        for (int i = 0; i < 19; i++) Obj("Part_" + i, s.infoPanel);
         return s;
     }
 
     static SubMagazineController Tree(MagazineScene s, Transform parent, TypeMagazine type, int id, int groups, B baseAbility, B first, B second)
     {
-        SubMagazineController m = Go(type + "_" + id, parent).AddComponent<SubMagazineController>();
+        SubMagazineController m = Obj(type + "_" + id, parent).AddComponent<SubMagazineController>();
         m.gameObject.SetActive(false);
         m.type = type;
         m.idMagazine = id;
         m.magazine = s.shop;
         m.magazineElement = new List<TreeElement>();
-        m.adviceGameObject = Go("Advice", m.transform);
+        m.adviceGameObject = Obj("Advice", m.transform);
         m.adviceGameObject.SetActive(false);
         Transform a = m.adviceGameObject.transform;
-        m.allStats = Go("AllStats", a); m.allDmg = Go("AllDmg", a); m.allSpd = Go("AllSpd", a);
-        m.towerLvl = Go("TowerLvl", a); m.towerDmg = Go("TowerDmg", a); m.towerSpd = Go("TowerSpd", a);
-        m.noMoney = Go("NoMoney", a); m.noXP = Go("NoXP", a);
+        m.allStats = Obj("AllStats", a); m.allDmg = Obj("AllDmg", a); m.allSpd = Obj("AllSpd", a);
+        m.towerLvl = Obj("TowerLvl", a); m.towerDmg = Obj("TowerDmg", a); m.towerSpd = Obj("TowerSpd", a);
+        m.noMoney = Obj("NoMoney", a); m.noXP = Obj("NoXP", a);
         bool exclusive = type == TypeMagazine.Tower || type == TypeMagazine.SkillBonus;
         for (int j = 0; j < groups; j++)
         {
@@ -284,17 +284,17 @@ public static partial class Scenes
 
     static TreeElement Node(MagazineScene s, SubMagazineController m, B ability)
     {
-        TreeElement e = Go("Node_" + m.magazineElement.Count, m.transform).AddComponent<TreeElement>();
+        TreeElement e = Obj("Node_" + m.magazineElement.Count, m.transform).AddComponent<TreeElement>();
         e.ability = ability;
         e.magazine = m;
         e.buyButton = s.buy;
         e.priceText = s.buy.priceText;
-        e.activeState = Go("Active", e.transform);
+        e.activeState = Obj("Active", e.transform);
         e.activeState.SetActive(false);
-        e.deActiveState = Go("DeActive", e.transform);
-        e.chooseState = Go("Choose", e.transform);
+        e.deActiveState = Obj("DeActive", e.transform);
+        e.chooseState = Obj("Choose", e.transform);
         e.chooseState.SetActive(false);
-        e.newSign = Go("New", e.transform);
+        e.newSign = Obj("New", e.transform);
         e.bonusCountText = Tmp("Count", e.transform);
         e.expirienceText = Tmp("XP", e.transform);
         e.equal = new List<TreeElement>();
@@ -306,9 +306,9 @@ public static partial class Scenes
 
     static void Line(TreeElement from, TreeElement to)
     {
-        LineConnectController line = Go("Line", from.transform).AddComponent<LineConnectController>();
-        line.active = Go("On", line.transform);
-        line.deActive = Go("Off", line.transform);
+        LineConnectController line = Obj("Line", from.transform).AddComponent<LineConnectController>();
+        line.active = Obj("On", line.transform);
+        line.deActive = Obj("Off", line.transform);
         line.toTreeElement = to;
         from.lines.Add(line);
     }
@@ -317,14 +317,14 @@ public static partial class Scenes
     // every value text has its number in a child
     public static MagazineItemDescription MagazineInfo(MagazineScene s, int type, int towerId, TreeElement updater)
     {
-        GameObject go = Go("Info_" + type, s.infoPanel.parent);
+        GameObject go = Obj("Info_" + type, s.infoPanel.parent);
         go.SetActive(false);
         MagazineItemDescription d = go.AddComponent<MagazineItemDescription>();
         foreach (var f in typeof(MagazineItemDescription).GetFields())
             if (f.FieldType == typeof(Text))
             {
-                Text t = Go(f.Name, go.transform).AddComponent<Text>();
-                Go("Value", t.transform).AddComponent<Text>();
+                Text t = Obj(f.Name, go.transform).AddComponent<Text>();
+                Obj("Value", t.transform).AddComponent<Text>();
                 f.SetValue(d, t);
             }
         NeedXPcontroller needXp = d.needXpText.gameObject.AddComponent<NeedXPcontroller>();
@@ -348,16 +348,9 @@ public static partial class Scenes
         return text.transform.GetChild(0).GetComponent<Text>().text;
     }
 
-    static GameObject Go(string name, Transform parent = null, params System.Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        if (parent != null) go.transform.SetParent(parent, false);
-        return go;
-    }
-
     static TextMeshProUGUI Tmp(string name, Transform parent)
     {
-        return Go(name, parent).AddComponent<TextMeshProUGUI>();
+        return Obj(name, parent).AddComponent<TextMeshProUGUI>();
     }
 
     static TextMeshProUGUI Localized(string name, Transform parent)

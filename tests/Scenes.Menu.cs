@@ -20,20 +20,20 @@ public static partial class Scenes
         MainMenuScene s = new MainMenuScene();
         s.canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Animator>();
         s.fade = Fade();
-        s.settings = MenuChild("Settings", s.canvas.transform).AddComponent<settings_menu_controller>();
+        s.settings = Obj("Settings", s.canvas.transform, typeof(RectTransform)).AddComponent<settings_menu_controller>();
         s.settings.canvas = s.canvas;
-        s.settings.sound = MenuChild("Music", s.settings.transform).AddComponent<Image>();
-        s.settings.sound_off = MenuChild("Music Off", s.settings.transform).AddComponent<Image>();
-        s.settings.effect = MenuChild("Effect", s.settings.transform).AddComponent<Image>();
-        s.settings.effect_off = MenuChild("Effect Off", s.settings.transform).AddComponent<Image>();
+        s.settings.sound = Obj("Music", s.settings.transform, typeof(RectTransform)).AddComponent<Image>();
+        s.settings.sound_off = Obj("Music Off", s.settings.transform, typeof(RectTransform)).AddComponent<Image>();
+        s.settings.effect = Obj("Effect", s.settings.transform, typeof(RectTransform)).AddComponent<Image>();
+        s.settings.effect_off = Obj("Effect Off", s.settings.transform, typeof(RectTransform)).AddComponent<Image>();
         s.settings.sound_off.gameObject.SetActive(false);
         s.settings.effect_off.gameObject.SetActive(false);
-        s.settings.languagePanel = MenuChild("Language", s.settings.transform).AddComponent<Animator>();
+        s.settings.languagePanel = Obj("Language", s.settings.transform, typeof(RectTransform)).AddComponent<Animator>();
         s.settings.languagePanel.gameObject.SetActive(false);
-        s.main = MenuChild("Main", s.canvas.transform).AddComponent<main_menu_controller>();
+        s.main = Obj("Main", s.canvas.transform, typeof(RectTransform)).AddComponent<main_menu_controller>();
         s.main.fade = s.fade;
         s.main.settings = s.settings;
-        s.authors = MenuChild("Authors", s.canvas.transform).AddComponent<AboutMenuController>();
+        s.authors = Obj("Authors", s.canvas.transform, typeof(RectTransform)).AddComponent<AboutMenuController>();
         s.authors.canvas = s.canvas;
         return s;
     }
@@ -49,7 +49,7 @@ public static partial class Scenes
 
     public static LocalizationButtonLanguageChange LanguageButton(MainMenuScene s, LanguageListGameSupport code)
     {
-        LocalizationButtonLanguageChange button = MenuChild(code.ToString(), s.settings.languagePanel.transform).AddComponent<LocalizationButtonLanguageChange>();
+        LocalizationButtonLanguageChange button = Obj(code.ToString(), s.settings.languagePanel.transform, typeof(RectTransform)).AddComponent<LocalizationButtonLanguageChange>();
         button.lanCode = code;
         button.fade = s.fade;
         return button;
@@ -58,9 +58,9 @@ public static partial class Scenes
     // a button (ReverseText mirrors it for right-to-left languages) with its TMP label
     public static TextMeshProUGUI LocalizedLabel(Transform parent, Localization.NameList key)
     {
-        GameObject button = MenuChild(key.ToString(), parent);
+        GameObject button = Obj(key.ToString(), parent, typeof(RectTransform));
         button.AddComponent<ReverseText>();
-        TextMeshProUGUI label = MenuChild("Text", button.transform).AddComponent<TextMeshProUGUI>();
+        TextMeshProUGUI label = Obj("Text", button.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
         label.gameObject.AddComponent<Localization>().name = key;
         return label;
     }
@@ -77,12 +77,5 @@ public static partial class Scenes
         GameObject go = new GameObject(key, typeof(RectTransform), typeof(Text));
         go.AddComponent<text_scr>().name = key;
         return go.GetComponent<Text>();
-    }
-
-    static GameObject MenuChild(string name, Transform parent)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent, false);
-        return go;
     }
 }
