@@ -7,29 +7,16 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
-        readonly HashSet<string> m_Triggers = new HashSet<string>();
+        readonly Dictionary<string, bool> m_Parameters = new Dictionary<string, bool>();
         public float speed = 1f;
 
         public void SetBool(string name, bool value) { m_Parameters[name] = value; }
-        public bool GetBool(string name) { return m_Parameters.TryGetValue(name, out object v) && v is bool b && b; }
-        public void SetInteger(string name, int value) { m_Parameters[name] = value; }
-        public int GetInteger(string name) { return m_Parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-        public void SetFloat(string name, float value) { m_Parameters[name] = value; }
-        public float GetFloat(string name) { return m_Parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-        public void SetTrigger(string name) { m_Triggers.Add(name); }
-        public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-        // not Unity API: whether a trigger was set and not reset
-        public bool IsTriggerSet(string name) { return m_Triggers.Contains(name); }
-        public void Play(string stateName) { m_Parameters["state:" + stateName] = true; }
+        public bool GetBool(string name) { return m_Parameters.TryGetValue(name, out bool b) && b; }
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material material = new Material();
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
 
@@ -51,21 +38,16 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool mute, loop, playOnAwake = true;
+        public bool mute;
         public float volume = 1f, pitch = 1f;
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { }
     }
 
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public Color backgroundColor = Color.black;
 
         // the first enabled camera tagged "MainCamera"
         public static Camera main

@@ -12,7 +12,6 @@ namespace UnityEngine
         internal readonly IEnumerator m_Routine;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal string m_MethodName;
-        internal string m_Invoke;
         internal object m_Wait;
         internal double m_ResumeAt;
         internal int m_StepFrame;
@@ -33,21 +32,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float m_Seconds;
-        public WaitForSecondsRealtime(float time) { m_Seconds = time; }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
 
     public class AsyncOperation : YieldInstruction
     {

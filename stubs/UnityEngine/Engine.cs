@@ -261,12 +261,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendToAll(string name, params object[] args)
-        {
-            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                if (mb.m_Live && !mb.m_Destroyed) Call(mb, name, args);
-        }
-
         internal static IEnumerable<T> LiveComponents<T>()
         {
             foreach (GameObject go in s_Objects.ToArray())
@@ -340,17 +334,6 @@ namespace UnityEngine
             return n.StartsWith("<") && close > 0 ? n.Substring(1, close - 1) : n;
         }
 
-        internal static IEnumerator InvokeLater(MonoBehaviour mb, string method, float time, float repeat)
-        {
-            yield return new WaitForSeconds(time);
-            do
-            {
-                Call(mb, method);
-                if (repeat >= 0f) yield return new WaitForSeconds(repeat);
-            }
-            while (repeat >= 0f);
-        }
-
         internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
         {
             foreach (Coroutine c in s_Coroutines)
@@ -382,7 +365,6 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { c.m_Stack.Push(nested); continue; }
                 c.m_Wait = y;
                 if (y is WaitForSeconds w) c.m_ResumeAt = Time.timeAsDouble + w.m_Seconds;
-                else if (y is WaitForSecondsRealtime wr) c.m_ResumeAt = Time.unscaledTimeAsDouble + wr.m_Seconds;
                 break;
             }
             if (c.m_Done) s_Coroutines.Remove(c);
@@ -394,10 +376,8 @@ namespace UnityEngine
             if (w is WaitForEndOfFrame) return endOfFrame && !(c.m_StepFrame == Time.frameCount && c.m_SteppedAtEnd);
             if (endOfFrame || c.m_StepFrame == Time.frameCount) return false;
             if (w is WaitForSeconds) return Time.timeAsDouble >= c.m_ResumeAt - 1e-6;
-            if (w is WaitForSecondsRealtime) return Time.unscaledTimeAsDouble >= c.m_ResumeAt - 1e-6;
             if (w is Coroutine other) return other.m_Done;
             if (w is AsyncOperation op) return op.isDone;
-            if (w is CustomYieldInstruction custom) return !custom.keepWaiting;
             return true;
         }
 
@@ -496,13 +476,6 @@ namespace UnityEngine
             return null;
         }
 
-        internal static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in s_Objects)
-                if (go.tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-
         // ---- scenes ----
 
         internal static AsyncOperation RequestScene(string scene, bool async)
@@ -575,7 +548,6 @@ namespace UnityEngine
         {
             GameObject dst = new GameObject(src.name, (string)null);
             dst.tag = src.tag;
-            dst.layer = src.layer;
             dst.m_ActiveSelf = src.m_ActiveSelf;
             if (src.transform is RectTransform) MakeRect(dst);
             dst.transform.m_LocalPosition = src.transform.m_LocalPosition;

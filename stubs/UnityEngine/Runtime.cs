@@ -21,7 +21,6 @@ namespace UnityEngine
         public static double timeAsDouble { get { return s_Time; } }
         public static float unscaledTime { get { return (float)s_Unscaled; } }
         public static double unscaledTimeAsDouble { get { return s_Unscaled; } }
-        public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
@@ -48,7 +47,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
@@ -71,10 +69,8 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; }
         public static readonly Gyroscope gyro = new Gyroscope();
         public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 
         public static Touch GetTouch(int index) { return s_Touches[index]; }
-        public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
         public static bool GetMouseButton(int button) { return s_Mouse[button]; }
@@ -187,9 +183,6 @@ namespace UnityEngine
         }
 
         internal static void Flush() { if (s_Dirty) Save(); }
-
-        // read the file again (not Unity API: for a host that starts the game anew in the same process)
-        public static void Reload() { s_Values = null; s_Dirty = false; }
     }
 
     public class TextAsset : Object
@@ -197,7 +190,6 @@ namespace UnityEngine
         public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; private set; }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(text); } }
     }
 
     public class Texture : Object
@@ -212,7 +204,6 @@ namespace UnityEngine
     {
         public Texture2D texture = new Texture2D();
         public Bounds bounds = new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f));
-        public Rect rect = new Rect(0f, 0f, 100f, 100f);
         public Vector2 pivot = new Vector2(50f, 50f);
         public float pixelsPerUnit = 100f;
     }
@@ -224,7 +215,6 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length;
     }
 
     public static class Resources
@@ -284,17 +274,13 @@ namespace UnityEngine
     public static class Application
     {
         public static string identifier = "com.towerdefence.game";
-        public static string version = "1.0";
         public static int targetFrameRate = -1;
-        public static bool isQuitting { get; private set; }
-        public static RuntimePlatform platform = RuntimePlatform.Android;
 
         public static void OpenURL(string url) { Console.WriteLine("Application.OpenURL: " + url); }
-        public static void Quit() { isQuitting = true; Console.WriteLine("Application.Quit"); }
+        public static void Quit() { Console.WriteLine("Application.Quit"); }
         public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestScene(name, true); }
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsPlayer, LinuxPlayer }
 
     public static class SleepTimeout
     {
@@ -318,7 +304,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
     }
