@@ -117,13 +117,14 @@ public class LevelEndTests : LevelTest
         UnityEngine.Advertisements.Advertisement.Initialize("test");
         GPSManager.ISAUTHENTICATE = true;
         UnityEngine.Social.ReportedScores.Clear();
+        PrefManager.SetPref(PrefManager.TotalEnemies, 10000);
         Scenes.Level level = Started(2);
         PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 2);
         interface_controller.setMoney(interface_controller.money - 100);
 
         Assert.True(KillUntil(() => WinGameMenu.IsShow));
         Assert.Equal(3, interface_controller.wave);
-        Assert.Equal(15, level_loader.enemiesDeathCount);
+        Assert.Equal(10015, level_loader.enemiesDeathCount);
         Assert.Equal(20, interface_controller.life);
         Assert.Equal(2, PrefManager.GetIntPref(PrefManager.UnlockLevel));
         Assert.Equal(1, PrefManager.GetIntPref(PrefManager.ExpirienceLevel));
@@ -136,6 +137,7 @@ public class LevelEndTests : LevelTest
         Assert.Equal(117, PrefManager.GetIntPref(PrefManager.MagazineMoney));
         Assert.Contains(("CgkIx6KFouoHEAIQEQ", 148400L), UnityEngine.Social.ReportedScores);
         Assert.Contains("CgkIx6KFouoHEAIQAQ", GooglePlayGames.PlayGamesPlatform.UnlockedAchievements);
+        Assert.Contains("CgkIx6KFouoHEAIQCw", GooglePlayGames.PlayGamesPlatform.UnlockedAchievements);
         Assert.False(PrefManager.HasPref(PrefManager.IsShowRate));
         Assert.False(PrefManager.HasPref(PrefManager.AutoSaveIdLevel));
         Assert.Empty(Host.Errors);

@@ -242,10 +242,15 @@ public class MagazineTests : GameTest
         s.Buy(s.Node(8, 0, 0));
         MagazineItemDescription plane = Scenes.MagazineInfo(s, 3, 0, null);
         MagazineItemDescription skill = Scenes.MagazineInfo(s, 15, 0, s.Node(8, 0, 1));
+        MagazineItemDescription damage = Scenes.MagazineInfo(s, 4, 0, s.Node(9, 1, 2));
 
         // 150 damage, +10% plane damage, +5% player skill
         plane.gameObject.SetActive(true);
         Assert.Equal("172.5", Scenes.Value(plane.type_3_damageText));
+        // the next damage node, not yet bought, adds its 20% as a gain
+        damage.gameObject.SetActive(true);
+        damage.SetPanelInfoText();
+        Assert.Equal("172.5\n+30", Scenes.Value(damage.type_4_damageText));
 
         skill.gameObject.SetActive(true);
         skill.SetPanelInfoText();

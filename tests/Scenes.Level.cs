@@ -73,7 +73,7 @@ public static partial class Scenes
         GameObject cam = Obj("Main Camera", null, typeof(Camera));
         cam.tag = "MainCamera";
         foreach (string ico in new[] { "gun_ico", "aim_air_ico", "aim_bomb_help_ico" }) Obj(ico, null);
-        Obj("Tower_menu", null, typeof(BoxCollider2D)).AddComponent<tower_menu>().loader = loader;
+        Obj("Tower_menu", null, typeof(BoxCollider2D), typeof(Animator)).AddComponent<tower_menu>().loader = loader;
 
         GameObject canvas = Obj("Canvas", Obj("Interface Camera", null).transform, typeof(Animator));
         l.Canvas = canvas;

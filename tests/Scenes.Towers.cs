@@ -41,7 +41,6 @@ public static partial class Scenes
         Prefab("prefabs/interface/game/gun_ico_2_0", ico.gameObject);
 
         tower_menu menu = GameObject.Find("Tower_menu").GetComponent<tower_menu>();
-        menu.gameObject.AddComponent<Animator>();
         menu.cam = GameObject.Find("Main Camera").GetComponent<Camera>();
         menu.levelText = Obj("level", menu.transform).AddComponent<TextMeshProUGUI>();
         menu.updatePriceText = Obj("update", menu.transform).AddComponent<TextMeshProUGUI>();

@@ -26,9 +26,9 @@ public class TowersTests : GameTest
     }
 
     // presses the tower button, drags the icon to a place and lets go there
-    static void Place(Scenes.Level level, Vector3 at)
+    static void Place(Scenes.Level level, Vector3 at, int type = 0)
     {
-        level.Loader.towers[0].Activate();
+        level.Loader.towers[type].Activate();
         Host.MouseDown(0, PointerFor(at));
         Host.Frames(10);
         Host.MouseUp(0, PointerFor(at));
@@ -100,6 +100,29 @@ public class TowersTests : GameTest
         Assert.Equal(150, interface_controller.money);
         Place(level, new Vector3(-100f, 200f));
         Assert.Equal(2, Towers().Length);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void OnLaterLevelsTheFirstSniperAndRocketTowerAndTheFirstStarEachShowTheirMessage()
+    {
+        PrefManager.SetPref(PrefManager.UnlockTowerID, 3);
+        Scenes.Level level = Started(20);
+        Transform messages = GameObject.Find("Interface Camera/Canvas/Panel_up/TextMessage").transform;
+        Place(level, new Vector3(100f, 200f), 3);
+        Assert.True(messages.Find("NotMoney").gameObject.activeSelf);
+
+        Place(level, new Vector3(-100f, 200f), 1);
+        tower_controller rockets = Assert.Single(Towers(), t => t is tower1_controller);
+        Assert.Equal(650 - 200 - 150, interface_controller.money);
+        Assert.False(GunIcoController2_0.isSomeIcoActive);
+        Assert.True(messages.Find("PlayerMaxLevel").gameObject.activeSelf);
+        Assert.False(messages.Find("NotMoney").gameObject.activeSelf);
+
+        rockets.CountExpirience(201f);
+        Assert.True(messages.Find("TowerSpeedLevel").gameObject.activeSelf);
+        Assert.False(messages.Find("PlayerMaxLevel").gameObject.activeSelf);
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.AdviceGameXP));
         Assert.Empty(Host.Errors);
     }
 

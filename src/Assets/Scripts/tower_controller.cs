@@ -204,7 +204,7 @@ public class tower_controller : MonoBehaviour {
 		if(PreLoadSceneController.idLevel >= 2) {
 			if(type == 1) {
 				if(!PrefManager.HasPref(PrefManager.AdviceGameAir_Rocket)) {
-					GameObject carAdviceEnemy = GameObject.Find("Interface Camera/Canvas/Panel_up/TextMessage/PlayerMaxLevel");
+					GameObject carAdviceEnemy = GameObject.Find("Interface Camera/Canvas/Panel_up/TextMessage").transform.Find("PlayerMaxLevel").gameObject;
 					carAdviceEnemy.transform.parent.gameObject.SetActive(false);
 					for(int i = 0; i < carAdviceEnemy.transform.parent.childCount; i++) {
 						carAdviceEnemy.transform.parent.GetChild(i).gameObject.SetActive(false);
@@ -215,7 +215,7 @@ public class tower_controller : MonoBehaviour {
 				}
 			} else if(type == 3) {
 				if(!PrefManager.HasPref(PrefManager.AdviceGameAir_Sniper)) {
-					GameObject carAdviceEnemy = GameObject.Find("Interface Camera/Canvas/Panel_up/TextMessage/NotMoney");
+					GameObject carAdviceEnemy = GameObject.Find("Interface Camera/Canvas/Panel_up/TextMessage").transform.Find("NotMoney").gameObject;
 					carAdviceEnemy.transform.parent.gameObject.SetActive(false);
 					for(int i = 0; i < carAdviceEnemy.transform.parent.childCount; i++) {
 						carAdviceEnemy.transform.parent.GetChild(i).gameObject.SetActive(false);
@@ -303,7 +303,7 @@ public class tower_controller : MonoBehaviour {
 
 					UpdateXpLevel(idAutoUpdate);
 					if(!PrefManager.HasPref(PrefManager.AdviceGameXP)) {
-						GameObject carAdviceEnemy = GameObject.Find("Interface Camera/Canvas/Panel_up/TextMessage/TowerSpeedLevel");
+						GameObject carAdviceEnemy = GameObject.Find("Interface Camera/Canvas/Panel_up/TextMessage").transform.Find("TowerSpeedLevel").gameObject;
 						carAdviceEnemy.transform.parent.gameObject.SetActive(false);
 						for(int i = 0; i < carAdviceEnemy.transform.parent.childCount; i++) {
 							carAdviceEnemy.transform.parent.GetChild(i).gameObject.SetActive(false);

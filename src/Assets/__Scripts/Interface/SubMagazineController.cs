@@ -137,6 +137,13 @@ public class SubMagazineController : MonoBehaviour {
                 // Количество открытых башен
                 currentBonus += 3;
                 break;
+            case TypeMagazine.Plane:
+            case TypeMagazine.Rocket:
+                for (int i = 0; i < magazineElement.Count; i++) {
+                    if ((magazineElement[i].GetInfoBuy() || magazineElement[i] == element) && magazineElement[i].ability == tower_controller.Bonuses.Damage)
+                        addDamage += magazineElement[i].GetBonus();
+                }
+                break;
             case TypeMagazine.SkillBonus:
                 for (int i = 0; i < magazineElement.Count; i++) {
                     if (magazineElement[i] != element) {

@@ -74,7 +74,7 @@ public class GPSManager : MonoBehaviour
 
             if(PrefManager.GetIntPref(PrefManager.TotalEnemies)>=10000)
             {
-                PlayGamesPlatform.Instance.UnlockAchievement("CgkIx6KFouoHEAIQBw",(bool success)=>{});
+                PlayGamesPlatform.Instance.UnlockAchievement("CgkIx6KFouoHEAIQCw",(bool success)=>{});
             }else if(PrefManager.GetIntPref(PrefManager.TotalEnemies)>=5000)
             {
                 PlayGamesPlatform.Instance.UnlockAchievement("CgkIx6KFouoHEAIQCg",(bool success)=>{});
