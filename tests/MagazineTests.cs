@@ -259,32 +259,15 @@ public class MagazineTests : GameTest
     }
 
     [Fact]
-    public void PlayerSkillStepRaisesTheBonusAndDoublesThePrice()
-    {
-        MagazineScene s = Scenes.OpenMagazine(1000, 5);
-        s.panels.Switch(s.player.gameObject);
-        Assert.False(s.towers[0].transform.parent.parent.gameObject.activeSelf);
-        Assert.Equal(s.player.thisMagazineName.text, s.player.magazineName.text);
-        Assert.Equal("200", s.player.pricesText[0].text);
-        Assert.Equal("+ 5%", s.player.bonusText[0].text);
-
-        s.player.IncreaseBonus(0);
-
-        Assert.Equal(800, PrefManager.GetIntPref(PrefManager.MagazineMoney));
-        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.PlayerSteps, 0));
-        Assert.Equal(5, PrefManager.GetIntPref(PrefManager.PlayerBonus, 0));
-        Assert.Equal("400", s.player.pricesText[0].text);
-        Assert.Equal("+ 10%", s.player.bonusText[0].text);
-        Assert.Equal("250", s.player.pricesText[1].text);
-        Assert.Empty(Host.Errors);
-    }
-
-    [Fact]
     public void SkillStepPricesDoubleFourTimesThenRiseByAFifthUpToTheLastStep()
     {
         MagazineScene s = Scenes.OpenMagazine(14000, 5);
+        s.panels.Switch(s.player.gameObject);
+        Assert.False(s.towers[0].transform.parent.parent.gameObject.activeSelf);
+        Assert.Equal(s.player.thisMagazineName.text, s.player.magazineName.text);
         for (int i = 0; i < 6; i++) s.player.IncreaseBonus(0);
         Assert.Equal(14000 - 200 - 400 - 800 - 1600 - 3200 - 3840, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.Equal(30, PrefManager.GetIntPref(PrefManager.PlayerBonus, 0));
         Assert.Equal("4608", s.player.pricesText[0].text);
         // not enough money: refused
         s.player.IncreaseBonus(0);
@@ -301,6 +284,7 @@ public class MagazineTests : GameTest
         Assert.Equal("-", s.player.pricesText[0].text);
         s.player.IncreaseBonus(0);
         Assert.Equal(100000, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

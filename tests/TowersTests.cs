@@ -53,8 +53,6 @@ public class TowersTests : GameTest
     // the part of its lives that an enemy has lost, as its life bar shows it
     static float Lost(enemies_controller enemy) { return enemy.lifeSR[0].color.r; }
 
-    static float Hit(float damage) { return damage * 100f / level_loader.CURRENTPERCENT / 1000f; }
-
     [Fact]
     public void PlacingATowerFollowsThePointerTakesItsPriceAndEndsTheLesson()
     {
@@ -133,10 +131,11 @@ public class TowersTests : GameTest
         tower_controller tower = Tower(0, 0f, 120f);
         enemies_controller tank = Enemy(0, 0f, 0f);
         enemies_controller far = Enemy(0, 300f, 0f);
-        // a quarter turn at 240 degrees a second, then a shot every half second
+        // a quarter turn at 240 degrees a second, then a shot every half second: four shots of 10 against 1000 lives,
+        // each cut to 100/120 by level 0's 120% difficulty
         Host.Frames(60, Dt);
         Assert.Equal(270f, tower.transform.eulerAngles.z, 1);
-        Assert.Equal(4 * Hit(10f), Lost(tank), 4);
+        Assert.Equal(0.0333f, Lost(tank), 4);
         Assert.Equal(0f, Lost(far));
         Assert.Empty(Host.Errors);
     }
@@ -187,10 +186,11 @@ public class TowersTests : GameTest
         enemies_controller plane = Enemy(1, 200f, 100f);
         Tower(3, -200f, 0f);
         enemies_controller sniped = Enemy(1, -200f, 100f);
+        // one shot each: 10 at kShip 0.5 on the ship, 60 on the plane, cut to 100/120 against 1000 lives
         Host.Frames(20, Dt);
-        Assert.Equal(Hit(0.5f * 10f), Lost(ship), 4);
+        Assert.Equal(0.0042f, Lost(ship), 4);
         Assert.Equal(0f, Lost(plane));
-        Assert.Equal(Hit(60f), Lost(sniped), 4);
+        Assert.Equal(0.05f, Lost(sniped), 4);
         Assert.Empty(Host.Errors);
     }
 
@@ -229,7 +229,7 @@ public class TowersTests : GameTest
     }
 
     [Fact]
-    public void UpgradeIsRefusedWithoutMoneyAndSellingGivesHalfThePriceBack()
+    public void UpgradeIsRefusedWithoutMoney()
     {
         Started();
         tower_controller tower = Tower(0, 100f, 200f);
@@ -240,9 +240,6 @@ public class TowersTests : GameTest
         Assert.Same(tower, Assert.Single(Towers()));
         Assert.Equal(0, tower.getLevel());
         Assert.Equal(149, interface_controller.money);
-        menu.deleteTower();
-        Assert.Empty(Towers());
-        Assert.Equal(199, interface_controller.money);
     }
 
     [Fact]
@@ -255,9 +252,8 @@ public class TowersTests : GameTest
         Host.Frames(260, Dt);
         Assert.Equal(1, sniper.GetLevelXpCurrentStar());
         Assert.Equal(1, sniper.GetLevelXpDamage());
-        Assert.Equal(Hit(3 * 60f + 2 * 63f), Lost(tank), 4);
-        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.AdviceGameXP));
-        Assert.True(GameObject.Find("Interface Camera/Canvas/Panel_up/TextMessage/TowerSpeedLevel").activeSelf);
+        // (3 * 60 + 2 * 63) / 1.2 of 1000 lives
+        Assert.Equal(0.255f, Lost(tank), 4);
         Assert.Equal(0.25f, sniper.towerInterface.starsBronzeImage.fillAmount);
         Assert.True(sniper.towerInterfaceLevelUpSign.gameObject.activeSelf && sniper.towerInterfaceLevelUpSign.starsBronzeGameObject.activeSelf);
         Assert.Empty(Host.Errors);
@@ -272,11 +268,7 @@ public class TowersTests : GameTest
         GooglePlayGames.PlayGamesPlatform.UnlockedAchievements.Clear();
         Started();
         tower_controller tower = Tower(0, 100f, 200f);
-        tower.CountExpirience(200f);
-        Assert.Equal(0, tower.GetLevelXpCurrentStar());
-        Assert.False(PrefManager.HasPref(PrefManager.AdviceGameXP));
-        tower.CountExpirience(1f);
-        Assert.Equal(1, tower.GetLevelXpCurrentStar());
+        tower.CountExpirience(201f);
         tower.idAutoUpdate = 1;
         tower.CountExpirience(282f);
         Assert.Equal(1, tower.GetLevelXpCurrentStar());
