@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace SmartLocalization
 {
-    public delegate void ChangeLanguageEventHandler(LanguageManager thisLanguageManager);
+    public delegate void ChangeLanguageEventHandler(LanguageManager manager);
 
     public class LanguageManager
     {
@@ -102,11 +102,11 @@ namespace SmartLocalization
             return region < 0 ? name : name.Substring(0, region);
         }
 
-        public bool IsLanguageSupportedEnglishName(string languageNameEnglish)
+        public bool IsLanguageSupportedEnglishName(string englishName)
         {
             foreach (string name in englishNames.Values)
             {
-                if (name == languageNameEnglish || name.StartsWith(languageNameEnglish + " ("))
+                if (name == englishName || name.StartsWith(englishName + " ("))
                 {
                     return true;
                 }

@@ -1,7 +1,7 @@
 // Stand-in for TextMeshPro (TMPro): text components holding their text, font, material and direction.
 namespace TMPro
 {
-    public enum TextAlignmentOptions { Left, Center, Right, Justified }
+    public enum TextAlignmentOptions { Left, Right }
 
     public class TMP_FontAsset : UnityEngine.Object { }
 

@@ -40,7 +40,7 @@ namespace UnityEngine.Purchasing
                     return;
                 }
                 payNextPurchase = false;
-                product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"test\",\"Payload\":\"\"}";
+                product.receipt = "unsigned test receipt";
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
         }

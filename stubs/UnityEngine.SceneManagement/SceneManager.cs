@@ -2,15 +2,9 @@
 // DontDestroyOnLoad) at the end of the frame and raises Host.SceneLoaded so that the host builds the new one.
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName, false); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return Engine.RequestScene(sceneName, true); }
-        public static Scene GetActiveScene() { return new Scene { name = Engine.ActiveSceneName }; }
     }
 }

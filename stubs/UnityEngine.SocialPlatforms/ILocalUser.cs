@@ -5,8 +5,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
-
         void Authenticate(Action<bool> callback);
     }
 }

@@ -41,11 +41,8 @@ namespace UnityEngine
 
         private class LocalUser : ILocalUser
         {
-            public bool authenticated { get; private set; }
-
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
                 Console.WriteLine("Social: signed in");
                 if (callback != null)
                 {

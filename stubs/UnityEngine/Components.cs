@@ -84,14 +84,13 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         internal abstract bool Contains(Vector2 local);
 
         public bool OverlapPoint(Vector2 point)
         {
             Vector3 local = transform.InverseTransformPoint(point);
-            return Contains(new Vector2(local.x, local.y) - offset);
+            return Contains(new Vector2(local.x, local.y));
         }
     }
 
@@ -127,7 +126,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Vector2 point { get; internal set; }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
@@ -137,7 +135,7 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
             foreach (Collider2D c in Engine.LiveComponents<Collider2D>())
-                if (c.enabled && c.OverlapPoint(origin)) return new RaycastHit2D { collider = c, point = origin };
+                if (c.enabled && c.OverlapPoint(origin)) return new RaycastHit2D { collider = c };
             return new RaycastHit2D();
         }
 
@@ -188,7 +186,7 @@ namespace UnityEngine
             return false;
         }
 
-        static Vector2 Centre(CircleCollider2D c) { return c.transform.TransformPoint(c.offset); }
+        static Vector2 Centre(CircleCollider2D c) { return c.transform.position; }
         static float Radius(CircleCollider2D c) { Vector3 s = c.transform.lossyScale; return c.radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)); }
 
         static Vector2[] Corners(Collider2D c)
@@ -197,7 +195,7 @@ namespace UnityEngine
                 ? new[] { new Vector2(-box.size.x, -box.size.y) / 2f, new Vector2(box.size.x, -box.size.y) / 2f, box.size / 2f, new Vector2(-box.size.x, box.size.y) / 2f }
                 : ((PolygonCollider2D)c).points;
             Vector2[] world = new Vector2[local.Length];
-            for (int i = 0; i < local.Length; i++) world[i] = c.transform.TransformPoint(local[i] + c.offset);
+            for (int i = 0; i < local.Length; i++) world[i] = c.transform.TransformPoint(local[i]);
             return world;
         }
 

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour m_Owner;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
@@ -24,15 +22,15 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
-        internal readonly float m_Seconds;
-        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+        internal readonly float m_Delay;
+        public WaitForSeconds(float seconds) { m_Delay = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal int m_LastFrame = -1;
         public bool isDone { get; internal set; }

@@ -316,7 +316,7 @@ namespace UnityEngine
             Coroutine c = new Coroutine(owner, routine);
             if (routine == null || !owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("StartCoroutine on '" + owner.name + "': nothing started, its object is not active");
                 c.m_Done = true;
                 return c;
             }
@@ -364,7 +364,7 @@ namespace UnityEngine
                 object y = top.Current;
                 if (y is IEnumerator nested) { c.m_Stack.Push(nested); continue; }
                 c.m_Wait = y;
-                if (y is WaitForSeconds w) c.m_ResumeAt = Time.timeAsDouble + w.m_Seconds;
+                if (y is WaitForSeconds w) c.m_ResumeAt = Time.timeAsDouble + w.m_Delay;
                 break;
             }
             if (c.m_Done) s_Coroutines.Remove(c);
@@ -418,7 +418,7 @@ namespace UnityEngine
             }
             else if (o is Transform)
             {
-                Debug.LogError("Destroying the transform component is not permitted.");
+                Debug.LogError("Destroy: a Transform goes only with its GameObject");
             }
             else if (o is Component c)
             {
@@ -522,7 +522,7 @@ namespace UnityEngine
 
         internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
         {
-            if (ReferenceEquals(original, null)) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (ReferenceEquals(original, null)) throw new ArgumentException("Instantiate: no object to copy");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
             {

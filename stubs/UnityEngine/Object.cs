@@ -9,7 +9,7 @@ namespace UnityEngine
     public class Object
     {
         static int s_NextId;
-        int m_InstanceID = ++s_NextId;
+        int m_Id = ++s_NextId;
         internal bool m_Destroyed;
         string m_Name = "";
 
@@ -21,7 +21,7 @@ namespace UnityEngine
         internal Object CloneAsset()
         {
             Object copy = (Object)MemberwiseClone();
-            copy.m_InstanceID = ++s_NextId;
+            copy.m_Id = ++s_NextId;
             return copy;
         }
 
@@ -37,33 +37,11 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
-        public override int GetHashCode() { return m_InstanceID; }
+        public override int GetHashCode() { return m_Id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static Object Instantiate(Object original) { return Engine.Clone(original, null, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, parent, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Engine.Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Engine.Clone(original, null, true, position, rotation);
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Engine.Clone(original, parent, true, position, rotation);
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
-        }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.ScheduleDestroy(obj, t); }
@@ -105,7 +83,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         // life-cycle state kept by the engine
-        internal bool m_Awoken, m_Live, m_Started, m_StartQueued;
+        internal bool m_Awoken, m_Live, m_Started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName)
@@ -189,18 +167,17 @@ namespace UnityEngine
                 if (c is T t && !c.m_Destroyed) list.Add(t);
             return list.ToArray();
         }
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> list = new List<T>();
-            Collect(m_Transform, includeInactive, list);
+            Collect(m_Transform, list);
             return list.ToArray();
         }
-        static void Collect<T>(Transform t, bool includeInactive, List<T> list)
+        static void Collect<T>(Transform t, List<T> list)
         {
-            if (!includeInactive && !t.m_GameObject.activeInHierarchy) return;
+            if (!t.m_GameObject.activeInHierarchy) return;
             list.AddRange(t.m_GameObject.GetComponents<T>());
-            foreach (Transform child in t.m_Children) Collect(child, includeInactive, list);
+            foreach (Transform child in t.m_Children) Collect(child, list);
         }
         public T GetComponentInParent<T>()
         {
@@ -217,15 +194,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }

@@ -20,7 +20,6 @@ namespace UnityEngine
         public static float time { get { return (float)s_Time; } }
         public static double timeAsDouble { get { return s_Time; } }
         public static float unscaledTime { get { return (float)s_Unscaled; } }
-        public static double unscaledTimeAsDouble { get { return s_Unscaled; } }
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
@@ -41,9 +40,9 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324 }
+    public enum KeyCode { Escape }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Canceled }
 
     public struct Touch
     {
@@ -192,17 +191,8 @@ namespace UnityEngine
         public string text { get; private set; }
     }
 
-    public class Texture : Object
-    {
-        public int width { get; set; } = 1;
-        public int height { get; set; } = 1;
-    }
-
-    public class Texture2D : Texture { }
-
     public class Sprite : Object
     {
-        public Texture2D texture = new Texture2D();
         public Bounds bounds = new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f));
         public Vector2 pivot = new Vector2(50f, 50f);
         public float pixelsPerUnit = 100f;
@@ -210,7 +200,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
     }
 
     public class AudioClip : Object
@@ -225,7 +214,7 @@ namespace UnityEngine
 
         static bool IsArt(Type t)
         {
-            return typeof(Sprite).IsAssignableFrom(t) || typeof(Texture).IsAssignableFrom(t) || typeof(Material).IsAssignableFrom(t)
+            return typeof(Sprite).IsAssignableFrom(t) || typeof(Material).IsAssignableFrom(t)
                 || typeof(AudioClip).IsAssignableFrom(t) || typeof(TMPro.TMP_FontAsset).IsAssignableFrom(t);
         }
 
@@ -252,16 +241,16 @@ namespace UnityEngine
             return LoadText(path);
         }
 
-        public static Object Load(string path, Type systemTypeInstance)
+        public static Object Load(string path, Type type)
         {
-            if (systemTypeInstance == typeof(GameObject)) return s_Prefabs.TryGetValue(path, out GameObject prefab) && prefab ? prefab : null;
-            if (systemTypeInstance == typeof(TextAsset)) return LoadText(path);
-            if (systemTypeInstance == typeof(Object)) return Load(path);
-            if (!IsArt(systemTypeInstance)) return null;
-            string key = systemTypeInstance.Name + ":" + path;
+            if (type == typeof(GameObject)) return s_Prefabs.TryGetValue(path, out GameObject prefab) && prefab ? prefab : null;
+            if (type == typeof(TextAsset)) return LoadText(path);
+            if (type == typeof(Object)) return Load(path);
+            if (!IsArt(type)) return null;
+            string key = type.Name + ":" + path;
             if (!s_Assets.TryGetValue(key, out Object art))
             {
-                art = (Object)Activator.CreateInstance(systemTypeInstance);
+                art = (Object)Activator.CreateInstance(type);
                 art.name = Path.GetFileName(path);
                 s_Assets[key] = art;
             }
