@@ -45,6 +45,18 @@ public abstract class GameTest : IDisposable
         return output.ToString();
     }
 
+    // runs action as on a device whose locale writes decimals with a comma
+    protected static void OnCommaLocale(Action action)
+    {
+        System.Globalization.CultureInfo old = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        System.Globalization.CultureInfo.CurrentCulture = comma;
+        try { action(); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = old; }
+    }
+
     // drives frames until the game has switched to another scene; the name of that scene
     protected static string RunUntilSceneChanges(int maxFrames = 600)
     {

@@ -142,6 +142,10 @@ public class LevelEndTests : LevelTest
         Assert.False(PrefManager.HasPref(PrefManager.AutoSaveIdLevel));
         Assert.Empty(Host.Errors);
 
+        // a tap while the screen is still fading is let go; the next one switches
+        FadeController.isClose = false;
+        level.Win.CallChooseMenu();
+        FadeController.isClose = true;
         level.Win.CallChooseMenu();
         Assert.Equal(SceneSwitcher.chooseSceneName, RunUntilSceneChanges());
     }

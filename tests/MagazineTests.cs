@@ -256,6 +256,26 @@ public class MagazineTests : GameTest
         skill.SetPanelInfoText();
         Assert.Equal("3%\n+8%", Scenes.Value(skill.type_bs_asText));
         Assert.Equal("3%\n+0%", Scenes.Value(skill.type_bs_damageText));
+
+        // the new-rocket panel: 2 rockets of 120 and one more bought, +5% player skill
+        PrefManager.SetPref(PrefManager.RocketBonus, 0, 0, 1);
+        MagazineItemDescription rocket = Scenes.MagazineInfo(s, 7, 0, null);
+        rocket.gameObject.SetActive(true);
+        Assert.Equal(378f, float.Parse(Scenes.Value(rocket.type_7_damageText)), 3);
+    }
+
+    [Fact]
+    public void OnACommaDecimalLocaleTheShopReadsItsDataFilesAsWritten()
+    {
+        OnCommaLocale(() =>
+        {
+            MagazineScene s = Scenes.OpenMagazine(250, 1);
+            Scenes.MagazineInfo(s, 7, 0, null).gameObject.SetActive(true);
+            Assert.Equal(49.99f, s.donate.pricesDonate[4]);
+            Assert.Equal(0.8f, s.infoPanel.GetComponent<LoadTowerParametrs>().towerParametrs[1].vFire);
+            Assert.Equal(2.2f, s.infoPanel.GetComponent<LoadSkillsParametrs>().planeParametrs[1].attackTime);
+            Assert.Empty(Host.Errors);
+        });
     }
 
     [Fact]
@@ -338,6 +358,9 @@ public class MagazineTests : GameTest
         s.buy.NotEnoughtMoney();
         s.recomend.Buy();
         Assert.False(s.recomend.GetComponent<Animator>().GetBool("show"));
+        Assert.False(s.recomend.raycastBlocker.activeSelf);
+        // more than the largest pack: nothing to show, nothing blocked
+        s.recomend.Call(200000);
         Assert.False(s.recomend.raycastBlocker.activeSelf);
         s.enoughMoney.Call(1500);
         Assert.True(s.enoughMoney.button[1].activeSelf);

@@ -28,7 +28,7 @@ public class MagazineDonateController : MonoBehaviour
         foreach (System.Xml.XmlNode item in doc.SelectNodes("donate/donateItem"))
         {
             valuesDonate.Add(int.Parse((item as System.Xml.XmlElement).GetAttribute("value")));
-            pricesDonate.Add(float.Parse((item as System.Xml.XmlElement).GetAttribute("price")));
+            pricesDonate.Add(float.Parse((item as System.Xml.XmlElement).GetAttribute("price"), System.Globalization.CultureInfo.InvariantCulture));
             if (pricesDonate.Count - 1 < itemDonate.Count)
             {
                 itemDonate[pricesDonate.Count - 1].moneyText.text = pricesDonate[pricesDonate.Count - 1] + "$";

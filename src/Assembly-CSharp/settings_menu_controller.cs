@@ -83,7 +83,11 @@ public class settings_menu_controller : MonoBehaviour
             sound_off.gameObject.SetActive(true);           
             GameParametrs.ISSOUND = false;
             PrefManager.SetPref(PrefManager.SoundMusic, 0);
-            GameObject.Find("Sound Track").GetComponent<AudioSource>().enabled = false;
+            GameObject soundTrack = GameObject.Find("Sound Track");
+            if (soundTrack != null)
+            {
+                soundTrack.GetComponent<AudioSource>().enabled = false;
+            }
         }
         else if (GameParametrs.ISSOUND == false)
         {
@@ -91,7 +95,11 @@ public class settings_menu_controller : MonoBehaviour
             sound_off.gameObject.SetActive(false);
             GameParametrs.ISSOUND = true;
             PrefManager.SetPref(PrefManager.SoundMusic, 1);
-            GameObject.Find("Sound Track").GetComponent<AudioSource>().enabled = true;
+            GameObject soundTrack = GameObject.Find("Sound Track");
+            if (soundTrack != null)
+            {
+                soundTrack.GetComponent<AudioSource>().enabled = true;
+            }
         }
     }
 

@@ -287,7 +287,7 @@ public class MagazineItemDescription : MonoBehaviour
 			numRocket1++;
 		}
 		int num7 = 0;
-		num7 = skillParametrs.rocketParametrs[numRocket1].num;
+		num7 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, numRocket1) + skillParametrs.rocketParametrs[numRocket1].num;
 		float damage7 = num7 * skillParametrs.rocketParametrs [numRocket1].damage * (1.0f + rocketDamageBonus / 100.0f);
 		type_7_damageText.transform.GetChild (0).GetComponent<Text> ().text =
 			damage7.ToString ();

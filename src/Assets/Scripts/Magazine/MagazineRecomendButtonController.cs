@@ -14,7 +14,6 @@ public class MagazineRecomendButtonController : MonoBehaviour {
     public void Call(int price)
     {
         fps_Controller.Activate(1);
-        raycastBlocker.SetActive(true);
         idConsumable = -1;
         if (price <= magazineDonate.valuesDonate[0])
         {
@@ -39,6 +38,7 @@ public class MagazineRecomendButtonController : MonoBehaviour {
         
         if(idConsumable != -1)
         {
+            raycastBlocker.SetActive(true);
             if (PrefManager.GetStringPref(PrefManager.stringItemDonate, 4) == "ERROR")
             {
                 priceText.text = magazineDonate.pricesDonate[idConsumable].ToString() + "$";

@@ -460,7 +460,7 @@ public class TreeElement : MonoBehaviour
         {
             if (type == TypeMagazine.Tower)
             {
-                int value = 0;
+                int value = -1;
                 if (ability == tower_controller.Bonuses.Speed)
                 {
                     value = 0;

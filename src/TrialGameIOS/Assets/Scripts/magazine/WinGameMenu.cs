@@ -186,8 +186,8 @@ public class WinGameMenu : MonoBehaviour {
         {
             camera_controller.SetTimeScale(1);
             StartCoroutine(SwitchScene());
+            isClickContinue = true; 
         }
-        isClickContinue = true; 
     }
 
     IEnumerator SwitchScene()

@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,10 +25,10 @@ public class LoadSkillsParametrs : MonoBehaviour {
             var parametrs_one = new gun_parametrs();
             int type = int.Parse(packList.GetAttribute("type"));
             int num = int.Parse(packList.GetAttribute("num"));
-            float v_fire = float.Parse(packList.GetAttribute("v"));
-            float radius = float.Parse(packList.GetAttribute("radius"));
-            float damage = float.Parse(packList.GetAttribute("damage"));
-            float timeAttack = float.Parse(packList.GetAttribute("timeAttack"));
+            float v_fire = float.Parse(packList.GetAttribute("v"), CultureInfo.InvariantCulture);
+            float radius = float.Parse(packList.GetAttribute("radius"), CultureInfo.InvariantCulture);
+            float damage = float.Parse(packList.GetAttribute("damage"), CultureInfo.InvariantCulture);
+            float timeAttack = float.Parse(packList.GetAttribute("timeAttack"), CultureInfo.InvariantCulture);
             int price = int.Parse(packList.GetAttribute("price"));
 
             parametrs_one.setWN(type, num, v_fire, radius, damage, timeAttack, price);
@@ -42,10 +43,10 @@ public class LoadSkillsParametrs : MonoBehaviour {
             var parametrs_one = new gun_parametrs();
             int type = int.Parse(packList.GetAttribute("type"));
             int num = int.Parse(packList.GetAttribute("num"));
-            float v_fire = float.Parse(packList.GetAttribute("v"));
-            float radius = float.Parse(packList.GetAttribute("radius"));
-            float damage = float.Parse(packList.GetAttribute("damage"));
-            float timeAttack = float.Parse(packList.GetAttribute("timeAttack"));
+            float v_fire = float.Parse(packList.GetAttribute("v"), CultureInfo.InvariantCulture);
+            float radius = float.Parse(packList.GetAttribute("radius"), CultureInfo.InvariantCulture);
+            float damage = float.Parse(packList.GetAttribute("damage"), CultureInfo.InvariantCulture);
+            float timeAttack = float.Parse(packList.GetAttribute("timeAttack"), CultureInfo.InvariantCulture);
             int price = int.Parse(packList.GetAttribute("price"));
 
             parametrs_one.setWN(type, num, v_fire, radius, damage, timeAttack, price);

@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,13 +27,13 @@ public class LoadTowerParametrs : MonoBehaviour {
 
             if (level == 0)
             {
-                float radius = float.Parse(packList.GetAttribute("radius"));
-                float damage = float.Parse(packList.GetAttribute("damage"));
-                float v_fire = float.Parse(packList.GetAttribute("vFire"));
-                float v_bullet = float.Parse(packList.GetAttribute("vBullet"));
+                float radius = float.Parse(packList.GetAttribute("radius"), CultureInfo.InvariantCulture);
+                float damage = float.Parse(packList.GetAttribute("damage"), CultureInfo.InvariantCulture);
+                float v_fire = float.Parse(packList.GetAttribute("vFire"), CultureInfo.InvariantCulture);
+                float v_bullet = float.Parse(packList.GetAttribute("vBullet"), CultureInfo.InvariantCulture);
                 int price = int.Parse(packList.GetAttribute("price"));
-                float expirience = float.Parse(packList.GetAttribute("expirience"));
-                float kShip = float.Parse(packList.GetAttribute("kShip"));
+                float expirience = float.Parse(packList.GetAttribute("expirience"), CultureInfo.InvariantCulture);
+                float kShip = float.Parse(packList.GetAttribute("kShip"), CultureInfo.InvariantCulture);
                 parametrs_one.set(type, level, radius, damage, v_fire, v_bullet, price, expirience, kShip);
 
                 towerParametrs.Add(parametrs_one);
