@@ -28,6 +28,11 @@ public class LevelHelpTests : GameTest
         Host.Frame(Dt);
     }
 
+    static float Damage(Component c)
+    {
+        return (float)c.GetType().GetField("damage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(c);
+    }
+
     static bool Active(Transform pool)
     {
         return pool.Cast<Transform>().Any(t => t.gameObject.activeSelf);
@@ -49,6 +54,8 @@ public class LevelHelpTests : GameTest
     [Fact]
     public void AirStrikeCostsItsPriceReloadsTheButtonAndThePlanesFlyToTheAim()
     {
+        PrefManager.SetPref(PrefManager.PlaneDamageBonus, 0, 20);
+        PrefManager.SetPref(PrefManager.PlayerBonus, 1, 10);
         Scenes.LevelBonus b = Load(8);
         button_gun_script button = b.Level.Loader.planes;
         Assert.Equal("100", button.priceText.GetComponent<TextMeshProUGUI>().text);
@@ -63,6 +70,8 @@ public class LevelHelpTests : GameTest
         Assert.False(Active(GameObject.Find("aim_air_ico").transform));
 
         Transform plane = level_factory.attackPlanes.GetChild(0).GetChild(0);
+        // the bought +20% plane and +10% player damage
+        Assert.Equal(level_loader.planeParametrs[0].damage * 1.3f, Damage(plane.GetComponent<AttackPlaneController>()), 3);
         float far = Vector2.Distance(plane.position, aim.position);
         Assert.True(far > 500f);
         Host.Frames(45, Dt);
@@ -102,6 +111,7 @@ public class LevelHelpTests : GameTest
     [Fact]
     public void BombHelpCostsItsPriceAndItsBombsFallOnTheAimKillingTheEnemiesThere()
     {
+        PrefManager.SetPref(PrefManager.RocketDamageBonus, 0, 20);
         Scenes.LevelBonus b = Load(8);
         button_gun_script button = b.Level.Loader.rockets;
         PlaceAim(button);
@@ -110,6 +120,7 @@ public class LevelHelpTests : GameTest
         Assert.True(button.reloadImage.fillAmount < 1f);
         Transform aim = level_factory.aimBombHelp.GetChild(0).GetChild(0);
         Assert.Equal(2, level_factory.bombHelp.GetChild(0).Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        Assert.Equal(level_loader.bombHelpParametrs[0].damage * 1.2f, Damage(level_factory.bombHelp.GetChild(0).GetChild(0).GetComponent<BombHelpController>()), 3);
         Transform[] e = HoldUntilTheAimEnds(aim, Vector3.zero, new Vector3(300f, 0f, 0f), Vector3.zero, Vector3.zero);
         Assert.Equal(new[] { false, true, false, true }, e.Select(t => t.gameObject.activeSelf));
         Host.Frames(5, Dt);

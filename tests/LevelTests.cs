@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -31,6 +32,40 @@ public class LevelTests : GameTest
         Assert.Equal(new[] { 4, 4, 5, 0 }, Enumerable.Range(0, 4).Select(i => level_factory.tanks.GetChild(i).childCount));
         Assert.Equal(2, level_factory.planes.GetChild(0).childCount);
         Assert.Equal(3, level_factory.towers.GetChild(2).GetChild(7).childCount);
+    }
+
+    [Fact]
+    public void OnACommaDecimalLocaleALevelReadsItsDataFilesAsWritten()
+    {
+        OnCommaLocale(() =>
+        {
+            Scenes.Level level = Scenes.LoadLevel(2);
+            level.BonusMenu.gameObject.SetActive(true);
+            Assert.Equal(0.5f, level_loader.enemyLines[0].speed);
+            Assert.Equal(1.5f, level_loader.enemyLines[0].timeDelta);
+            Assert.Equal(0.8f, level_loader.towerParametrs[1][0].vFire);
+            Assert.Equal(3.4f, level_loader.planeParametrs[1].v);
+            Assert.Equal(49.99f, level.BonusMenu.pricesDonate[4]);
+            Assert.Empty(Host.Errors);
+        });
+    }
+
+    [Fact]
+    public void TrailMarksTurnAtTheirKindsRateAndFlipOnlyOnRoadsRunningRightToLeft()
+    {
+        Scenes.Level level = Scenes.LoadLevel(2);
+        // an air route turning left by a right angle; a mark every 5 steps of 10, 1.7 * 0.08 degrees a unit
+        level.Road.roads.makeTrails(new List<List<Vector3>> { new List<Vector3> { new Vector3(-400f, 0f), new Vector3(0f, 0f), new Vector3(0f, 400f) } }, 1);
+        Transform[] marks = GameObject.Find("level/roads").transform.Cast<Transform>().Last().GetChild(0).Cast<Transform>().ToArray();
+        float turn = Enumerable.Range(1, marks.Length - 1).Max(i => ((marks[i].eulerAngles.z - marks[i - 1].eulerAngles.z) % 360f + 540f) % 360f - 180f);
+        Assert.Equal(6.8f, turn, 1);
+
+        MultiRoadTrails multi = GameObject.Find("level/multiroads").GetComponent<MultiRoadTrails>();
+        multi.makeTrails(new List<List<Vector3>> { new List<Vector3> { new Vector3(400f, 0f), new Vector3(-400f, 0f) },
+            new List<Vector3> { new Vector3(-400f, 100f), new Vector3(400f, 100f) } }, 0);
+        Transform roads = GameObject.Find("level/multiroads").transform.Cast<Transform>().Last();
+        Assert.True(roads.GetChild(0).GetChild(0).localScale.x < 0f);
+        Assert.True(roads.GetChild(1).GetChild(0).localScale.x > 0f);
     }
 }
 
@@ -77,6 +112,31 @@ public class LevelWaveTests : LevelTest
         Assert.Equal("2/3", GameObject.Find("Interface Camera/Canvas/Panel_up/Stats_bg/Wave/Num").GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.Equal(119f, level_loader.CURRENTPERCENT, 3);
         Assert.Empty(Host.Errors);
+    }
+}
+
+public class LevelEnemiesTests : LevelTest
+{
+    [Fact]
+    public void ARoadWithOneSubRouteTakesEveryEnemyOfEachKind()
+    {
+        Started(0);
+        level_factory.road.road[0].RemoveAt(1);
+        level_factory.road.airRoad[0].RemoveAt(1);
+        level_factory.road.shipRoad[0].RemoveAt(1);
+        for (int type = 0; type < 3; type++)
+            for (int i = 0; i < 2; i++)
+                Assert.Equal(-400f, level_factory.createEnemy(type, 0, 100f, 0.5f, 5, 0).position.x, 0);
+    }
+
+    [Fact]
+    public void AnEnemyWithoutALifeEmitterTakesDamage()
+    {
+        Started(0);
+        ((GameObject)Resources.Load("prefabs/tanks/tank_19")).GetComponent<enemies_controller>().lifeEmmiterTransform = null;
+        enemies_controller tank = level_factory.createEnemy(0, 19, 100f, 0.5f, 5, 0).GetComponent<enemies_controller>();
+        Assert.True(tank.SetDamage(60f));
+        Assert.Equal(0.5f, tank.lifeSR[0].color.r, 3);
     }
 }
 

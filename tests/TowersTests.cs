@@ -178,6 +178,23 @@ public class TowersTests : GameTest
     }
 
     [Fact]
+    public void ALightningChainToAShipBreaksOnceTheShipLeavesItsRange()
+    {
+        Started();
+        Tower(6, 0f, 100f);
+        Enemy(0, 0f, 0f);
+        enemies_controller ship = Enemy(2, -150f, 0f);
+        Host.Frames(100, Dt);
+        Assert.True(Lost(ship) > 0f);
+        ship.transform.position = new Vector3(-400f, 0f, 0f);
+        Host.Frames(2, Dt);
+        float lost = Lost(ship);
+        Host.Frames(60, Dt);
+        Assert.Equal(lost, Lost(ship));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void AirTowersShootPlanesGroundTowersShootShipsWithKShip()
     {
         Started();

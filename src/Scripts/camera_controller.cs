@@ -235,6 +235,7 @@ public class camera_controller : MonoBehaviour
         {
             tempCameraToFocusPosition = Vector3.zero;
             isHasFocus = false;
+            return;
         }
         float speed = 500f;
         cashTransform.position = Vector3.MoveTowards(cashTransform.position, tempCameraToFocusPosition, speed * Time.deltaTime);

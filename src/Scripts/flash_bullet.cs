@@ -69,7 +69,7 @@ public class flash_bullet : MonoBehaviour
         this.damage = damage;
         this.maxDist = maxDist;
         this.maxDist = Mathf.Sqrt(maxDist);
-        this.maxDistShip = maxDist * shipParametrKoef;
+        this.maxDistShip = this.maxDist * shipParametrKoef;
         this.chainNum = chainNum;
         this.vFire = vFire;
         this.kShip = kShip;

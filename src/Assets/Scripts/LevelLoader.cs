@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 
 public class level_loader : MonoBehaviour {
@@ -284,10 +285,10 @@ public class level_loader : MonoBehaviour {
         }
         foreach (XmlElement eLevel in xmlDoc.SelectNodes("level/percentDif"))
         {
-            PERCENTTOMAXDIFF = float.Parse(eLevel.GetAttribute("percentMaxDiff"));
-            PERCENTTODIFF = float.Parse(eLevel.GetAttribute("percentToDiff"));
-            MAXPERCENTTOWAVE = float.Parse(eLevel.GetAttribute("percentWaveDelta"));
-            PERCENTTOUNREALDIFF = float.Parse(eLevel.GetAttribute("percentUnreal"));
+            PERCENTTOMAXDIFF = float.Parse(eLevel.GetAttribute("percentMaxDiff"), CultureInfo.InvariantCulture);
+            PERCENTTODIFF = float.Parse(eLevel.GetAttribute("percentToDiff"), CultureInfo.InvariantCulture);
+            MAXPERCENTTOWAVE = float.Parse(eLevel.GetAttribute("percentWaveDelta"), CultureInfo.InvariantCulture);
+            PERCENTTOUNREALDIFF = float.Parse(eLevel.GetAttribute("percentUnreal"), CultureInfo.InvariantCulture);
         }
 
         int needHelpNumMax = 2;
@@ -347,11 +348,11 @@ public class level_loader : MonoBehaviour {
             int type = int.Parse(ePerson.GetAttribute("type"));
             int sub_type = int.Parse(ePerson.GetAttribute("subType"));
             int road_id = int.Parse(ePerson.GetAttribute("road"));
-            float hp = float.Parse(ePerson.GetAttribute("lives"));
-            float v = float.Parse(ePerson.GetAttribute("speed"));
+            float hp = float.Parse(ePerson.GetAttribute("lives"), CultureInfo.InvariantCulture);
+            float v = float.Parse(ePerson.GetAttribute("speed"), CultureInfo.InvariantCulture);
             int money = int.Parse(ePerson.GetAttribute("price"));
-            float timeStart = float.Parse(ePerson.GetAttribute("timeStart"));
-            float deltaTime = float.Parse(ePerson.GetAttribute("timeDelta"));
+            float timeStart = float.Parse(ePerson.GetAttribute("timeStart"), CultureInfo.InvariantCulture);
+            float deltaTime = float.Parse(ePerson.GetAttribute("timeDelta"), CultureInfo.InvariantCulture);
             int num = int.Parse(ePerson.GetAttribute("num"));
             bool wait_previous = bool.Parse(ePerson.GetAttribute("waitPrevious"));
             bool last = bool.Parse(ePerson.GetAttribute("last"));
@@ -616,8 +617,8 @@ public class level_loader : MonoBehaviour {
 
             if (isBonus)
             {
-                float radius = float.Parse(eTower.GetAttribute("radius"));
-                float damage = float.Parse(eTower.GetAttribute("damage"));
+                float radius = float.Parse(eTower.GetAttribute("radius"), CultureInfo.InvariantCulture);
+                float damage = float.Parse(eTower.GetAttribute("damage"), CultureInfo.InvariantCulture);
                 float percDamage = 0f;
                 if (PrefManager.HasPref(PrefManager.BonusSkillDamage))
                 {
@@ -630,11 +631,11 @@ public class level_loader : MonoBehaviour {
                 percDamage = 1f + percDamage / 100f;
                 damage *= percDamage;
 
-                float vFire = float.Parse(eTower.GetAttribute("vFire"));
-                float vBullet = float.Parse(eTower.GetAttribute("vBullet"));
+                float vFire = float.Parse(eTower.GetAttribute("vFire"), CultureInfo.InvariantCulture);
+                float vBullet = float.Parse(eTower.GetAttribute("vBullet"), CultureInfo.InvariantCulture);
                 int price = int.Parse(eTower.GetAttribute("price"));
-                float exp = float.Parse(eTower.GetAttribute("expirience"));
-                float kShip = float.Parse(eTower.GetAttribute("kShip"));
+                float exp = float.Parse(eTower.GetAttribute("expirience"), CultureInfo.InvariantCulture);
+                float kShip = float.Parse(eTower.GetAttribute("kShip"), CultureInfo.InvariantCulture);
 
                 if(type != 2 && type != 4)
                 {
@@ -673,8 +674,8 @@ public class level_loader : MonoBehaviour {
             g = new gun_parametrs();
 
             int type = int.Parse(eTower.GetAttribute("type"));
-            float radius = float.Parse(eTower.GetAttribute("radius"));
-            float damage = float.Parse(eTower.GetAttribute("damage"));
+            float radius = float.Parse(eTower.GetAttribute("radius"), CultureInfo.InvariantCulture);
+            float damage = float.Parse(eTower.GetAttribute("damage"), CultureInfo.InvariantCulture);
             int price = int.Parse(eTower.GetAttribute("price"));
 
             g.set(type, radius, damage, price);
@@ -689,10 +690,10 @@ public class level_loader : MonoBehaviour {
 
             int type = int.Parse(eTower.GetAttribute("type"));
             int num = int.Parse(eTower.GetAttribute("num"));
-            float v = float.Parse(eTower.GetAttribute("v"));
-            float radius = float.Parse(eTower.GetAttribute("radius"));
-            float damage = float.Parse(eTower.GetAttribute("damage"));
-            float ta = float.Parse(eTower.GetAttribute("timeAttack"));
+            float v = float.Parse(eTower.GetAttribute("v"), CultureInfo.InvariantCulture);
+            float radius = float.Parse(eTower.GetAttribute("radius"), CultureInfo.InvariantCulture);
+            float damage = float.Parse(eTower.GetAttribute("damage"), CultureInfo.InvariantCulture);
+            float ta = float.Parse(eTower.GetAttribute("timeAttack"), CultureInfo.InvariantCulture);
             int price = int.Parse(eTower.GetAttribute("price"));
 
             g.setWN(type, num, v, radius, damage, ta, price);
@@ -707,10 +708,10 @@ public class level_loader : MonoBehaviour {
 
             int type = int.Parse(eTower.GetAttribute("type"));
             int num = int.Parse(eTower.GetAttribute("num"));
-            float v = float.Parse(eTower.GetAttribute("v"));
-            float radius = float.Parse(eTower.GetAttribute("radius"));
-            float damage = float.Parse(eTower.GetAttribute("damage"));
-            float ta = float.Parse(eTower.GetAttribute("timeAttack"));
+            float v = float.Parse(eTower.GetAttribute("v"), CultureInfo.InvariantCulture);
+            float radius = float.Parse(eTower.GetAttribute("radius"), CultureInfo.InvariantCulture);
+            float damage = float.Parse(eTower.GetAttribute("damage"), CultureInfo.InvariantCulture);
+            float ta = float.Parse(eTower.GetAttribute("timeAttack"), CultureInfo.InvariantCulture);
             int price = int.Parse(eTower.GetAttribute("price"));
 
             g.setWN(type, num, v, radius, damage, ta, price);

@@ -129,7 +129,7 @@ public class enemies_controller : MonoBehaviour {
             return false;
         }
         tempPercentLifeSetDamage = life / life0;
-        if (tempPercentLifeSetDamage < 0.8f) {
+        if (tempPercentLifeSetDamage < 0.8f && lifeEmmiter != null) {
             lifeEmmiter.gameObject.SetActive(true);
         }
         kLife = 1 - life / life0;
@@ -172,7 +172,9 @@ public class enemies_controller : MonoBehaviour {
         tempNewColorLifeSetColorLife.g = tempColorNumSetColorLife;
         tempNewColorLifeSetColorLife.b = tempColorNumSetColorLife;
         tempNewColorLifeSetColorLife.a = 1;
-        lifeEmmiter.SetLifeEmmiterParametrs(tempNewColorLifeSetColorLife, (0.7f + 1.5f*relation) * 0.7f);
+        if (lifeEmmiter != null) {
+            lifeEmmiter.SetLifeEmmiterParametrs(tempNewColorLifeSetColorLife, (0.7f + 1.5f*relation) * 0.7f);
+        }
     }
 
     public virtual void init(int type) {
@@ -370,14 +372,18 @@ public class enemies_controller : MonoBehaviour {
         for(int i = 0; i < trail.Count; i++) {
             trail[i].GetComponent<TrailCreator>().DeActivateToVisible();
         }
-        lifeEmmiter.DeActivateToVisible();
+        if (lifeEmmiter != null) {
+            lifeEmmiter.DeActivateToVisible();
+        }
     }
 
     private void OnBecameVisible() {
         for (int i = 0; i < trail.Count; i++) {
             trail[i].GetComponent<TrailCreator>().ActivateToVisible();
         }
-        lifeEmmiter.ActivateToVisible();
+        if (lifeEmmiter != null) {
+            lifeEmmiter.ActivateToVisible();
+        }
     }
 
 }

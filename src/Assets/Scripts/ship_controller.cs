@@ -56,7 +56,7 @@ public class ship_controller : enemies_controller {
             }
             prevRoad[numRoad][1] = prevRoad[numRoad][0];
             prevRoad[numRoad][0] = subNumRoad;
-        } else {
+        } else if (level_factory.road.shipRoad[numRoad].Count > 1) {
             //цикл генерации нового пути, пока он не будет равен 1 маршруту в истории
             while (prevRoad[numRoad][0] == subNumRoad) {
                 subNumRoad = Random.Range(0, level_factory.road.shipRoad[numRoad].Count);

@@ -62,7 +62,7 @@ public class tank_controller : enemies_controller
             }
             prevRoad[numRoad][1] = prevRoad[numRoad][0];
             prevRoad[numRoad][0] = subNumRoad;
-        } else {
+        } else if (level_factory.road.road[numRoad].Count > 1) {
 
             //цикл генерации нового пути, пока он не будет равен 1 маршруту в истории
             while (prevRoad[numRoad][0] == subNumRoad) {

@@ -283,7 +283,7 @@ public class tower8_controller : tower_controller
                 tempIdPlanesAttackTarget = i / planesGunNum[0];
                 tempIdGunAttackTarget = i % planesGunNum[0];
                 if (targetPlanes[tempIdPlanesAttackTarget] != null) {
-                    level_factory.createRocket(2, planes[tempIdPlanesAttackTarget].GetChild(tempIdGunAttackTarget).position, planes[tempIdPlanesAttackTarget].rotation.eulerAngles.z, targetPlanes[tempIdPlanesAttackTarget], damage, vBullet, kShip, isNeedkShip, -1);
+                    level_factory.createRocket(2, planes[tempIdPlanesAttackTarget].GetChild(tempIdGunAttackTarget).position, planes[tempIdPlanesAttackTarget].rotation.eulerAngles.z, targetPlanes[tempIdPlanesAttackTarget], damage, vBullet, kShip, targetPlanes[tempIdPlanesAttackTarget].GetComponent<ship_controller>() != null, -1);
                     CountExpirience(damage);
                 }
                 deltaTimeGun[i] = 0;

@@ -154,7 +154,7 @@ using Stores;
 			{
 				
 				valuesDonate.Add (int.Parse(captailElement.GetAttribute("value")));
-				pricesDonate.Add(float.Parse(captailElement.GetAttribute("price")));
+				pricesDonate.Add(float.Parse(captailElement.GetAttribute("price"), System.Globalization.CultureInfo.InvariantCulture));
 				if(pricesDonate.Count-1<itemDonate.Count)
 				{
 					if(PrefManager.GetStringPref(PrefManager.stringItemDonate,4)=="ERROR")

@@ -109,6 +109,10 @@ public class SpecialBonusButton : MonoBehaviour
                 reloadImage.fillAmount = time / timeReloading;
             }
         }
+        if (!isDeactivate)
+        {
+            DeActivateBonus();
+        }
 
         isReload = true;
     }

@@ -44,7 +44,7 @@ public class AimAttackPlanes : MonoBehaviour
         {
             planeDamageKoef += PrefManager.GetIntPref(PrefManager.PlaneDamageBonus, 0);
         }
-        damage = level_loader.planeParametrs[idPlane].damage * (1+planeDamageKoef);
+        damage = level_loader.planeParametrs[idPlane].damage * (1 + planeDamageKoef / 100);
         numPlanes = level_loader.planeParametrs[idPlane].num;
     }
 
@@ -72,7 +72,7 @@ public class AimAttackPlanes : MonoBehaviour
                 level_factory.createAttackPlane(idPlane, transform.position + currentVector, startPlanePosition + currentVector, ang,
                     level_loader.planeParametrs[idPlane].v,
                     level_loader.planeParametrs[idPlane].radius,
-                    level_loader.planeParametrs[idPlane].damage,
+                    damage,
                     level_loader.planeParametrs[idPlane].attackTime);
             }
         }
@@ -81,7 +81,7 @@ public class AimAttackPlanes : MonoBehaviour
             level_factory.createAttackPlane(idPlane, transform.position, startPlanePosition, ang,
                     level_loader.planeParametrs[idPlane].v,
                     level_loader.planeParametrs[idPlane].radius,
-                    level_loader.planeParametrs[idPlane].damage,
+                    damage,
                     level_loader.planeParametrs[idPlane].attackTime);
         }
     }

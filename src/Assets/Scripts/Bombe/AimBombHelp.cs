@@ -44,7 +44,7 @@ public class AimBombHelp : MonoBehaviour
         {
             bombHealthDamageKoef += PrefManager.GetIntPref(PrefManager.RocketDamageBonus, 0);
         }
-        damage = level_loader.bombHelpParametrs[idBomb].damage * (1 + bombHealthDamageKoef);
+        damage = level_loader.bombHelpParametrs[idBomb].damage * (1 + bombHealthDamageKoef / 100);
         numBombs = level_loader.bombHelpParametrs[idBomb].num;
     }
 
@@ -69,7 +69,7 @@ public class AimBombHelp : MonoBehaviour
             level_factory.createBombHelp(0, transform.position + currentVector, startPlanePosition + currentVector, ang,
                 level_loader.bombHelpParametrs[idBomb].v,
                 level_loader.bombHelpParametrs[idBomb].radius,
-                level_loader.bombHelpParametrs[idBomb].damage,
+                damage,
                 level_loader.bombHelpParametrs[idBomb].attackTime);
         }
     }

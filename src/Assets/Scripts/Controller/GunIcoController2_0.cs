@@ -358,6 +358,10 @@ public class GunIcoController2_0 : MonoBehaviour
                     {
                         moneyColorAnimator.SetBool("show", true);
                     }
+                    else
+                    {
+                        moneyColorAnimator.SetBool("show", false);
+                    }
                 }
                 else
                 {

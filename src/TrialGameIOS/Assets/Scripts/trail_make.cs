@@ -23,9 +23,9 @@ public class trail_make : MonoBehaviour {
     /// Make trail by type (0 - ground, 1 - air, 2 - water)
     public void makeTrails(List<List<Vector3>> road, int type)
     {
-        int countGroundTrail = (int)distGroundTrail / (int)distStandartTrail;
-        int countAirTrail = (int)distAirTrail / (int)distStandartTrail;
-        int countWaterTrail = (int)distWaterTrail / (int)distStandartTrail;
+        int countGroundTrail = (int)(distGroundTrail / distStandartTrail);
+        int countAirTrail = (int)(distAirTrail / distStandartTrail);
+        int countWaterTrail = (int)(distWaterTrail / distStandartTrail);
         //if type=0 - ground
         int curTrailGround = countGroundTrail;
         int curTrailAir = countAirTrail;
@@ -113,7 +113,7 @@ public class trail_make : MonoBehaviour {
 
                         }
                         //скорость поворота для поворжения
-                        stepAngle = curTrailAir * 1.7f * plane_controller.planeRotateSpeed;
+                        stepAngle = distStandartTrail * 1.7f * plane_controller.planeRotateSpeed;
                         //изменить curPos
                         curPosition -= new Vector3(0, 0, 6);
                     }
@@ -128,7 +128,7 @@ public class trail_make : MonoBehaviour {
 
                         }
                         //скорость поворота для поворжения
-                        stepAngle = distWaterTrail * ship_controller.shipRotateSpeed;
+                        stepAngle = distStandartTrail * ship_controller.shipRotateSpeed;
                         //изменить curPos
                         curPosition -= new Vector3(0, 0, 4);
                     }

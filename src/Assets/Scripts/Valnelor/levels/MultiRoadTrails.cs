@@ -238,9 +238,9 @@ public class MultiRoadTrails : MonoBehaviour
     {
         bool isNegativeScale = false;
 
-        int groundDistCount = (int)distGroundTrail / (int)distStandartTrail;
-        int airDistCount = (int)distAirTrail / (int)distStandartTrail;
-        int shipDistCount = (int)distWaterTrail / (int)distStandartTrail;
+        int groundDistCount = (int)(distGroundTrail / distStandartTrail);
+        int airDistCount = (int)(distAirTrail / distStandartTrail);
+        int shipDistCount = (int)(distWaterTrail / distStandartTrail);
 
         int i1 = groundDistCount;
         int i2 = airDistCount;
@@ -260,6 +260,7 @@ public class MultiRoadTrails : MonoBehaviour
 
         for (int i_road = 0; i_road < road.Count; i_road++) {
 
+            isNegativeScale = false;
             if (road[i_road][0].x > road[i_road][road[i_road].Count - 1].x) {
                 isNegativeScale = true;
             }

@@ -23,9 +23,9 @@ public class ParticleLife : MonoBehaviour
             particleTransform = cashTransform.GetChild(0);
             cashGameObject = gameObject;
             particleAnimator = particleTransform.GetComponent<Animator>();
-            speedParticleAnimator = 1/time;
-            particleAnimator.speed = speedParticleAnimator;
         }
+        speedParticleAnimator = 1/time;
+        particleAnimator.speed = speedParticleAnimator;
 
         cashTransform.localScale = new Vector3(scale, scale, 1);
         cashTransform.rotation = Quaternion.Euler(0, 0, ang);

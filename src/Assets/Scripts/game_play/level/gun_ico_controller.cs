@@ -166,6 +166,8 @@ public class gun_ico_controller : MonoBehaviour {
                 {
                     if (bSr.color == Color.white)
                     {
+                        level_factory.createBomb(subType, cashTransform.position, 0,
+                            0, level_loader.bombParametrs[subType].radius, level_loader.bombParametrs[subType].damage);
                         interface_controller.setMoney(interface_controller.money - level_loader.bombParametrs[subType].price);
                     }
                     gameObject.SetActive(false);
