@@ -236,8 +236,6 @@ public class MultiRoadTrails : MonoBehaviour
 
     public void makeTrails(List<List<Vector3>> road, int type)
     {
-        bool isNegativeScale = false;
-
         int groundDistCount = (int)(distGroundTrail / distStandartTrail);
         int airDistCount = (int)(distAirTrail / distStandartTrail);
         int shipDistCount = (int)(distWaterTrail / distStandartTrail);
@@ -260,7 +258,7 @@ public class MultiRoadTrails : MonoBehaviour
 
         for (int i_road = 0; i_road < road.Count; i_road++) {
 
-            isNegativeScale = false;
+            bool isNegativeScale = false;
             if (road[i_road][0].x > road[i_road][road[i_road].Count - 1].x) {
                 isNegativeScale = true;
             }
