@@ -40,7 +40,7 @@ namespace UnityEngine.Purchasing
     public class ProductMetadata
     {
         // No store, so no localized price ever arrives. The game keeps "ERROR" in its stringItemDonate prefs for
-        // "the store's price strings have not arrived" (LoadingScript) and shows donate.xml's prices while so;
+        // "the store's price strings have not arrived" (LoadGame) and shows donate.xml's prices while so;
         // reporting that same value keeps them shown.
         public string localizedPriceString
         {
