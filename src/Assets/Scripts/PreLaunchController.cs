@@ -3,7 +3,7 @@ using UnityEngine;
 public class PreLaunchController : MonoBehaviour {
 
     private float time = 0.5f;
-    private bool doIt = false;
+    private bool isDone = false;
     public main_menu_controller menuController;
     public ChooseSceneController chooseController;
     public MagazineController magazineController;
@@ -11,12 +11,12 @@ public class PreLaunchController : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-        if (doIt == false)
+        if (isDone == false)
         {
             time -= Time.deltaTime;
             if (time < 0)
             {
-                doIt = true;
+                isDone = true;
                 if (menuController != null)
                 {
                     menuController.continueGame();
