@@ -162,12 +162,12 @@ public class MagazineItemDescription : MonoBehaviour
 		{
 			numPlane++;
 		}
-		int num = 0;
+		int planeCount = 0;
 		if (PrefManager.HasPref (PrefManager.PlaneBonus, 0, numPlane))
-			num = PrefManager.GetIntPref (PrefManager.PlaneBonus, 0, numPlane) + skillParametrs.planeParametrs[numPlane].num;
+			planeCount = PrefManager.GetIntPref (PrefManager.PlaneBonus, 0, numPlane) + skillParametrs.planeParametrs[numPlane].num;
 		else
-			num = skillParametrs.planeParametrs[numPlane].num;
-		float damage1 = num * skillParametrs.planeParametrs [numPlane].damage * (1.0f + planeDamageBonus / 100.0f);
+			planeCount = skillParametrs.planeParametrs[numPlane].num;
+		float damage1 = planeCount * skillParametrs.planeParametrs [numPlane].damage * (1.0f + planeDamageBonus / 100.0f);
 		type_3_damageText.transform.GetChild (0).GetComponent<Text> ().text =
 			damage1.ToString ();
 		float radius1 = skillParametrs.planeParametrs [numPlane].radius;
@@ -185,14 +185,14 @@ public class MagazineItemDescription : MonoBehaviour
 			numPlane2++;
 		}
 		List<int> _i2 = updater.magazine.GetAdditionalBonus (updater);
-		int num2 = 0;
+		int planeCount2 = 0;
 		if (PrefManager.HasPref (PrefManager.PlaneBonus, 0, numPlane2))
-			num2 = PrefManager.GetIntPref (PrefManager.PlaneBonus, 0, numPlane2) + skillParametrs.planeParametrs[numPlane2].num;
+			planeCount2 = PrefManager.GetIntPref (PrefManager.PlaneBonus, 0, numPlane2) + skillParametrs.planeParametrs[numPlane2].num;
 		else
-			num2 = skillParametrs.planeParametrs[numPlane2].num;
-		float damage4 = num2 * skillParametrs.planeParametrs [numPlane2].damage * (1.0f +
+			planeCount2 = skillParametrs.planeParametrs[numPlane2].num;
+		float damage4 = planeCount2 * skillParametrs.planeParametrs [numPlane2].damage * (1.0f +
 			(PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
-		float damage42 = num2 * skillParametrs.planeParametrs [numPlane2].damage * (1.0f +
+		float damage42 = planeCount2 * skillParametrs.planeParametrs [numPlane2].damage * (1.0f +
 			(_i2 [1] + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string damageBonus4 = string.Empty;
 		if ((damage42 - damage4) >= 0)
@@ -208,21 +208,21 @@ public class MagazineItemDescription : MonoBehaviour
 		{
 			numPlane5++;
 		}
-		int num5 = 0;
+		int planeCount5 = 0;
 		if (PrefManager.HasPref (PrefManager.PlaneBonus, 0, numPlane5))
-			num5 = PrefManager.GetIntPref (PrefManager.PlaneBonus, 0, numPlane5) + skillParametrs.planeParametrs[numPlane5].num;
+			planeCount5 = PrefManager.GetIntPref (PrefManager.PlaneBonus, 0, numPlane5) + skillParametrs.planeParametrs[numPlane5].num;
 		else
-			num5 = skillParametrs.planeParametrs[numPlane5].num;
-		int num52 = 0;
+			planeCount5 = skillParametrs.planeParametrs[numPlane5].num;
+		int planeCount52 = 0;
 		int _id = updater.GetIdBonus ();
 		if (PrefManager.HasPref (PrefManager.PlaneBonus, 0, _id))
-			num52 = PrefManager.GetIntPref (PrefManager.PlaneBonus, 0, _id) + skillParametrs.planeParametrs[_id].num;
+			planeCount52 = PrefManager.GetIntPref (PrefManager.PlaneBonus, 0, _id) + skillParametrs.planeParametrs[_id].num;
 		else
-			num52 = skillParametrs.planeParametrs[_id].num;
-		float damage5 = num5 *
+			planeCount52 = skillParametrs.planeParametrs[_id].num;
+		float damage5 = planeCount5 *
 			skillParametrs.planeParametrs [numPlane5].damage * (1.0f +
 				(PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
-		float damage52 = num52 *
+		float damage52 = planeCount52 *
 			skillParametrs.planeParametrs [_id].damage * (1.0f +
 				(PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string damageBonus5 = string.Empty;
@@ -258,19 +258,19 @@ public class MagazineItemDescription : MonoBehaviour
 			infoBuyBonus = "+1";
 		else
 			infoBuyBonus = "0";
-		int value = 0;
+		int planeCount6 = 0;
 		if (PrefManager.HasPref (PrefManager.PlaneBonus, 0, id))
-			value = PrefManager.GetIntPref (PrefManager.PlaneBonus, 0, id) + skillParametrs.planeParametrs [id].num;
+			planeCount6 = PrefManager.GetIntPref (PrefManager.PlaneBonus, 0, id) + skillParametrs.planeParametrs [id].num;
 		else
-			value = skillParametrs.planeParametrs[id].num;
+			planeCount6 = skillParametrs.planeParametrs[id].num;
 		type_6_numText.transform.GetChild (0).GetComponent<Text> ().text =
-			value + "\n" + infoBuyBonus;
-		float d1 = value * skillParametrs.planeParametrs[id].damage * (1.0f + (PrefManager.GetIntPref(PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref(PrefManager.PlayerBonus, 1)) / 100.0f);
+			planeCount6 + "\n" + infoBuyBonus;
+		float d1 = planeCount6 * skillParametrs.planeParametrs[id].damage * (1.0f + (PrefManager.GetIntPref(PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref(PrefManager.PlayerBonus, 1)) / 100.0f);
 		float d12 = 0;
 		if (!updater.GetInfoBuy ())
-			d12 = (value + 1) * skillParametrs.planeParametrs [id].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			d12 = (planeCount6 + 1) * skillParametrs.planeParametrs [id].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		else
-			d12 = value * skillParametrs.planeParametrs [id].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			d12 = planeCount6 * skillParametrs.planeParametrs [id].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string infoBonusD1 = string.Empty;
 		if ((d12 - d1) >= 0)
 			infoBonusD1 = "+" + ((int)(100.0f * (d12 - d1)) / 100.0f).ToString ();
@@ -286,9 +286,9 @@ public class MagazineItemDescription : MonoBehaviour
 		{
 			numRocket1++;
 		}
-		int num7 = 0;
-		num7 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, numRocket1) + skillParametrs.rocketParametrs[numRocket1].num;
-		float damage7 = num7 * skillParametrs.rocketParametrs [numRocket1].damage * (1.0f + rocketDamageBonus / 100.0f);
+		int rocketCount7 = 0;
+		rocketCount7 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, numRocket1) + skillParametrs.rocketParametrs[numRocket1].num;
+		float damage7 = rocketCount7 * skillParametrs.rocketParametrs [numRocket1].damage * (1.0f + rocketDamageBonus / 100.0f);
 		type_7_damageText.transform.GetChild (0).GetComponent<Text> ().text =
 			damage7.ToString ();
 		float radius7 = skillParametrs.rocketParametrs [numRocket1].radius;
@@ -306,14 +306,14 @@ public class MagazineItemDescription : MonoBehaviour
 			numRocket++;
 		}
 		List<int> _i3 = updater.magazine.GetAdditionalBonus (updater);
-		int num8 = 0;
+		int rocketCount8 = 0;
 		if (PrefManager.HasPref (PrefManager.RocketBonus, 0, numRocket))
-			num8 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, numRocket) + skillParametrs.rocketParametrs[numRocket].num;
+			rocketCount8 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, numRocket) + skillParametrs.rocketParametrs[numRocket].num;
 		else
-			num8 = skillParametrs.rocketParametrs[numRocket].num;
-		float damage8 = num8 * skillParametrs.rocketParametrs [numRocket].damage * (1.0f +
+			rocketCount8 = skillParametrs.rocketParametrs[numRocket].num;
+		float damage8 = rocketCount8 * skillParametrs.rocketParametrs [numRocket].damage * (1.0f +
 			(PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
-		float damage82 = num8 * skillParametrs.rocketParametrs [numRocket].damage * (1.0f +
+		float damage82 = rocketCount8 * skillParametrs.rocketParametrs [numRocket].damage * (1.0f +
 			(_i3 [1] + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string damageBonus8 = string.Empty;
 		if ((damage82 - damage8) >= 0)
@@ -329,21 +329,21 @@ public class MagazineItemDescription : MonoBehaviour
 		{
 			numRocket9++;
 		}
-		int num9 = 0;
+		int rocketCount9 = 0;
 		if (PrefManager.HasPref (PrefManager.RocketBonus, 0, numRocket9))
-			num9 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, numRocket9) + skillParametrs.rocketParametrs[numRocket9].num;
+			rocketCount9 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, numRocket9) + skillParametrs.rocketParametrs[numRocket9].num;
 		else
-			num9 = skillParametrs.rocketParametrs[numRocket9].num;
-		int num92 = 0;
+			rocketCount9 = skillParametrs.rocketParametrs[numRocket9].num;
+		int rocketCount92 = 0;
 		int _id2 = updater.GetIdBonus ();
 		if (PrefManager.HasPref (PrefManager.RocketBonus, 0, _id2))
-			num92 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, _id2) + skillParametrs.rocketParametrs[_id2].num;
+			rocketCount92 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, _id2) + skillParametrs.rocketParametrs[_id2].num;
 		else
-			num92 = skillParametrs.rocketParametrs[_id2].num;
-		float damage9 = num9 *
+			rocketCount92 = skillParametrs.rocketParametrs[_id2].num;
+		float damage9 = rocketCount9 *
 			skillParametrs.rocketParametrs [numRocket9].damage * (1.0f +
 				(PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
-		float damage92 = num92 *
+		float damage92 = rocketCount92 *
 			skillParametrs.rocketParametrs [_id2].damage * (1.0f +
 				(PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string damageBonus9 = string.Empty;
@@ -379,19 +379,19 @@ public class MagazineItemDescription : MonoBehaviour
 			infoBuyBonus10 = "+1";
 		else
 			infoBuyBonus10 = "0";
-		int value10 = 0;
+		int rocketCount10 = 0;
 		if (PrefManager.HasPref (PrefManager.RocketBonus, 0, id10))
-			value10 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, id10) + skillParametrs.rocketParametrs[id10].num;
+			rocketCount10 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, id10) + skillParametrs.rocketParametrs[id10].num;
 		else
-			value10 = skillParametrs.rocketParametrs[id10].num;
+			rocketCount10 = skillParametrs.rocketParametrs[id10].num;
 		type_10_numText.transform.GetChild (0).GetComponent<Text> ().text =
-			value10 + "\n" + infoBuyBonus10;
-		float d110 = value10 * skillParametrs.rocketParametrs[id10].damage * (1.0f + (PrefManager.GetIntPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref(PrefManager.PlayerBonus, 1)) / 100.0f);
+			rocketCount10 + "\n" + infoBuyBonus10;
+		float d110 = rocketCount10 * skillParametrs.rocketParametrs[id10].damage * (1.0f + (PrefManager.GetIntPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref(PrefManager.PlayerBonus, 1)) / 100.0f);
 		float d121 = 0;
 		if (!updater.GetInfoBuy ())
-			d121 = (value10 + 1) * skillParametrs.rocketParametrs [id10].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			d121 = (rocketCount10 + 1) * skillParametrs.rocketParametrs [id10].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		else
-			d121 = value10 * skillParametrs.rocketParametrs [id10].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			d121 = rocketCount10 * skillParametrs.rocketParametrs [id10].damage * (1.0f + (PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string infoBonusD10 = string.Empty;
 		if ((d121 - d110) >= 0)
 			infoBonusD10 = "+" + ((int)(100.0f * (d121 - d110)) / 100.0f).ToString ();
