@@ -133,13 +133,13 @@ public class MagazineItemDescription : MonoBehaviour
 		type_1_xpText.transform.GetChild (0).GetComponent<Text> ().text = (_lvlAbility).ToString ();
 		break;
 	case 2: // Улучшение скоростной
-		List<int> _i1 = updater.magazine.GetAdditionalBonus (updater);
+		List<int> _additionalBonus1 = updater.magazine.GetAdditionalBonus (updater);
 		float _as2 = towerParametrs.towerParametrs [towerId].vFire * (1.0f +
 			(PrefManager.GetIntPref (PrefManager.TowerAttackSpeedBonus, towerId) + PrefManager.GetIntPref (PrefManager.BonusSkillSpeed)) / 100.0f);
 		float _damage2 = towerParametrs.towerParametrs [towerId].damage * (1.0f +
 			(PrefManager.GetIntPref (PrefManager.TowerDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.BonusSkillDamage)) / 100.0f);
-		float _as3 = towerParametrs.towerParametrs [towerId].vFire * (1.0f + (_i1 [2] + PrefManager.GetIntPref (PrefManager.BonusSkillSpeed)) / 100.0f);
-		float _damage3 = towerParametrs.towerParametrs [towerId].damage * (1.0f + (_i1 [1] + PrefManager.GetIntPref (PrefManager.BonusSkillDamage)) / 100.0f);
+		float _as3 = towerParametrs.towerParametrs [towerId].vFire * (1.0f + (_additionalBonus1 [2] + PrefManager.GetIntPref (PrefManager.BonusSkillSpeed)) / 100.0f);
+		float _damage3 = towerParametrs.towerParametrs [towerId].damage * (1.0f + (_additionalBonus1 [1] + PrefManager.GetIntPref (PrefManager.BonusSkillDamage)) / 100.0f);
 		string _damageBonus2 = string.Empty;
 		if ((_damage3 - _damage2) >= 0)
 			_damageBonus2 = "+" + ((int)(100.0f * (_damage3 - _damage2)) / 100.0f).ToString ();
@@ -184,7 +184,7 @@ public class MagazineItemDescription : MonoBehaviour
 		{
 			numPlane2++;
 		}
-		List<int> _i2 = updater.magazine.GetAdditionalBonus (updater);
+		List<int> _additionalBonus2 = updater.magazine.GetAdditionalBonus (updater);
 		int planeCount2 = 0;
 		if (PrefManager.HasPref (PrefManager.PlaneBonus, 0, numPlane2))
 			planeCount2 = PrefManager.GetIntPref (PrefManager.PlaneBonus, 0, numPlane2) + skillParametrs.planeParametrs[numPlane2].num;
@@ -193,7 +193,7 @@ public class MagazineItemDescription : MonoBehaviour
 		float damage4 = planeCount2 * skillParametrs.planeParametrs [numPlane2].damage * (1.0f +
 			(PrefManager.GetIntPref (PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		float damage42 = planeCount2 * skillParametrs.planeParametrs [numPlane2].damage * (1.0f +
-			(_i2 [1] + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			(_additionalBonus2 [1] + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string damageBonus4 = string.Empty;
 		if ((damage42 - damage4) >= 0)
 			damageBonus4 = "+" + ((int)(100.0f * (damage42 - damage4)) / 100.0f).ToString ();
@@ -305,7 +305,7 @@ public class MagazineItemDescription : MonoBehaviour
 		{
 			numRocket++;
 		}
-		List<int> _i3 = updater.magazine.GetAdditionalBonus (updater);
+		List<int> _additionalBonus3 = updater.magazine.GetAdditionalBonus (updater);
 		int rocketCount8 = 0;
 		if (PrefManager.HasPref (PrefManager.RocketBonus, 0, numRocket))
 			rocketCount8 = PrefManager.GetIntPref (PrefManager.RocketBonus, 0, numRocket) + skillParametrs.rocketParametrs[numRocket].num;
@@ -314,7 +314,7 @@ public class MagazineItemDescription : MonoBehaviour
 		float damage8 = rocketCount8 * skillParametrs.rocketParametrs [numRocket].damage * (1.0f +
 			(PrefManager.GetIntPref (PrefManager.RocketDamageBonus, towerId) + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		float damage82 = rocketCount8 * skillParametrs.rocketParametrs [numRocket].damage * (1.0f +
-			(_i3 [1] + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
+			(_additionalBonus3 [1] + PrefManager.GetIntPref (PrefManager.PlayerBonus, 1)) / 100.0f);
 		string damageBonus8 = string.Empty;
 		if ((damage82 - damage8) >= 0)
 			damageBonus8 = "+" + ((int)(100.0f * (damage82 - damage8)) / 100.0f).ToString ();
@@ -417,11 +417,11 @@ public class MagazineItemDescription : MonoBehaviour
 			magazineTower.magazineElement[0].GetExpirience().ToString();
 		break;
 	case 15: // Улучшение параметров бонусных умений
-		List<int> i1 = updater.magazine.GetAdditionalBonus (updater);
+		List<int> additionalBonus = updater.magazine.GetAdditionalBonus (updater);
 		float as1 = PrefManager.GetIntPref (PrefManager.BonusSkillSpeed);
 		float damage1_ = PrefManager.GetIntPref (PrefManager.BonusSkillDamage);
-		float as2_ = i1 [2];
-		float damage2_ = i1 [1];
+		float as2_ = additionalBonus [2];
+		float damage2_ = additionalBonus [1];
 		string bonusDamage = string.Empty;
 		if ((damage2_ - damage1_) >= 0)
 			bonusDamage = "+" + (damage2_ - damage1_).ToString () + "%";
