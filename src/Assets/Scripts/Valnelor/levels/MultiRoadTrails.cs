@@ -240,9 +240,9 @@ public class MultiRoadTrails : MonoBehaviour
         int airDistCount = (int)(distAirTrail / distStandartTrail);
         int shipDistCount = (int)(distWaterTrail / distStandartTrail);
 
-        int i1 = groundDistCount;
-        int i2 = airDistCount;
-        int i3 = shipDistCount;
+        int curTrailGround = groundDistCount;
+        int curTrailAir = airDistCount;
+        int curTrailShip = shipDistCount;
 
         GameObject newRoad = new GameObject();
         newRoad.transform.SetParent(GameObject.Find("level/multiroads").transform);
@@ -272,9 +272,9 @@ public class MultiRoadTrails : MonoBehaviour
 
             int count = 0;
             Quaternion quaternionOld = new Quaternion();
-            i1 = groundDistCount;
-            i2 = airDistCount;
-            i3 = shipDistCount;
+            curTrailGround = groundDistCount;
+            curTrailAir = airDistCount;
+            curTrailShip = shipDistCount;
 
             for (int iToPosition = 0; iToPosition < road[i_road].Count; iToPosition++) {
                 int maxIt = 0;
@@ -287,27 +287,27 @@ public class MultiRoadTrails : MonoBehaviour
                     GameObject trailGO = null;
                     float speedRot = 0;
                     if (type == 0) {
-                        i1++;
-                        if (i1 > groundDistCount) {
-                            i1 = 0;
+                        curTrailGround++;
+                        if (curTrailGround > groundDistCount) {
+                            curTrailGround = 0;
                             trailGO = Instantiate(Resources.Load("prefabs/interface/multi_trail_road")) as GameObject;
                         }
                         speedRot = distStandartTrail * tank_controller.tankRotateSpeed;
                         curPosition -= new Vector3(0, 0, 5);
                     }
                     if (type == 1) {
-                        i2++;
-                        if (i2 > airDistCount) {
-                            i2 = 0;
+                        curTrailAir++;
+                        if (curTrailAir > airDistCount) {
+                            curTrailAir = 0;
                             trailGO = Instantiate(Resources.Load("prefabs/interface/multi_trail_air")) as GameObject;
                         }
                         speedRot = distStandartTrail * 1.2f * plane_controller.planeRotateSpeed;
                         curPosition -= new Vector3(0, 0, 6);
                     }
                     if (type == 2) {
-                        i3++;
-                        if (i3 > shipDistCount) {
-                            i3 = 0;
+                        curTrailShip++;
+                        if (curTrailShip > shipDistCount) {
+                            curTrailShip = 0;
                             trailGO = Instantiate(Resources.Load("prefabs/interface/multi_trail_ship")) as GameObject;
                         }
                         speedRot = distStandartTrail * ship_controller.shipRotateSpeed;
