@@ -89,7 +89,7 @@ public class tower4_controller : tower_controller
 			this.searchTarget();
 			return;
 		}
-		float num = Mathf.Atan2(this.targetTransform.position.y - this.cashTransform.position.y, this.targetTransform.position.x - this.cashTransform.position.x) * 57.29578f;
+		float num = Mathf.Atan2(this.targetTransform.position.y - this.cashTransform.position.y, this.targetTransform.position.x - this.cashTransform.position.x) * Mathf.Rad2Deg;
 		if (num < 0f)
 		{
 			num += 360f;
