@@ -42,20 +42,20 @@ public class tower2_controller : tower_controller
 	{
 		base.setParameters(rotation, pos, r, damage, vFire, vBullet, price, starsCurrent, levelXpDamage, levelXpSpeed, expirience, kShip);
 		this.snowEmitter.SetTime(r * 0.8f);
-		float num = 16f;
-		float num2 = 80f;
-		float num3 = 1.5f;
+		float halfAngle = 16f;
+		float backOffset = 80f;
+		float shipScale = 1.5f;
 		this.startAng = this.cashTransform.eulerAngles.z;
 		this.rAttack = r * 1.2f;
 		this.rShip = this.rAttack * 1.2f;
-		this.point_0_Base = this.RotatePointAroundPivot(new Vector3(-num2, 0f) + this.cashTransform.position, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles));
-		this.point_1_Base = this.RotatePointAroundPivot(new Vector3(this.rAttack + num2, 0f) + this.point_0_Base, this.point_0_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - num));
-		this.point_2_Base = this.RotatePointAroundPivot(new Vector3(this.rAttack + num2, 0f) + this.point_0_Base, this.point_0_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z + num));
+		this.point_0_Base = this.RotatePointAroundPivot(new Vector3(-backOffset, 0f) + this.cashTransform.position, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles));
+		this.point_1_Base = this.RotatePointAroundPivot(new Vector3(this.rAttack + backOffset, 0f) + this.point_0_Base, this.point_0_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - halfAngle));
+		this.point_2_Base = this.RotatePointAroundPivot(new Vector3(this.rAttack + backOffset, 0f) + this.point_0_Base, this.point_0_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z + halfAngle));
 		if (this.shipOrder.Count > 0)
 		{
-			this.point_0_Ship_Base = this.RotatePointAroundPivot(new Vector3(-num2, 0f) + this.cashTransform.position, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles));
-			this.point_1_Ship_Base = this.RotatePointAroundPivot(new Vector3((this.rAttack + num2) * num3, 0f) + this.point_0_Ship_Base, this.point_0_Ship_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - num * num3));
-			this.point_2_Ship_Base = this.RotatePointAroundPivot(new Vector3((this.rAttack + num2) * num3, 0f) + this.point_0_Ship_Base, this.point_0_Ship_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z + num * num3));
+			this.point_0_Ship_Base = this.RotatePointAroundPivot(new Vector3(-backOffset, 0f) + this.cashTransform.position, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles));
+			this.point_1_Ship_Base = this.RotatePointAroundPivot(new Vector3((this.rAttack + backOffset) * shipScale, 0f) + this.point_0_Ship_Base, this.point_0_Ship_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - halfAngle * shipScale));
+			this.point_2_Ship_Base = this.RotatePointAroundPivot(new Vector3((this.rAttack + backOffset) * shipScale, 0f) + this.point_0_Ship_Base, this.point_0_Ship_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z + halfAngle * shipScale));
 		}
 		this.isNeedAfterFire = false;
 	}

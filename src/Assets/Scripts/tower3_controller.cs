@@ -45,19 +45,19 @@ public class tower3_controller : tower_controller
 	{
 		base.setParameters(rotation, pos, r, damage, vFire, vBullet, price, starsCurrent, levelXpDamage, levelXpSpeed, expirience, kShip);
 		this.fireEmitter.SetTime(r * 0.8f);
-		float num = 12f;
-		float num2 = 80f;
-		float num3 = 1.5f;
+		float halfAngle = 12f;
+		float backOffset = 80f;
+		float shipScale = 1.5f;
 		this.startAng = this.cashTransform.eulerAngles.z;
 		this.rShip = r * 1.2f;
-		this.point_0_Base = this.RotatePointAroundPivot(new Vector3(-num2, 0f) + this.cashTransform.position, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles));
-		this.point_1_Base = this.RotatePointAroundPivot(new Vector3(r + num2, 0f) + this.point_0_Base, this.point_0_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - num));
-		this.point_2_Base = this.RotatePointAroundPivot(new Vector3(r + num2, 0f) + this.point_0_Base, this.point_0_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z + num));
+		this.point_0_Base = this.RotatePointAroundPivot(new Vector3(-backOffset, 0f) + this.cashTransform.position, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles));
+		this.point_1_Base = this.RotatePointAroundPivot(new Vector3(r + backOffset, 0f) + this.point_0_Base, this.point_0_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - halfAngle));
+		this.point_2_Base = this.RotatePointAroundPivot(new Vector3(r + backOffset, 0f) + this.point_0_Base, this.point_0_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z + halfAngle));
 		if (this.shipOrder.Count > 0)
 		{
-			this.point_0_Ship_Base = this.RotatePointAroundPivot(new Vector3(-num2, 0f) + this.cashTransform.position, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles));
-			this.point_1_Ship_Base = this.RotatePointAroundPivot(new Vector3((r + num2) * num3, 0f) + this.point_0_Ship_Base, this.point_0_Ship_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - num * num3));
-			this.point_2_Ship_Base = this.RotatePointAroundPivot(new Vector3((r + num2) * num3, 0f) + this.point_0_Ship_Base, this.point_0_Ship_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z + num * num3));
+			this.point_0_Ship_Base = this.RotatePointAroundPivot(new Vector3(-backOffset, 0f) + this.cashTransform.position, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles));
+			this.point_1_Ship_Base = this.RotatePointAroundPivot(new Vector3((r + backOffset) * shipScale, 0f) + this.point_0_Ship_Base, this.point_0_Ship_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - halfAngle * shipScale));
+			this.point_2_Ship_Base = this.RotatePointAroundPivot(new Vector3((r + backOffset) * shipScale, 0f) + this.point_0_Ship_Base, this.point_0_Ship_Base, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z + halfAngle * shipScale));
 		}
 		this.isNeedAfterFire = false;
 	}
