@@ -112,7 +112,7 @@ public class tower3_controller : tower_controller
 			this.point_1_Ship_Rotate = this.RotatePointAroundPivot(this.point_1_Ship_Base, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - this.startAng));
 			this.point_2_Ship_Rotate = this.RotatePointAroundPivot(this.point_2_Ship_Base, this.cashTransform.position, Quaternion.Euler(this.cashTransform.eulerAngles.x, this.cashTransform.eulerAngles.y, this.cashTransform.eulerAngles.z - this.startAng));
 		}
-		float num = 0f;
+		float dealtDamage = 0f;
 		for (int i = 0; i < this.roadOrder.Count; i++)
 		{
 			for (int j = tank_controller.currentRoadTanks[(int)this.roadOrder[i].x].Count - 1; j >= 0; j--)
@@ -125,7 +125,7 @@ public class tower3_controller : tower_controller
 						this.currentEnemiesController = this.currentEnemies.GetComponent<enemies_controller>();
 						this.currentEnemiesController.returnAgility(80f * (1f / this.vFire - this.timeShoot));
 						this.currentEnemiesController.SetDamage(this.damage * (1f / this.vFire - this.timeShoot));
-						num += this.damage * (1f / this.vFire - this.timeShoot);
+						dealtDamage += this.damage * (1f / this.vFire - this.timeShoot);
 					}
 				}
 			}
@@ -142,12 +142,12 @@ public class tower3_controller : tower_controller
 						this.currentEnemiesController = this.currentEnemies.GetComponent<enemies_controller>();
 						this.currentEnemiesController.returnAgility(80f * (1f / this.vFire - this.timeShoot));
 						this.currentEnemiesController.SetDamage(this.kShip * this.damage * (1f / this.vFire - this.timeShoot));
-						num += this.damage * (1f / this.vFire - this.timeShoot);
+						dealtDamage += this.damage * (1f / this.vFire - this.timeShoot);
 					}
 				}
 			}
 		}
-		this.CountExpirience(num);
+		this.CountExpirience(dealtDamage);
 		this.timeShoot = 1f / this.vFire;
 	}
 
