@@ -89,28 +89,28 @@ public class tower4_controller : tower_controller
 			this.searchTarget();
 			return;
 		}
-		float num = Mathf.Atan2(this.targetTransform.position.y - this.cashTransform.position.y, this.targetTransform.position.x - this.cashTransform.position.x) * Mathf.Rad2Deg;
-		if (num < 0f)
+		float targetAng = Mathf.Atan2(this.targetTransform.position.y - this.cashTransform.position.y, this.targetTransform.position.x - this.cashTransform.position.x) * Mathf.Rad2Deg;
+		if (targetAng < 0f)
 		{
-			num += 360f;
+			targetAng += 360f;
 		}
-		if (Mathf.Abs(this.cashTransform.eulerAngles.z - num) > 3f)
+		if (Mathf.Abs(this.cashTransform.eulerAngles.z - targetAng) > 3f)
 		{
-			this.cashTransform.rotation = Quaternion.RotateTowards(this.cashTransform.rotation, Quaternion.Euler(0f, 0f, num), this.rotateSpeed * Time.deltaTime);
+			this.cashTransform.rotation = Quaternion.RotateTowards(this.cashTransform.rotation, Quaternion.Euler(0f, 0f, targetAng), this.rotateSpeed * Time.deltaTime);
 		}
 		else
 		{
-			this.cashTransform.rotation = Quaternion.Euler(0f, 0f, num);
+			this.cashTransform.rotation = Quaternion.Euler(0f, 0f, targetAng);
 		}
 		if (!this.isOneShoot)
 		{
-			if (this.timeShootCur[this.currentTool] <= 0f && Mathf.Abs(this.cashTransform.eulerAngles.z - num) < 3f)
+			if (this.timeShootCur[this.currentTool] <= 0f && Mathf.Abs(this.cashTransform.eulerAngles.z - targetAng) < 3f)
 			{
 				this.fire();
 				return;
 			}
 		}
-		else if (this.timeShootCur[0] <= 0f && Mathf.Abs(this.cashTransform.eulerAngles.z - num) < 3f)
+		else if (this.timeShootCur[0] <= 0f && Mathf.Abs(this.cashTransform.eulerAngles.z - targetAng) < 3f)
 		{
 			this.fire();
 		}

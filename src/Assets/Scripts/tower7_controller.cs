@@ -77,27 +77,27 @@ public class tower7_controller : tower_controller
             searchTarget();
         }
         else {
-            float cuu = Mathf.Atan2(targetTransform.position.y - cashTransform.position.y, targetTransform.position.x - cashTransform.position.x) * Mathf.Rad2Deg;
-            if (cuu < 0) cuu += 360f;
+            float targetAng = Mathf.Atan2(targetTransform.position.y - cashTransform.position.y, targetTransform.position.x - cashTransform.position.x) * Mathf.Rad2Deg;
+            if (targetAng < 0) targetAng += 360f;
 
-            if (Mathf.Abs(cashTransform.eulerAngles.z - cuu) > 3f) {
-                cashTransform.rotation = Quaternion.RotateTowards(cashTransform.rotation, Quaternion.Euler(0, 0, cuu), rotateSpeed * Time.deltaTime);
+            if (Mathf.Abs(cashTransform.eulerAngles.z - targetAng) > 3f) {
+                cashTransform.rotation = Quaternion.RotateTowards(cashTransform.rotation, Quaternion.Euler(0, 0, targetAng), rotateSpeed * Time.deltaTime);
             }
             else {
-                cashTransform.rotation = Quaternion.Euler(0, 0, cuu);
+                cashTransform.rotation = Quaternion.Euler(0, 0, targetAng);
             }
 
             if (!isOneShoot) {
                 if (timeShootCur[currentTool] <= 0) {
 
-                    if ((Mathf.Abs(cashTransform.eulerAngles.z - cuu)) < 3f)
+                    if ((Mathf.Abs(cashTransform.eulerAngles.z - targetAng)) < 3f)
                         fire();
                 }
             }
             else {
                 if (timeShootCur[0] <= 0) {
 
-                    if ((Mathf.Abs(cashTransform.eulerAngles.z - cuu)) < 3f)
+                    if ((Mathf.Abs(cashTransform.eulerAngles.z - targetAng)) < 3f)
                         fire();
                 }
             }

@@ -21,11 +21,11 @@ public class tower8_controller : tower_controller
     {
         base.setParameters(rotation, pos, r, damage, vFire, vBullet, price, starsCurrent, levelXpDamage, levelXpSpeed, expirience, kShip);
 
-        float temp = Random.Range(-90, 90);
+        float baseAng = Random.Range(-90, 90);
         int k = 0;
         for (int i = 0; i < planes.Count; i++) {
             planes[i].localPosition = Vector3.zero;
-            planes[i].rotation = Quaternion.Euler(0, 0, 360 / planes.Count * i + temp + Random.Range(-10, 10));
+            planes[i].rotation = Quaternion.Euler(0, 0, 360 / planes.Count * i + baseAng + Random.Range(-10, 10));
             targetPlanes[i] = null;
 
             for (int j = 0; j < planesGunNum[i]; j++) {
@@ -70,9 +70,9 @@ public class tower8_controller : tower_controller
     {
         for (int i = 0; i < planes.Count; i++) {
             if (targetPlanes[i] == null) {
-                float cuu = Mathf.Atan2(cashTransform.position.y - planes[i].position.y, cashTransform.position.x - planes[i].position.x) * Mathf.Rad2Deg;
+                float angToTower = Mathf.Atan2(cashTransform.position.y - planes[i].position.y, cashTransform.position.x - planes[i].position.x) * Mathf.Rad2Deg;
 
-                planes[i].rotation = Quaternion.RotateTowards(planes[i].rotation, Quaternion.Euler(0, 0, cuu), planeSpeedRotate * Time.deltaTime);
+                planes[i].rotation = Quaternion.RotateTowards(planes[i].rotation, Quaternion.Euler(0, 0, angToTower), planeSpeedRotate * Time.deltaTime);
                 planes[i].Translate(planeSpeed * Time.deltaTime, 0, 0);
             }
         }
