@@ -91,17 +91,17 @@ public class tower8_controller : tower_controller
 
                             for (int k = plane_controller.currentRoadPlanes[(int)airOrder[j].x].Count - 1; k >= 0; k--) {
                                 if (plane_controller.currentRoadPlanes[(int)airOrder[j].x][k] != null) {
-                                    Transform temp = plane_controller.currentRoadPlanes[(int)airOrder[j].x][k];
+                                    Transform enemy = plane_controller.currentRoadPlanes[(int)airOrder[j].x][k];
 
-                                    if (Mathf.Abs(temp.position.x - cashTransform.position.x) < rFirstSearch) {
-                                        if (Mathf.Abs(temp.position.y - cashTransform.position.y) < rFirstSearch) {
+                                    if (Mathf.Abs(enemy.position.x - cashTransform.position.x) < rFirstSearch) {
+                                        if (Mathf.Abs(enemy.position.y - cashTransform.position.y) < rFirstSearch) {
 
-                                            float temp2 = (cashTransform.position - temp.position).sqrMagnitude;
-                                            if (temp2 < sqRFirstSearch) {
-                                                float sqDist = (planes[i].position - temp.position).sqrMagnitude;
+                                            float sqTowerDist = (cashTransform.position - enemy.position).sqrMagnitude;
+                                            if (sqTowerDist < sqRFirstSearch) {
+                                                float sqDist = (planes[i].position - enemy.position).sqrMagnitude;
                                                 if (sqDist < sqMinD) {
                                                     sqMinD = sqDist;
-                                                    targetPlanes[i] = temp;
+                                                    targetPlanes[i] = enemy;
                                                     isNeedkShip = false;
                                                 }
                                             }
@@ -115,17 +115,17 @@ public class tower8_controller : tower_controller
                                 sqMinD = 10000000;
                                 for (int k = plane_controller.currentRoadPlanes[(int)airOrder[j].x].Count - 1; k >= 0; k--) {
                                     if (plane_controller.currentRoadPlanes[(int)airOrder[j].x][k] != null) {
-                                        Transform temp = plane_controller.currentRoadPlanes[(int)airOrder[j].x][k];
+                                        Transform enemy = plane_controller.currentRoadPlanes[(int)airOrder[j].x][k];
 
-                                        if (Mathf.Abs(temp.position.x - cashTransform.position.x) < r) {
-                                            if (Mathf.Abs(temp.position.y - cashTransform.position.y) < r) {
+                                        if (Mathf.Abs(enemy.position.x - cashTransform.position.x) < r) {
+                                            if (Mathf.Abs(enemy.position.y - cashTransform.position.y) < r) {
 
-                                                float temp2 = (cashTransform.position - temp.position).sqrMagnitude;
-                                                if (temp2 < sqR) {
-                                                    float sqDist = (planes[i].position - temp.position).sqrMagnitude;
+                                                float sqTowerDist = (cashTransform.position - enemy.position).sqrMagnitude;
+                                                if (sqTowerDist < sqR) {
+                                                    float sqDist = (planes[i].position - enemy.position).sqrMagnitude;
                                                     if (sqDist < sqMinD) {
                                                         sqMinD = sqDist;
-                                                        targetPlanes[i] = temp;
+                                                        targetPlanes[i] = enemy;
                                                         isNeedkShip = false;
                                                     }
                                                 }
@@ -146,17 +146,17 @@ public class tower8_controller : tower_controller
 
                             for (int k = ship_controller.currentRoadShips[(int)shipOrder[j].x].Count - 1; k >= 0; k--) {
                                 if (ship_controller.currentRoadShips[(int)shipOrder[j].x][k] != null) {
-                                    Transform temp = ship_controller.currentRoadShips[(int)shipOrder[j].x][k];
+                                    Transform enemy = ship_controller.currentRoadShips[(int)shipOrder[j].x][k];
 
-                                    if (Mathf.Abs(temp.position.x - cashTransform.position.x) < rFirstSearch) {
-                                        if (Mathf.Abs(temp.position.y - cashTransform.position.y) < rFirstSearch) {
+                                    if (Mathf.Abs(enemy.position.x - cashTransform.position.x) < rFirstSearch) {
+                                        if (Mathf.Abs(enemy.position.y - cashTransform.position.y) < rFirstSearch) {
 
-                                            float temp2 = (cashTransform.position - temp.position).sqrMagnitude;
-                                            if (temp2 < sqRFirstSearch) {
-                                                float sqDist = (planes[i].position - temp.position).sqrMagnitude;
+                                            float sqTowerDist = (cashTransform.position - enemy.position).sqrMagnitude;
+                                            if (sqTowerDist < sqRFirstSearch) {
+                                                float sqDist = (planes[i].position - enemy.position).sqrMagnitude;
                                                 if (sqDist < sqMinD) {
                                                     sqMinD = sqDist;
-                                                    targetPlanes[i] = temp;
+                                                    targetPlanes[i] = enemy;
                                                     isNeedkShip = true;
                                                 }
                                             }
@@ -170,17 +170,17 @@ public class tower8_controller : tower_controller
                                 sqMinD = 10000000;
                                 for (int k = ship_controller.currentRoadShips[(int)shipOrder[j].x].Count - 1; k >= 0; k--) {
                                     if (ship_controller.currentRoadShips[(int)shipOrder[j].x][k] != null) {
-                                        Transform temp = ship_controller.currentRoadShips[(int)shipOrder[j].x][k];
+                                        Transform enemy = ship_controller.currentRoadShips[(int)shipOrder[j].x][k];
 
-                                        if (Mathf.Abs(temp.position.x - cashTransform.position.x) < r) {
-                                            if (Mathf.Abs(temp.position.y - cashTransform.position.y) < r) {
+                                        if (Mathf.Abs(enemy.position.x - cashTransform.position.x) < r) {
+                                            if (Mathf.Abs(enemy.position.y - cashTransform.position.y) < r) {
 
-                                                float temp2 = (cashTransform.position - temp.position).sqrMagnitude;
-                                                if (temp2 < sqR) {
-                                                    float sqDist = (planes[i].position - temp.position).sqrMagnitude;
+                                                float sqTowerDist = (cashTransform.position - enemy.position).sqrMagnitude;
+                                                if (sqTowerDist < sqR) {
+                                                    float sqDist = (planes[i].position - enemy.position).sqrMagnitude;
                                                     if (sqDist < sqMinD) {
                                                         sqMinD = sqDist;
-                                                        targetPlanes[i] = temp;
+                                                        targetPlanes[i] = enemy;
                                                         isNeedkShip = true;
                                                     }
                                                 }
@@ -201,17 +201,17 @@ public class tower8_controller : tower_controller
 
                             for (int k = tank_controller.currentRoadTanks[(int)roadOrder[j].x].Count - 1; k >= 0; k--) {
                                 if (tank_controller.currentRoadTanks[(int)roadOrder[j].x][k] != null) {
-                                    Transform temp = tank_controller.currentRoadTanks[(int)roadOrder[j].x][k];
+                                    Transform enemy = tank_controller.currentRoadTanks[(int)roadOrder[j].x][k];
 
-                                    if (Mathf.Abs(temp.position.x - cashTransform.position.x) < rFirstSearch) {
-                                        if (Mathf.Abs(temp.position.y - cashTransform.position.y) < rFirstSearch) {
+                                    if (Mathf.Abs(enemy.position.x - cashTransform.position.x) < rFirstSearch) {
+                                        if (Mathf.Abs(enemy.position.y - cashTransform.position.y) < rFirstSearch) {
 
-                                            float temp2 = (cashTransform.position - temp.position).sqrMagnitude;
-                                            if (temp2 < sqRFirstSearch) {
-                                                float sqDist = (planes[i].position - temp.position).sqrMagnitude;
+                                            float sqTowerDist = (cashTransform.position - enemy.position).sqrMagnitude;
+                                            if (sqTowerDist < sqRFirstSearch) {
+                                                float sqDist = (planes[i].position - enemy.position).sqrMagnitude;
                                                 if (sqDist < sqMinD) {
                                                     sqMinD = sqDist;
-                                                    targetPlanes[i] = temp;
+                                                    targetPlanes[i] = enemy;
                                                     isNeedkShip = false;
                                                 }
                                             }
@@ -225,17 +225,17 @@ public class tower8_controller : tower_controller
                                 sqMinD = 10000000;
                                 for (int k = tank_controller.currentRoadTanks[(int)roadOrder[j].x].Count - 1; k >= 0; k--) {
                                     if (tank_controller.currentRoadTanks[(int)roadOrder[j].x][k] != null) {
-                                        Transform temp = tank_controller.currentRoadTanks[(int)roadOrder[j].x][k];
+                                        Transform enemy = tank_controller.currentRoadTanks[(int)roadOrder[j].x][k];
 
-                                        if (Mathf.Abs(temp.position.x - cashTransform.position.x) < r) {
-                                            if (Mathf.Abs(temp.position.y - cashTransform.position.y) < r) {
+                                        if (Mathf.Abs(enemy.position.x - cashTransform.position.x) < r) {
+                                            if (Mathf.Abs(enemy.position.y - cashTransform.position.y) < r) {
 
-                                                float temp2 = (cashTransform.position - temp.position).sqrMagnitude;
-                                                if (temp2 < sqR) {
-                                                    float sqDist = (planes[i].position - temp.position).sqrMagnitude;
+                                                float sqTowerDist = (cashTransform.position - enemy.position).sqrMagnitude;
+                                                if (sqTowerDist < sqR) {
+                                                    float sqDist = (planes[i].position - enemy.position).sqrMagnitude;
                                                     if (sqDist < sqMinD) {
                                                         sqMinD = sqDist;
-                                                        targetPlanes[i] = temp;
+                                                        targetPlanes[i] = enemy;
                                                         isNeedkShip = false;
                                                     }
                                                 }
