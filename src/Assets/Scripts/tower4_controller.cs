@@ -47,9 +47,7 @@ public class tower4_controller : tower_controller
 		{
 			if (this.timeShootCur[i] > 0f)
 			{
-				List<float> list = this.timeShootCur;
-				int index = i;
-				list[index] -= Time.deltaTime;
+				this.timeShootCur[i] -= Time.deltaTime;
 			}
 		}
 	}
