@@ -95,7 +95,7 @@ public class tower_menu: MonoBehaviour
             }
             if (hitCurrent.collider != gameObject.GetComponent<Collider2D>())
             {
-                СloseMenu();
+                CloseMenu();
             }
         }
 
@@ -115,7 +115,7 @@ public class tower_menu: MonoBehaviour
             }
         }
     }
-    private void СloseMenu()
+    private void CloseMenu()
     {
         if (PrefManager.HasPref(PrefManager.AdviceGameTowerUpdate))
         {
