@@ -12,7 +12,7 @@ public class camera_controller : MonoBehaviour
     private static Transform cashTransform;
     private static Camera currentCamera;
     private float speedZoom = 60f;
-    private int fps;
+    private int moveSpeed;
     public float ortoCurrent;
     public float ortoSizeMin;
     private Transform gun_ico;
@@ -74,7 +74,7 @@ public class camera_controller : MonoBehaviour
         aim_air_ico = GameObject.Find("aim_air_ico").transform;
         aim_bomb_help_ico = GameObject.Find("aim_bomb_help_ico").transform;
 
-        fps = 3600;
+        moveSpeed = 3600;
         
         curWidthToNormal = 1280f / Screen.width;
         zoomTo = Vector3.zero;
@@ -267,7 +267,7 @@ public class camera_controller : MonoBehaviour
             {
                 if (currentCamera.orthographicSize != ortoSizeMin)
                 {
-                    cashTransform.position = Vector3.MoveTowards(cashTransform.position, (currentCamera.ScreenToWorldPoint(Input.mousePosition) * (-1)) + cashTransform.position + zoomTo, (fps * Time.deltaTime));
+                    cashTransform.position = Vector3.MoveTowards(cashTransform.position, (currentCamera.ScreenToWorldPoint(Input.mousePosition) * (-1)) + cashTransform.position + zoomTo, (moveSpeed * Time.deltaTime));
                 }
             }
 
@@ -324,7 +324,7 @@ public class camera_controller : MonoBehaviour
             {
                 if (Input.GetTouch(0).phase == TouchPhase.Moved)
                 {
-                    cashTransform.position = Vector3.MoveTowards(cashTransform.position, cashTransform.position + (currentCamera.ScreenToWorldPoint(Input.GetTouch(0).position) * (-1)) + dragOrigin, (fps * Time.deltaTime));
+                    cashTransform.position = Vector3.MoveTowards(cashTransform.position, cashTransform.position + (currentCamera.ScreenToWorldPoint(Input.GetTouch(0).position) * (-1)) + dragOrigin, (moveSpeed * Time.deltaTime));
 
 
                     Vector3 pos = cashTransform.position;
