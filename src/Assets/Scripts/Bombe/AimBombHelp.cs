@@ -92,7 +92,7 @@ public class AimBombHelp : MonoBehaviour
 
     private void AttackEnemies()
     {
-        float currentRsqrt = r * r;        
+        float sqR = r * r;        
         for (int i = tank_controller.currentTanks.Count - 1; i >= 0; i--)
         {
             Transform enemyTransform = tank_controller.currentTanks[i];
@@ -100,8 +100,8 @@ public class AimBombHelp : MonoBehaviour
             {
                 if (Mathf.Abs(enemyTransform.position.y - transform.position.y) < r)
                 {
-                    float currentRe = (transform.position - enemyTransform.position).sqrMagnitude;
-                    if (currentRe < currentRsqrt)
+                    float sqDist = (transform.position - enemyTransform.position).sqrMagnitude;
+                    if (sqDist < sqR)
                     {
                         enemyTransform.GetComponent<enemies_controller>().SetAimDamage();
 
@@ -117,8 +117,8 @@ public class AimBombHelp : MonoBehaviour
             {
                 if (Mathf.Abs(enemyTransform.position.y - transform.position.y) < r)
                 {
-                    float currentRe = (transform.position - enemyTransform.position).sqrMagnitude;
-                    if (currentRe < currentRsqrt)
+                    float sqDist = (transform.position - enemyTransform.position).sqrMagnitude;
+                    if (sqDist < sqR)
                     {
                         enemyTransform.GetComponent<enemies_controller>().SetAimDamage();
 
