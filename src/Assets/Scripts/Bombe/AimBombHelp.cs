@@ -35,16 +35,16 @@ public class AimBombHelp : MonoBehaviour
         idBomb = PrefManager.GetIntPref(PrefManager.RocketBonus);
         timer.timeLife = level_loader.bombHelpParametrs[idBomb].attackTime;
         r = level_loader.bombHelpParametrs[idBomb].radius;
-        float bombHealthDamageKoef = 0;
+        float bombHelpDamageKoef = 0;
         if (PrefManager.HasPref(PrefManager.PlayerBonus, 1))
         {
-            bombHealthDamageKoef += PrefManager.GetIntPref(PrefManager.PlayerBonus, 1);
+            bombHelpDamageKoef += PrefManager.GetIntPref(PrefManager.PlayerBonus, 1);
         }
         if (PrefManager.HasPref(PrefManager.RocketDamageBonus, 0))
         {
-            bombHealthDamageKoef += PrefManager.GetIntPref(PrefManager.RocketDamageBonus, 0);
+            bombHelpDamageKoef += PrefManager.GetIntPref(PrefManager.RocketDamageBonus, 0);
         }
-        damage = level_loader.bombHelpParametrs[idBomb].damage * (1 + bombHealthDamageKoef / 100);
+        damage = level_loader.bombHelpParametrs[idBomb].damage * (1 + bombHelpDamageKoef / 100);
         numBombs = level_loader.bombHelpParametrs[idBomb].num;
     }
 
