@@ -209,16 +209,16 @@ public class gun_ico_controller : MonoBehaviour {
                 {
                     for (int t = 0; t < level_factory.towers.GetChild(l).GetChild(l0).childCount; t++)
                     {
-                        Transform temp = level_factory.towers.GetChild(l).GetChild(l0).GetChild(t);
-                        if (temp.gameObject.activeSelf == true)
+                        Transform tower = level_factory.towers.GetChild(l).GetChild(l0).GetChild(t);
+                        if (tower.gameObject.activeSelf == true)
                         {
-                            float r = rBoundTower + temp.GetComponent<tower_controller>().getBoundR();
+                            float r = rBoundTower + tower.GetComponent<tower_controller>().getBoundR();
 
-                            if ( Mathf.Abs(cashTransform.position.x - temp.position.x) < r)
+                            if ( Mathf.Abs(cashTransform.position.x - tower.position.x) < r)
                             {
-                                if (Mathf.Abs (cashTransform.position.y - temp.position.y) < r)
+                                if (Mathf.Abs (cashTransform.position.y - tower.position.y) < r)
                                 {
-                                    if (Vector2.Distance(new Vector2(cashTransform.position.x, cashTransform.position.y), new Vector2(temp.position.x, temp.position.y)) <= r)
+                                    if (Vector2.Distance(new Vector2(cashTransform.position.x, cashTransform.position.y), new Vector2(tower.position.x, tower.position.y)) <= r)
                                     {
                                         bSr.color = wrongPosColor;
                                         return;
