@@ -33,7 +33,7 @@ public class BangController : MonoBehaviour
     }
 
     static float bangPosNoIntersaction;
-    float randPosZ;
+    float offsetPosZ;
     public void Refresh(Vector3 pos, float sizeNew)
     {
         if (sizeNew > 200)
@@ -69,14 +69,14 @@ public class BangController : MonoBehaviour
             }
         }
 
-        randPosZ = bangPosNoIntersaction;
+        offsetPosZ = bangPosNoIntersaction;
         bangPosNoIntersaction += 0.0001f;
         if (bangPosNoIntersaction >= 0.1f)
         {
             bangPosNoIntersaction = 0.0001f;
         }
 
-        cashTransform.position = new Vector3(pos.x, pos.y, pos.z - 1 - randPosZ);
+        cashTransform.position = new Vector3(pos.x, pos.y, pos.z - 1 - offsetPosZ);
         cashTransform.localScale = new Vector3((sizeNew / size0), (sizeNew / size0), 1);
         if (isRndRotation)
         {
