@@ -16,7 +16,7 @@ using TMPro;
 		
 		}
 		
-		public void GetSomething(){
+		public void AddBonus(){
 			if(bonus!=null) bonus.Add();
 		}
 

@@ -362,7 +362,7 @@ using Stores;
 			
 			if(magazineMoney>=prices[2])
 			{
-				item[2].GetSomething();
+				item[2].AddBonus();
 				
 				magazineMoney -= prices[2];
 				prices[2] *= 2;
@@ -389,7 +389,7 @@ using Stores;
 			switch (result)
 			{
 			case ShowResult.Finished:
-				item[2].GetSomething();
+				item[2].AddBonus();
 				prices[2] *= 2;
 				magazineMoneyText.text = magazineMoney.ToString();
 				(item[2].moneyPromoText).text = prices[2].ToString();
@@ -409,7 +409,7 @@ using Stores;
 			
 			if(magazineMoney>=prices[3])
 			{
-				item[3].GetSomething();
+				item[3].AddBonus();
 				magazineMoney -= prices[3];
 				prices[3] *= 2;
 				magazineMoneyText.text = magazineMoney.ToString();
@@ -435,7 +435,7 @@ using Stores;
 			switch (result)
 			{
 			case ShowResult.Finished:
-				item[3].GetSomething();
+				item[3].AddBonus();
 				prices[3] *= 2;
 				magazineMoneyText.text = magazineMoney.ToString();
 				(item[3].moneyPromoText).text = prices[3].ToString();
