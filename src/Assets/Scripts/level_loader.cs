@@ -369,7 +369,7 @@ public class level_loader : MonoBehaviour {
             interface_controller.totalMoney += money * num;
         }
 
-        int maxEnemyOnLine = 0;
+        int waveEnemyCount = 0;
         List<float> currentTanks = new List<float>();
         for (int i = 0; i < level_factory.tanks.childCount; i++)
         {
@@ -387,7 +387,7 @@ public class level_loader : MonoBehaviour {
         }
         for (int i = 0; i < enemyLines.Count; i++)
         {
-            maxEnemyOnLine += enemyLines[i].num;
+            waveEnemyCount += enemyLines[i].num;
 
             if (enemyLines[i].type == 0)
             {
@@ -410,9 +410,9 @@ public class level_loader : MonoBehaviour {
 
             if (enemyLines[i].last == true)
             {
-                if (maxEnemyOnLine > maxNumEnemies) maxNumEnemies = maxEnemyOnLine;
+                if (waveEnemyCount > maxNumEnemies) maxNumEnemies = waveEnemyCount;
 
-                maxEnemyOnLine = 0;
+                waveEnemyCount = 0;
                 if (enemyLines[i].type == 0) currentTanks[enemyLines[i].subType] = 0;
                 if (enemyLines[i].type == 1) currentPlanes[enemyLines[i].subType] = 0;
                 if (enemyLines[i].type == 2) currentShips[enemyLines[i].subType] = 0;
